@@ -1,0 +1,6 @@
+public interface ButtonInterface {
+	/// <summary>
+	/// Called when the button gains or loses focus.
+	/// </summary>
+	void SetInFocus (bool inFocus);
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// Уничтожает эффекты находящиеся под конкретными клетками траектории (у которого есть компонент EffectDestroyer), если перед этим использован компонент FollowTrajectory
+/// Все остальные компоненты, пришвартованные к траектории, должны находиться ниже в списке Edit>Project Settings>Script Execution Order
+public class FollowPathEffectDestroyerBridge : MonoBehaviour {
+    
+    /// <summary>
+    /// Hooks the destroyer to the end of the flight, so effects are removed at the cell where the
+    /// projectile stops.
+    /// </summary>
+    void Start() {
+        FollowTrajectory fot = GetComponent<FollowTrajectory>();
+        EffectDestroyer ed = GetComponent<EffectDestroyer>();
+        // Does nothing unless both components are on the same object.
+        if (fot == null || ed == null) {
+            return;
+        }
+        fot.reachedTheEnd.AddListener(delegate(Level LEVEL) {
+            ed.DestroyEffects(new []{ transform.position }, LEVEL);
+        });
+    }
+}

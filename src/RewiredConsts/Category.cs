@@ -1,0 +1,14 @@
+/* AUTO-GENERATED CODE - DO NOT EDIT */
+
+
+namespace RewiredConsts
+{
+	public static class Category
+    {
+        public const int Default = 0;
+        public const int Reversed = 7;
+        public const int Aiming = 3;
+        public const int UI = 1;
+        public const int System = 2;
+    }
+}
