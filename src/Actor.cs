@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Actor : MonoBehaviour
 {
+    public enum CaseType { Damned = 2, Unlucky = 3, Self = 4 } // grammatical case of the name, see RussianHorror
     // indices
     public int yokaiIndex;
     public int actorIndex;

@@ -21,7 +21,7 @@ public class AttackAction : GarravexAction
         if (actor.visibility.inFov)
         {
             actor.SendMessage("OnSoundEvent",
-                info.hit ? SoundGenerator.Sounds.Enemy_Hit : SoundGenerator.Sounds.Enemy_Miss,
+                info.hit ? SoundGenerator.Sounds.Hit : SoundGenerator.Sounds.Miss,
                 SendMessageOptions.DontRequireReceiver);
         }
 

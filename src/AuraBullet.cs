@@ -64,7 +64,7 @@ public class AuraBullet : GarravexAction {
     private bool OnBulletHit(Actor obstacle) {
         int d = damage.Roll();
         Attack attack = new Attack(d, currentToHit, true);
-        AttackResult att = attack.Perform(this, actor, obstacle);
+        Attack.Info att = attack.Perform(this, actor, obstacle);
         // The return value tells the trajectory whether the shot stops here.
         return att.hit;
     }

@@ -76,7 +76,7 @@ public class BreathFire : GarravexAction {
 
 	public IEnumerator MakeFire(float delay, Vector3 pos) {
 		yield return new WaitForSeconds(delay);
-		GameObject fireCloudClone = EffectIndex.MakeEffect(fireCloud, pos);
+		Effect fireCloudClone = EffectIndex.MakeEffect(fireCloud, pos);
 		BriefCloud clone = fireCloudClone.GetComponent<BriefCloud>();
 		clone.lifespan = fireCloudLifeSpan;
 		clone.Init(actor, actor.game.level);

@@ -175,7 +175,7 @@ public class CollapsibleDrawer : MonoBehaviour {
                 currentButton.icon.sprite = currentThing.spriteRenderer.sprite;
                 currentButton.transfer.transferable = currentThing.GetComponent<Takable>() != null;
                 if (currentButton.transfer.transferable) {
-                    currentButton.transfer.action = transferManager.TransferAction(currentThing);
+                    currentButton.transfer.action = transferManager.TransferAction((Item)currentThing);
                     flickRight.AddListener(currentButton.flickSubscriber.InvokeFlickRight);
                     flickLeft.AddListener(currentButton.flickSubscriber.InvokeFlickLeft);
                 }
@@ -238,7 +238,7 @@ public class CollapsibleDrawer : MonoBehaviour {
     /// </summary>
     public bool TransferIfPossible() {
         if (isHidden) return false;
-        if (InputRuler.instance.state == InputRuler.State.Navigation) {
+        if (InputRuler.instance.state == InputRuler.STATE_INVENTORY) {
             if (!columnNavigator.IsCurrent()) return false;
             selectedButtonIndex = columnNavigator.GetSelectedIndex();
             currentButton = buttons[selectedButtonIndex];

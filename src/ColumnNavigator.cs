@@ -294,7 +294,7 @@ public class ColumnNavigator : MonoBehaviour {
 		// The system maps are disabled while the column has focus and enabled again when it is
 		// released.
 		player.controllers.maps.SetMapsEnabled(!on, systemMapCategoryId);
-		InputRuler.instance.state = (on ? InputRuler.RulerState.focused : InputRuler.RulerState.playing);
+		InputRuler.instance.state = (on ? InputRuler.STATE_INVENTORY : InputRuler.STATE_DEFAULT);
 	}
 
 	public int ActiveChildren() {

@@ -32,9 +32,9 @@ public class ControllerMapSwitch : MonoBehaviour {
   public void TurnDefaultMaps(bool on) {
     defaultCounter = ChangeCounter(defaultCounter, on);
     if(defaultCounter == 0) {
-      InputRuler.instance.state = InputRuler.RulerState.playing;
+      InputRuler.instance.state = InputRuler.STATE_DEFAULT;
     } else {
-      InputRuler.instance.state = InputRuler.RulerState.defaultOff;
+      InputRuler.instance.state = InputRuler.STATE_MENUS;
     }
   }
 

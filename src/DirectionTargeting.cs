@@ -9,6 +9,7 @@ using UnityEngine;
 /// </summary>
 public class DirectionTargeting : BaseMode
 {
+    public enum Boundary { MAP = Targeting.DIRECTION_AIM }
 
     private const int BOTTOM = 1;
     private const int LEFT = 2;

@@ -318,7 +318,7 @@ public class Game : MonoBehaviour {
     ControllerMapSwitch.Reset();
     reInputPlayer.controllers.maps.SetMapsEnabled(true, (Persistence.dpad == 1) ? 0 : 7);
     reInputPlayer.controllers.maps.SetMapsEnabled(true, 2);
-    InputRuler.instance.state = InputRuler.State.PLAY;
+    InputRuler.instance.state = InputRuler.STATE_DEFAULT;
   }
 
   private void PlatformInit() {
@@ -548,10 +548,10 @@ public class Game : MonoBehaviour {
       // score and stats.
       if (playerMonster.yokaiIndex == 9) {
         int itemCode = ItemIndex.ProcureRandomItemCode(
-            usableChance: 0, consumeChance: 0.5f);
+            ItemIndex.AMULETS_CATEGORY, 0);
         while (ItemIndex.instance.placedAmulets.Contains(itemCode)) {
           itemCode = ItemIndex.ProcureRandomItemCode(
-              usableChance: 0, consumeChance: 0.5f);
+              ItemIndex.AMULETS_CATEGORY, 0);
         }
 
         Item item = ItemIndex.MakeItem(itemCode, playerMonster.transform.position);
@@ -734,10 +734,10 @@ public class Game : MonoBehaviour {
         // Pausing here also catches blocking time raised through the "side effect" event, not just
         // time set on gameResult.
         if (gameResult.blockingTime > 0 || gameResult.infiniteBlock || sideEffectsBlockingTime > 0) {
-          InputRuler.instance.state = InputRuler.State.EFFECT;
+          InputRuler.instance.state = InputRuler.STATE_BLOCKED;
           gameResult.shouldResume = true;
           yield return gameResult;
-          InputRuler.instance.state = InputRuler.State.PLAY;
+          InputRuler.instance.state = InputRuler.STATE_DEFAULT;
         }
         // Blocking time is reset after each action so one pause is never applied twice.
         gameResult.blockingTime = 0;
@@ -799,7 +799,7 @@ public class Game : MonoBehaviour {
     ignoringInput = true;
     isGameFinished = true;
     HandlePersistence();
-    InputRuler.instance.state = InputRuler.State.EFFECT;
+    InputRuler.instance.state = InputRuler.STATE_BLOCKED;
     reInputPlayer.controllers.maps.SetMapsEnabled(false, 2);
     StartCoroutine(ShowGameOverScreen(0.75f));
   }
@@ -969,13 +969,13 @@ public class Game : MonoBehaviour {
           if (monTemplate == 23) {
             if (args.Length >= 5) {
               TanukiBrain tanukiBrain = (TanukiBrain) mon.brain;
-              tanukiBrain.SetSubBrain(Int32.Parse(args[4]), finishAction: false);
+              tanukiBrain.SetSubBrain(Int32.Parse(args[4]), restored: false);
               if (args.Length >= 6) {
                 mon.characterProgression.SetLevel(Int32.Parse(args[5]));
               }
             } else {
               TanukiBrain tanukiBrain = (TanukiBrain) mon.brain;
-              tanukiBrain.SetSubBrain(1, finishAction: false);
+              tanukiBrain.SetSubBrain(1, restored: false);
             }
           } else if (args.Length >= 5) {
             int monLvl = Int32.Parse(args[4]);
@@ -1036,8 +1036,8 @@ public class Game : MonoBehaviour {
           if (yokaiIndex < 0) {
             foreach (YokaiEntry entry in YokaiIndex.yokai) {
               if (entry.playable) {
-                entry.state = (lockState == 0)? YokaiEntry.State.LOCK :
-                    YokaiEntry.State.UNLOCK;
+                entry.state = (lockState == 0)? YokaiEntry.State.Locked :
+                    YokaiEntry.State.Unlocked;
                 entry.givenName = RussianHorror.GetCase(LocalizationManager.instance.GetLocalizedValue(
                     entry.yokaiNameKey));
               }
@@ -1050,7 +1050,7 @@ public class Game : MonoBehaviour {
                 });
           } else {
             YokaiIndex.yokai[yokaiIndex].state = (lockState == 0)?
-                YokaiEntry.State.LOCK : YokaiEntry.State.UNLOCK;
+                YokaiEntry.State.Locked : YokaiEntry.State.Unlocked;
             EventManager.TriggerEvent(
                 "log", new Dictionary<string, object>() {
                     {

@@ -34,7 +34,7 @@ public class Impale : GarravexAction {
 		}
 		// Only animates when the player can see the line; otherwise hits are resolved at once.
 		if (game.SeenByThePlayer(trajectory)) {
-			actor.visibility.SetVisibility(true);
+			actor.visibility.SetVisibility(true, false, true);
 			GameObject flying = (GameObject) MonoBehaviour.Instantiate(
 				tacklingOni, Vector3.zero, Quaternion.identity
 			);
@@ -119,14 +119,14 @@ public class Impale : GarravexAction {
 			}
 			// Visibility is marked dirty before the move so the change in position is picked up.
 			game.level.DirtyUnitVisibility();
-			actor.SetPosition(pos);
+			actor.SetPosition(pos, true);
 			game.level.RegeneratePathsAroundPoint(pos);
 			if (actor.brain.IsPlayer()) {
 				game.level.RefreshVisibility(actor.fov);
 			}
 		}
 		
-		actor.visibility.SetVisibility(true, true);
+		actor.visibility.SetVisibility(true, true, true);
 		
 		return result.hit;
 	}

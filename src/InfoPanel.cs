@@ -92,7 +92,7 @@ public class InfoPanel : MonoBehaviour
     {
         // Opens only from the menu state, only if the panel is currently hidden, and not while a
         // menu blocks it.
-        if (InputRuler.instance.state != InputRuler.State.Menu || !invisibleTopHat.isOn || blockedByMenu) return;
+        if (InputRuler.instance.state != InputRuler.STATE_DEFAULT || !invisibleTopHat.isOn || blockedByMenu) return;
         transform.SetAsLastSibling();
         canvasGroup.interactable = true;
         canvasGroup.blocksRaycasts = true;
@@ -101,7 +101,7 @@ public class InfoPanel : MonoBehaviour
         title.text = thing.title;
         description.text = thing.description;
         content.localPosition = Vector3.zero;
-        invisibleTopHat.TransitionOff();
+        invisibleTopHat.TransitionOff(null);
         // Clears selection first, so the focus ends on the use button, else transfer, else cancel.
         EventSystem.current.SetSelectedGameObject(null);
         // With an "examine" key no buttons are shown, so nothing is selected.
@@ -149,7 +149,7 @@ public class InfoPanel : MonoBehaviour
             }
         }
         showedInfo.Invoke();
-        InputRuler.instance.state = InputRuler.State.Info;
+        InputRuler.instance.state = InputRuler.STATE_MENUS;
         // Reenabled in OnHidListener once the hide transition has finished.
         player.controllers.maps.SetMapsEnabled(false, 2);
     }
@@ -186,7 +186,7 @@ public class InfoPanel : MonoBehaviour
     private void OnHidListener() {
         if (shouldReturnFocus) {
             shouldReturnFocus = false;
-            InputRuler.instance.state = InputRuler.State.Menu;
+            InputRuler.instance.state = InputRuler.STATE_DEFAULT;
             if (refocusAction != null) {
                 refocusAction.Invoke();
                 refocusAction = null;

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// first visible actor unless piercing, and adding a ring of splash tiles around the end.
 /// </summary>
 public class LineTargeting : BaseMode{
+    public enum Mode { MOVING_LINE = Targeting.LINE_AIM, PERPENDICULAR_LINE = Targeting.DIRECTION_AIM }
     float animRest = 0.1f;
     GameObject cursorSymbol;
     Vector2 shooter;

@@ -78,7 +78,7 @@ public class OniStrike : GarravexAction {
 						} else {
 							Vector3 initialPosition = target.transform.localPosition;
 							Vector3 destination = trajectory[trajectory.Length - 1];
-							actor.game.level.MoveActor(initialPosition, destination);
+							actor.game.level.MoveActor(initialPosition, destination, true);
 							// A push of a single cell does not paralyze.
 							if (trajectory.Length > 1) {
 								Paralyzed paralyzed = (Paralyzed) StatusEffectIndex.MakeStatusEffect(StatusEffectIndex.PARALYZED);
@@ -118,7 +118,7 @@ public class OniStrike : GarravexAction {
 		} while (step < path.Length);
 
 		// The level move is committed only after the animation finishes.
-		actor.game.level.MoveActor(initialPosition, destination);
+		actor.game.level.MoveActor(initialPosition, destination, true);
 		if (path.Length > 1) {
 			Paralyzed paralyzed = (Paralyzed) StatusEffectIndex.MakeStatusEffect(StatusEffectIndex.PARALYZED);
 			paralyzed.Init(null, count);

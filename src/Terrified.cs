@@ -16,7 +16,7 @@ public class Terrified : StatusEffect
 	/// </summary>
 	public override void Init(Actor terrified, int duration)
 	{
-		Init (null, duration);
+		base.Init (null, duration);
 		
 		if(terrified.facingRight)
 			fleeingDirection = new Vector3(-1,0,0);
@@ -26,7 +26,7 @@ public class Terrified : StatusEffect
 	
 	public void Init(Actor theHorror, int damage, Actor terrified, int duration)
 	{
-		Init (null, duration);
+		base.Init (null, duration);
 		theHorrorPosition = theHorror.transform.position;
 		
 		// Each axis is reduced to -1, 0 or 1, for example (3,-2) becomes (1,-1), and then randomly
@@ -59,7 +59,7 @@ public class Terrified : StatusEffect
 		fleeing = new Fleeing(fleeingDirection);
 		// The fleeing state goes to the last IBrain component on the actor.
 		IBrain[] brains = actor.GetComponents<IBrain>();
-		brains[brains.Length - 1].SetFsmState(fleeing);
+		brains[brains.Length - 1].SetFsmState(fleeing, "fleeing");
 		
 		// Damage is dealt once, on apply. The two-argument Init leaves damage at 0, so no hit is
 		// made and no horror is needed.

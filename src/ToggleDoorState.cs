@@ -62,7 +62,7 @@ public class ToggleDoorState : GarravexAction {
                     { "_subject", subject },
                     { "isPlayer", actor.brain.IsPlayer() }
                 });
-            actor.SendMessage("OnSoundEvent", door.isOpened ? SoundGenerator.Sounds.OpenDoor : SoundGenerator.Sounds.CloseDoor, SendMessageOptions.DontRequireReceiver);
+            actor.SendMessage("OnSoundEvent", door.isOpened ? SoundGenerator.Sounds.Open : SoundGenerator.Sounds.Close, SendMessageOptions.DontRequireReceiver);
         }
         level.DirtyVisibility();
         // Door changes alter walkable tiles, so paths near the door are rebuilt in both cases.

@@ -380,7 +380,7 @@ public class Tutorial : MonoBehaviour {
 		messageLog.foldedEvent.RemoveAllListeners();
 
 		// Only the right dpad button is unlocked, steering the player toward the item tile.
-		dpadState[(int)Direction.RIGHT] = true;
+		dpadState[(int)Directional.RIGHT] = true;
 		demoState = DemoState.NOTHING;
 		UpdateDpad();
 	}

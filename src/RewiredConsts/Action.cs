@@ -109,5 +109,14 @@ namespace RewiredConsts
 		/// </summary>
         [Rewired.Dev.ActionIdFieldInfo(categoryName = "Targeting" , friendlyName = "action_confirm_target")]
         public const int ConfirmTarget = 28;
+		// Names the scripts use for the actions above.
+        public const int Exit = UICancel;
+        public const int Use1 = Use;
+        public const int MenuSubmit = UISubmit;
+        public const int MoveHorizontal = Move_Horizontal;
+        public const int MoveVertical = Move_Vertical;
+		// The aim stick, read by ColumnNavigator when the move stick is idle.
+        public const int AimHorizontal = 34;
+        public const int AimVertical = 35;
     }
 }

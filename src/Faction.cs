@@ -1,0 +1,4 @@
+public enum Faction {
+	NONE = 0,
+	NEUTRAL = 2
+}

@@ -1,0 +1,4 @@
+// The default team of monsters.
+public enum Team {
+	WHITE = 1
+}

@@ -1,0 +1,5 @@
+public class Teams {
+	public enum Type {
+		Player = 0
+	}
+}

@@ -1,0 +1,25 @@
+// Part of the Rewired stand-in: the device the host presses actions on (the start's `press`, the tests).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Rewired;
+
+public static class InputDevice
+{
+    // Action id -> the value pressed and the frame that reads it.
+    static readonly Dictionary<int, (float value, int frame)> presses = new Dictionary<int, (float, int)>();
+
+    static InputDevice() {
+        EngineHost.OnReset += () => presses.Clear();
+    }
+
+    /// Called between frames: the next frame reads the action as pressed (GetButtonDown, GetButton, GetAxis = value) and the
+    /// frame after as released (GetButtonUp, GetAxisPrev = value).
+    public static void Press(int actionId, float value = 1f) {
+        presses[actionId] = (value, Time.frameCount);
+    }
+
+    /// The value pressed for the frame `framesAgo` frames before this one, else 0.
+    internal static float Value(int actionId, int framesAgo) =>
+        presses.TryGetValue(actionId, out var p) && p.frame + framesAgo == Time.frameCount ? p.value : 0f;
+}

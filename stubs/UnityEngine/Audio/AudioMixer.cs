@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Audio.AudioMixer: keeps the exposed values the game sets.
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio;
+
+public sealed class AudioMixer : Object
+{
+    readonly Dictionary<string, float> values = new Dictionary<string, float>();
+
+    public bool SetFloat(string name, float value) {
+        values[name] = value;
+        return true;
+    }
+
+    public bool GetFloat(string name, out float value) {
+        value = 0f;
+        return values.TryGetValue(name, out value);
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.CanvasGroup: fade and input flags for a UI subtree.
+namespace UnityEngine;
+
+public sealed class CanvasGroup : Behaviour
+{
+    public float alpha { get; set; } = 1f;
+    public bool blocksRaycasts { get; set; } = true;
+    public bool interactable { get; set; } = true;
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.EventSystems.PointerEventData: a pointer (mouse or touch) event.
+namespace UnityEngine.EventSystems;
+
+public class PointerEventData : BaseEventData
+{
+    public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+    public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+    public int pointerId { get; set; } = -1;
+    public Vector2 position { get; set; }
+    public Vector2 delta { get; set; }
+    public float clickTime { get; set; }
+    public bool dragging { get; set; }
+    public InputButton button { get; set; }
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.Events.UnityEvent: a parameterless event with runtime listeners.
+using System;
+
+namespace UnityEngine.Events;
+
+[Serializable]
+public class UnityEvent : UnityEventBase
+{
+    public void AddListener(UnityAction call) => Add(call);
+    public void RemoveListener(UnityAction call) => Remove(call);
+    public void Invoke() {
+        foreach (Delegate d in Snapshot()) ((UnityAction)d)();
+    }
+}

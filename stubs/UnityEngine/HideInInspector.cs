@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.HideInInspector.
+using System;
+
+namespace UnityEngine;
+
+[AttributeUsage(AttributeTargets.Field)]
+public sealed class HideInInspector : Attribute { }

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Keyframe: a point of an AnimationCurve.
+using System;
+
+namespace UnityEngine;
+
+[Serializable]
+public struct Keyframe
+{
+    public float time, value;
+
+    public Keyframe(float time, float value) { this.time = time; this.value = value; }
+}

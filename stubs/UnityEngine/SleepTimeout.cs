@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.SleepTimeout.
+namespace UnityEngine;
+
+public sealed class SleepTimeout
+{
+    public const int NeverSleep = -1;
+    public const int SystemSetting = -2;
+}

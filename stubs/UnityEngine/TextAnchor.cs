@@ -1,0 +1,4 @@
+// Stand-in for UnityEngine.TextAnchor.
+namespace UnityEngine;
+
+public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UIVertex: one vertex of a UI mesh.
+namespace UnityEngine;
+
+public struct UIVertex
+{
+    public Vector3 position;
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.WaitForSeconds: resumes a coroutine after that long on the stand-in clock.
+namespace UnityEngine;
+
+public sealed class WaitForSeconds : YieldInstruction
+{
+    internal readonly float seconds;
+    public WaitForSeconds(float seconds) { this.seconds = seconds; }
+}
