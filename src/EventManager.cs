@@ -29,8 +29,7 @@ public class EventManager : MonoBehaviour {
     public static EventManager instance {
         get {
             if (eventManager == null) {
-                // Created lazily on first access. Init runs here only, so an instance set up in
-                // Awake still has null maps until instance is first read.
+                // Found lazily on first access, if it is read before the hub's own Awake.
                 eventManager = FindObjectOfType(typeof(EventManager)) as EventManager;
                 if (eventManager == null) {
                     Debug.LogError("There needs to be one active EventManager script on a GameObject in your scene.");
@@ -45,6 +44,7 @@ public class EventManager : MonoBehaviour {
     void Awake() {
         if (eventManager == null) {
             eventManager = this;
+            Init();
         } else if (eventManager != this) {
             // Keeps a single hub that survives scene loads; any duplicate object is destroyed.
             DestroyObject(gameObject);
