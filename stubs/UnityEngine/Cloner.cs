@@ -75,12 +75,14 @@ internal static class Cloner
             foreach (FieldInfo f in t.GetFields(Declared)) {
                 if (f.IsInitOnly || f.IsNotSerialized) continue;
                 if (!all && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
-                if (TryCopy(f.GetValue(from), f.FieldType, map, out object value)) f.SetValue(to, value);
+                if (TryCopy(f.GetValue(from), f.FieldType, map, f.GetValue(to), out object value)) f.SetValue(to, value);
             }
         }
     }
 
-    static bool TryCopy(object value, Type type, Dictionary<Object, Object> map, out object result) {
+    // A plain class is copied into the instance the new object's constructor already made (so its
+    // non-serialized fields keep their initial values, as with Unity), else into a new one.
+    static bool TryCopy(object value, Type type, Dictionary<Object, Object> map, object existing, out object result) {
         result = value;
         if (typeof(Object).IsAssignableFrom(type)) {
             if (value is Object o && map.TryGetValue(o, out Object copy)) result = copy;
@@ -94,7 +96,7 @@ internal static class Cloner
             var from = (Array)value;
             Array to = Array.CreateInstance(element, from.Length);
             for (int i = 0; i < from.Length; i++) {
-                TryCopy(from.GetValue(i), element, map, out object e);
+                TryCopy(from.GetValue(i), element, map, null, out object e);
                 to.SetValue(e, i);
             }
             result = to;
@@ -106,7 +108,7 @@ internal static class Cloner
             if (value == null) return true;
             var to = (IList)Activator.CreateInstance(type);
             foreach (object item in (IList)value) {
-                TryCopy(item, element, map, out object e);
+                TryCopy(item, element, map, null, out object e);
                 to.Add(e);
             }
             result = to;
@@ -120,7 +122,8 @@ internal static class Cloner
             result = copy;
             return true;
         }
-        object plain = type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null
+        object plain = existing != null && existing.GetType() == value.GetType() ? existing
+            : type.GetConstructor(Declared, null, Type.EmptyTypes, null) != null
             ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
         CopyFields(value, plain, type, map);
         result = plain;

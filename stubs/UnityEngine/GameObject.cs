@@ -30,6 +30,8 @@ public sealed class GameObject : Object
         }
     }
     internal bool IsPrefab => transform.root.gameObject.prefab;
+    // Lookups on a prefab asset see the objects whose own flags are on, as Unity's do.
+    internal bool LookupActive => IsPrefab ? active && (transform.parent == null || transform.parent.gameObject.LookupActive) : activeInHierarchy;
 
     public void SetActive(bool value) {
         if (value == active) return;
@@ -60,13 +62,13 @@ public sealed class GameObject : Object
         return list.ToArray();
     }
     static void Collect<T>(Transform t, bool includeInactive, List<T> list) {
-        if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+        if (!includeInactive && !t.gameObject.LookupActive) return;
         foreach (Component c in t.gameObject.components) if (c is T x) list.Add(x);
         foreach (Transform child in t.children) Collect(child, includeInactive, list);
     }
     public T GetComponentInParent<T>() {
         for (Transform t = transform; t != null; t = t.parent)
-            if (t.gameObject.activeInHierarchy) {
+            if (t.gameObject.LookupActive) {
                 T x = t.gameObject.GetComponent<T>();
                 if (x != null) return x;
             }
