@@ -15,6 +15,8 @@ public class Harness {
     this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
     EngineHost.Reset();
+    // A fresh program reads its settings from its own data folder.
+    typeof(Persistence).TypeInitializer.Invoke(null, null);
     Console.SetOut(output);
     Start.Program.Boot();
   }
