@@ -29,6 +29,11 @@ public class LocalizationManager : MonoBehaviour {
         ReloadLanguage(Persistence.language, null);
     }
 
+    // Fired again once every object of the first scene has subscribed (the yokai roster's names).
+    void Start() {
+        EventManager.TriggerEventNoArgs("changed language");
+    }
+
     public void ReloadLanguage(string language, System.Action onDone) {
         isReady = false;
         localizedText = new Dictionary<string, string>();

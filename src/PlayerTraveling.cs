@@ -45,7 +45,7 @@ public class PlayerTraveling : Dormant
 			bool allowTraveling = true;
 			foreach (Actor hostile in hostiles) {
 				// Visible oni alone do not stop travel.
-				if (hostile.yokaiIndex != YokaiIndex.HITODAMA_ID) {
+				if (hostile.yokaiIndex != YokaiIndex.ONI) {
 					allowTraveling = false;
 					break;
 				}

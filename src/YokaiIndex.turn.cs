@@ -5,6 +5,7 @@ using System.Collections.Generic;
 public class YokaiIndex : MonoBehaviour {
 
     public const int ENMA_ID = 3;
+    public const int ONI = 19;
     public const int HITODAMA_ID = 5;
     public const int JOROUGUMO_ID = 7;
     public const int NEKOMATA_DEMON = 16;

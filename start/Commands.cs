@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -24,9 +25,11 @@ namespace Start {
           EngineHost.Frame();
           return true;
         case "click":
-          Button button = Active<Button>(words[1]);
-          if (button == null) { output.WriteLine("no button " + words[1]); return true; }
-          button.onClick.Invoke();
+          Selectable control = (Selectable)Active<Button>(words[1]) ?? Active<Toggle>(words[1]);
+          if (control == null) { output.WriteLine("no button " + words[1]); return true; }
+          // As a pointer press does, the click selects what it presses.
+          if (control.IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(control.gameObject);
+          ExecuteEvents.Execute(control.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
           EngineHost.Frame();
           return true;
         case "type":

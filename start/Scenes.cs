@@ -5,12 +5,11 @@ namespace Start {
   public static partial class Scenes {
     public static void Register() {
       EngineHost.RegisterScene("TitleMenu", TitleMenu);
-    }
-
-    static void TitleMenu() {
-      GameObject camera = new GameObject("Main Camera");
-      camera.tag = "MainCamera";
-      camera.AddComponent<Camera>();
+      EngineHost.RegisterScene("Loading", Loading);
+      EngineHost.RegisterScene("Intro", Intro);
+      EngineHost.RegisterScene("CharacterCreation", CharacterCreation);
+      EngineHost.RegisterScene("Mortuary", Mortuary);
+      EngineHost.RegisterScene("InGameScene", InGame);
     }
   }
 }

@@ -132,7 +132,7 @@ internal static class Cloner
 
     // What Unity serializes: engine objects, plain values, one-dimensional arrays and List<T> of
     // those, and non-generic, non-abstract [Serializable] classes outside the .NET library.
-    static bool Copyable(Type type) {
+    internal static bool Copyable(Type type) {
         if (typeof(UnityEventBase).IsAssignableFrom(type)) return !type.IsAbstract;
         if (typeof(Object).IsAssignableFrom(type) || type.IsPrimitive || type.IsEnum || type == typeof(string) || type.IsValueType) return true;
         if (type.IsArray) return type.GetArrayRank() == 1 && Copyable(type.GetElementType());

@@ -61,9 +61,20 @@ internal static class Engine
 
     internal static Component AddComponent(GameObject go, Type type) {
         foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-            if (go.components.Find(x => req.m_Type0.IsInstanceOfType(x)) == null) AddComponent(go, req.m_Type0);
+            if (typeof(Component).IsAssignableFrom(req.m_Type0) && go.components.Find(x => req.m_Type0.IsInstanceOfType(x)) == null) AddComponent(go, req.m_Type0);
         if (type == typeof(RectTransform)) return MakeRect(go);
         var c = (Component)Activator.CreateInstance(type, true);
+        // As Unity's serializer does, a script's serialized fields of array, list, UnityEvent and
+        // [Serializable] class types are never null: empty or default instances.
+        for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                Type ft = f.FieldType;
+                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null
+                    || ft == typeof(string) || ft.IsValueType || typeof(Object).IsAssignableFrom(ft) || !Cloner.Copyable(ft)) continue;
+                f.SetValue(c, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+                    : ft.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(ft)
+                    : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(ft));
+            }
         Attach(go, c);
         Refresh(go.transform, false);
         return c;

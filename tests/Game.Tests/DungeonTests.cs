@@ -1,0 +1,295 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The dungeon jobs of InGameScene, run through the start's builders and commands.
+public class DungeonTests {
+  static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
+
+  /// Boots, picks yokai 8 for an endless run and loads InGameScene with a fixed first-floor seed.
+  static Harness Enter(int seed = 7) {
+    Harness h = new Harness();
+    GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
+    gameManager.playerIndex = 8;
+    gameManager.playerName = "Tester";
+    gameManager.gameMode = new GameMode(GameMode.ENDLESS, 0);
+    EngineHost.SceneLoaded += (scene, mode) => {
+      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = seed;
+    };
+    SceneManager.LoadScene("InGameScene");
+    h.Run("wait 1");
+    return h;
+  }
+
+  static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
+  static Actor Player() { return Game().playerMonster; }
+  static Level Level() { return Game().level; }
+
+  static string Press(Harness h, Vector3 dir) {
+    return h.Run(dir.x != 0 ? "press MoveHorizontal " + dir.x : "press MoveVertical " + dir.y, "wait 1.5");
+  }
+
+  /// A neighbouring tile the player can step on: floor, no one there, no door, no map effect.
+  static Vector3 FreeDirection(bool free = true) {
+    Actor player = Player();
+    return Dirs.First(d => {
+      Vector3 p = player.transform.position + d;
+      bool open = player.CanOccupy(p) && Level().ActorAt(p) == null && !Level().doorsByTile.ContainsKey(new Vec2d(p))
+        && Level().EffectsAt(p) == null;
+      return free ? open : !Level().mapLayer[(int)p.y, (int)p.x].traversable;
+    });
+  }
+
+  /// Puts the player on a free floor tile next to a wall (out of the way of the tests' spawns).
+  static void MovePlayer(Vector3 to) {
+    Player().SetPosition(to, true);
+    Level().RefreshVisibility(Player().fov);
+  }
+
+  /// Takes away what lies under the player, so the tests' items are the only ones there.
+  static void ClearGround() {
+    Pile pile = Level().ItemsAt(Player().transform.position);
+    if (pile != null) foreach (Item item in pile.GetItems().ToList()) Level().RemoveItem(item);
+  }
+
+  static Item PutItem(int code, Vector3 at) {
+    Item item = ItemIndex.MakeItem(code, at);
+    Level().AddItem(item);
+    EventManager.TriggerEventNoArgs("inventory update");
+    return item;
+  }
+
+  [Fact]
+  public void ARunStartsOnTheFirstFloorWithTheHud() {
+    Harness h = Enter();
+    string screen = h.Screen();
+    Assert.Contains("scene InGameScene", screen);
+    Assert.Contains("text LogText: Welcome to the dungeon.", screen);
+    Assert.Contains("text FloorLabel: floor 1", screen);
+    Assert.Contains("text Hunger: Satiated", screen);
+    Assert.Contains("text Name: Tester", screen);
+    Assert.Matches("text HPText: (\\d+)/\\1", screen);
+    Vector3 p = Player().transform.position;
+    Assert.Contains(Player().name + " " + p.x + "," + p.y, h.Run("sprites " + Player().name));
+  }
+
+  [Fact]
+  public void AStepMovesOntoFloorAndAStepIntoAWallIsRefused() {
+    Harness h = Enter();
+    Vector3 start = Player().transform.position;
+    Vector3 wall = FreeDirection(false);
+    Press(h, wall);
+    Assert.Equal(start, Player().transform.position);
+    Vector3 free = FreeDirection();
+    Press(h, free);
+    Assert.Equal(start + free, Player().transform.position);
+  }
+
+  [Fact]
+  public void WalkingIntoAMonsterAttacksItAndIntoAnAllySwapsPlaces() {
+    Harness h = Enter();
+    Vector3 start = Player().transform.position;
+    Vector3 dir = FreeDirection();
+    Actor monster = GameObject.Find("World").GetComponent<World>().PlaceMonsterDebug(Game(), Level(), 26, start + dir);
+    monster.stats.hp.SetMax(100);
+    monster.stats.hp.Set(100);
+    string log = Press(h, dir);
+    Assert.Equal(start, Player().transform.position);
+    Assert.True(monster.stats.hp.currentValue < 100 || h.Screen().Contains("miss"), log);
+
+    ((MonsterBrain)monster.brain).SetTeam(0);
+    monster.stats.hp.Set(100);
+    monster.SetPosition(start + dir, true);
+    Press(h, dir);
+    Assert.Equal(start + dir, Player().transform.position);
+    Assert.Equal(100, monster.stats.hp.currentValue);
+  }
+
+  [Fact]
+  public void AHitDealsItsDamageLessArmourAndAMissNone() {
+    Harness h = Enter();
+    Vector3 at = Player().transform.position + FreeDirection();
+    Actor monster = GameObject.Find("World").GetComponent<World>().PlaceMonsterDebug(Game(), Level(), 26, at);
+    monster.stats.hp.SetMax(100);
+    monster.stats.hp.Set(100);
+    int armour = monster.stats.Armour();
+    Attack.Info hit = new Attack(10, 1000).Perform(null, Player(), monster);
+    h.Run("wait 0.5");
+    Assert.True(hit.hit);
+    Assert.Equal(100 - Mathf.Max(0, 10 - armour), monster.stats.hp.currentValue);
+    Attack.Info miss = new Attack(10, -1000).Perform(null, Player(), monster);
+    h.Run("wait 0.5");
+    Assert.False(miss.hit);
+    Assert.Equal(100 - Mathf.Max(0, 10 - armour), monster.stats.hp.currentValue);
+  }
+
+  [Fact]
+  public void WalkingIntoAClosedDoorOpensItWithoutMoving() {
+    Harness h = Enter();
+    var door = Level().doorsByTile.First();
+    Vector3 doorPos = door.Value.transform.position;
+    Vector3 dir = Dirs.First(d => Level().mapLayer[(int)(doorPos.y - d.y), (int)(doorPos.x - d.x)].traversable
+      && Level().ActorAt(doorPos - d) == null);
+    MovePlayer(doorPos - dir);
+    string log = Press(h, dir);
+    Assert.True(door.Value.isOpened);
+    Assert.Equal(doorPos - dir, Player().transform.position);
+    Assert.Contains("open the door", log + h.Screen());
+  }
+
+  [Fact]
+  public void WaitingPassesATurnInPlace() {
+    Harness h = Enter();
+    Vector3 start = Player().transform.position;
+    int turns = 0;
+    Game().levelTickEvent.AddListener(level => turns++);
+    h.Run("press Rest", "wait 0.5");
+    Assert.Equal(start, Player().transform.position);
+    Assert.Equal(1, turns);
+  }
+
+  [Fact]
+  public void PickUpInspectEatAndDropThroughTheDrawers() {
+    Harness h = Enter();
+    ClearGround();
+    Vector3 at = Player().transform.position;
+    PutItem(100, at);
+    h.Run("wait 0.2", "press Get", "wait 1");
+    Assert.Equal(1, Player().GetComponent<Inventory>().Count);
+    Assert.Contains("You pick up", h.Screen());
+    h.Run("click InventoryLeft0", "wait 0.5");
+    Assert.Contains("text InfoTitleLeft: ", h.Screen());
+    Player().GetComponent<Hunger>().calories = 100;
+    h.Run("click InfoUseLeft", "wait 1");
+    Assert.Equal(0, Player().GetComponent<Inventory>().Count);
+    Assert.True(Player().GetComponent<Hunger>().calories > 100);
+
+    PutItem(100, at);
+    h.Run("wait 0.2", "press Get", "wait 1", "press Drop", "wait 1");
+    Assert.Equal(0, Player().GetComponent<Inventory>().Count);
+    Assert.Equal(1, Level().ItemsAt(at).ItemCount());
+    Assert.Contains("You drop", h.Screen());
+  }
+
+  [Fact]
+  public void AnItemThatDoesNotFitTheInventoryStaysOnTheGround() {
+    Harness h = Enter();
+    ClearGround();
+    Inventory inventory = Player().GetComponent<Inventory>();
+    Vector3 at = Player().transform.position;
+    for (int i = 0; i < inventory.size; i++) inventory.AddItem(ItemIndex.MakeItem(100, at));
+    PutItem(100, at);
+    h.Run("wait 0.2", "press Get", "wait 1");
+    Assert.Equal(inventory.size, inventory.Count);
+    Assert.Equal(1, Level().ItemsAt(at).ItemCount());
+  }
+
+  [Fact]
+  public void AnAmuletTakenIntoTheInventoryIsEquipped() {
+    Harness h = Enter();
+    ClearGround();
+    Item amulet = PutItem(0, Player().transform.position);
+    string log = h.Run("wait 0.2", "press Get", "wait 1");
+    Assert.True(Player().GetComponent<Inventory>().Contains(amulet));
+    string message = LocalizationManager.instance.GetLocalizedValue(amulet.GetComponent<Equippable>().equipMessageKey);
+    Assert.Contains(message.Substring(0, 5), h.Screen());
+  }
+
+  [Fact]
+  public void HungerGoesThroughItsStagesAsCaloriesRunOut() {
+    Harness h = Enter();
+    Hunger hunger = Player().GetComponent<Hunger>();
+    string last = null;
+    int stages = 0;
+    for (int calories = hunger.maxCalories; calories >= 0; calories -= hunger.maxCalories / 20) {
+      hunger.calories = calories;
+      h.Run("press Rest", "wait 0.3");
+      string status = h.Screen().Split('\n').First(l => l.StartsWith("text Hunger: "));
+      if (status != last) { stages++; last = status; }
+    }
+    Assert.Contains("Starving", last);
+    Assert.True(stages >= 4, "stages seen: " + stages);
+  }
+
+  [Fact]
+  public void ABearTrapNextToThePlayerIsDisarmedAndArmedFromTheInteractionsDrawer() {
+    Harness h = Enter();
+    Vector3 at = Player().transform.position + FreeDirection();
+    Effect trap = EffectIndex.MakeEffect(EffectIndex.BEARTRAP, at);
+    trap.Init(null, Level());
+    Level().AddEffect(trap);
+    EventManager.TriggerEventNoArgs("interactions update");
+    Beartrap beartrap = trap.GetComponent<Beartrap>();
+    bool armed = !beartrap.isDisarmed;
+    h.Run("click InteractionsLeft0", "wait 0.5");
+    Assert.Equal(armed, beartrap.isDisarmed);
+    h.Run("click InteractionsLeft0", "wait 0.5");
+    Assert.Equal(armed, !beartrap.isDisarmed);
+  }
+
+  [Fact]
+  public void StairsLeadToANewFloorAndBackToTheSnapshottedOne() {
+    Harness h = Enter();
+    ClearGround();
+    Level first = Level();
+    Stairs down = first.stairsList.First(s => s.direction > 0);
+    Vector3 item = PutItem(100, Player().transform.position).transform.position;
+    MovePlayer(down.transform.position);
+    string log = h.Run("press Rest", "wait 0.5", "press Use", "wait 2");
+    Assert.True(1 == Game().currentLevelIndex, log + h.Screen());
+    Assert.NotSame(first, Level());
+    Assert.Contains("text FloorLabel: floor 2", h.Screen());
+    Assert.Contains("floor 2", h.Screen());
+
+    h.Run("press Use", "wait 2");
+    Assert.Equal(0, Game().currentLevelIndex);
+    Assert.Equal(first.levelSeed, Level().levelSeed);
+    Assert.Equal(down.transform.position, Player().transform.position);
+    Assert.Equal(1, Level().ItemsAt(item).ItemCount());
+  }
+
+  [Fact]
+  public void SaveAndQuitThenContinueRestoresTheRun() {
+    Harness h = Enter();
+    YokaiIndex.SaveYokaiInfo();
+    h.Run("press MoveHorizontal " + FreeDirection().x, "wait 0.5");
+    Vector3 at = Player().transform.position;
+    int seed = Level().levelSeed;
+    h.Run("press Menu", "wait 0.2", "click Quit", "click SaveAndQuit", "wait 1");
+    Assert.Contains("scene TitleMenu", h.Screen());
+    Assert.True(Persistence.IsCurrentGamePresent());
+
+    string log = h.Screen() + h.Run("click Continue", "wait 4");
+    Assert.True(h.Screen().Contains("scene InGameScene"), log);
+    Assert.Equal(at, Player().transform.position);
+    Assert.Equal(seed, Level().levelSeed);
+    Assert.Contains("Welcome to the dungeon.", h.Screen());
+  }
+
+  [Fact]
+  public void GivingUpEndsTheRunInTheMortuaryAndPostsTheScore() {
+    Harness h = Enter();
+    ((PlayerBrain)Player().brain).score = 42;
+    h.Run("press Menu", "wait 0.2", "click GiveUp", "wait 2");
+    Assert.Contains("text GameOverText", h.Screen());
+    Assert.False(Persistence.IsCurrentGamePresent());
+    h.Run("click GameOverContinue", "wait 1");
+    Assert.Contains("scene Mortuary", h.Screen());
+    string posted = File.ReadAllText(Path.Combine(h.dataDir, "score-server.csv"));
+    Assert.Contains(",8,42,Tester", posted);
+  }
+
+  [Fact]
+  public void DeathEndsTheRunWithTheKillerInTheComment() {
+    Harness h = Enter();
+    Vector3 at = Player().transform.position + FreeDirection();
+    Actor monster = GameObject.Find("World").GetComponent<World>().PlaceMonsterDebug(Game(), Level(), 26, at);
+    Player().stats.hp.Set(1);
+    new Attack(50, 1000).Perform(null, monster, Player());
+    h.Run("wait 2");
+    Assert.Contains("text GameOverText", h.Screen());
+    Assert.Contains("killed", ((PlayerBrain)Player().brain).comment);
+  }
+}
