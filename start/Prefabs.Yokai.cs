@@ -39,8 +39,7 @@ namespace Start {
 
     static void Yokai<TBrain>(int index, string key, bool playable, int tier, int hp, int sp, Dice damage,
         AnimatedAction attack, params AnimatedAction[] abilities) where TBrain : Component {
-      // Tiers count from 0: floors 0 and 1 spawn tier 0 (World.PlaceMonsters: levelIndex / 2).
-      roster[index] = new Entry { key = "yokai_" + key, playable = playable, tier = tier - 1, countsAsKill = index != global::YokaiIndex.HITODAMA_ID };
+      roster[index] = new Entry { key = "yokai_" + key, playable = playable, tier = tier, countsAsKill = index != global::YokaiIndex.HITODAMA_ID };
       GameObject go = yokai[index];
       go.name = key;
 
@@ -162,7 +161,7 @@ namespace Start {
         A<ThrowIcicleAnimated>("throwIcicle", a => a.icicle = projectile), A<FreezingHugAnimated>("freezingHug"), A<WinterAnimated>("winter"), A<VaporizeAnimated>("vaporize"));
       Yokai<MonsterBrain>(22, "skeleton", false, 0, 5, 0, new Dice(1, 4), attack);
       Yokai<TanukiBrain>(23, "tanuki", true, 2, 12, 10, new Dice(1, 6),
-        Breath<TanukiAttackActionAnimated>("tanukiAttack", (a, fx) => a.steamingBreath = fx),
+        Breath<TanukiAttackActionAnimated>("tanukiAttack", (a, fx) => a.steamingBreath = Animated<Effect>("tanukiSteam", "OnFinish")),
         A<HiddenAbility>("hidden1"), A<HiddenAbility>("hidden2"), A<HiddenAbility>("hidden3"), A<HiddenAbility>("hidden4"));
       Yokai<KodamaBrain>(24, "kodamaSapling", false, 0, 4, 4, new Dice(1, 3), attack, kodama);
       Yokai<OniBrain>(25, "summonedOni", false, 3, 12, 6, new Dice(1, 8), attack, oni);

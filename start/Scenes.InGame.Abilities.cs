@@ -1,6 +1,8 @@
 // InGameScene's progression panels: the character sheet (Powers, the same panel as in character
-// creation), the menu button that opens it, and the dialogue that picks a hidden ability to unlock.
+// creation), the menu button that opens it, the dialogue that picks a hidden ability to unlock, and
+// the hunt's ending, where the eyes stare and the captured yokai shows before the mortuary.
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Start {
@@ -24,6 +26,26 @@ namespace Start {
       dialogue.abilityName = Make.Text("SkillName", container.transform);
       dialogue.abilityDescription = Make.Text("SkillDescription", container.transform);
       Make.Button("UnlockSkill", container.transform, () => { dialogue.UnlockAbility(); hat.Toggle(); });
+
+      SummonRitualComplete ritual = Make.Ui("SummonRitual", hud).AddComponent<SummonRitualComplete>();
+      GameObject eyes = Make.Ui("RitualEyes", ritual.transform);
+      eyes.AddComponent<Image>();
+      EyeballThing thing = ritual.eyeballThing = eyes.AddComponent<EyeballThing>();
+      thing.eyeball = IconPrefab("RitualEyeball");
+      thing.fixedEyeball = Make.Art("fixedEyeball");
+      thing.firstEyeTime = 0.5f;
+      thing.eyeOpeningInterval = 1f;
+      thing.lookingTime = 1f;
+      thing.eyeballPull = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+      thing.eyeballPullSteps = 20;
+      thing.flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(2f, 0f));
+      thing.onComplete = new UnityEvent();
+      thing.onComplete.AddListener(ritual.ShowYokai);
+      ritual.yokaiPanel = Make.Ui("RitualYokaiPanel", ritual.transform);
+      ritual.yokaiPanel.AddComponent<CanvasGroup>();
+      ritual.iconPanel = Make.Ui("RitualIconPanel", ritual.yokaiPanel.transform);
+      ritual.iconPanel.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 100);
+      ritual.yokaiIcon = IconPrefab("RitualYokaiIcon");
     }
   }
 }

@@ -1,9 +1,7 @@
 // InGameScene's HUD: UI with both sides' drawers, targeting, info panels and d-pads, the readouts,
 // the message log, minimap, zoom, help, the menu with its quit dialogue and the game-over panel.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Start {
@@ -30,8 +28,8 @@ namespace Start {
         slot.frame = button.GetComponent<Image>();
         slot.icon = Make.Ui("Icon", button.transform).AddComponent<Image>();
         slot.cooldown = Make.Text("Cooldown", button.transform);
-        int index = i;
-        button.onClick.AddListener(() => EventManager.TriggerEventOneArg("try to use ability", index));
+        // A tap on the button: LongPress tells it from a long press (AbilityDrawer wires both).
+        button.onClick.AddListener(() => slot.longPress.onClick.Invoke());
       }
 
       Side left = MakeSide("Left", hud, abilities.gameObject, poller);
@@ -134,7 +132,7 @@ namespace Start {
       helpPanel.topicBackButton.gameObject.SetActive(false);
       helpPanel.scrollbar.SetActive(false);
       GameObject topic = Make.Ui("HelpTopicMoving", helpBox);
-      Make.Text("HelpTopicMovingText", topic.transform, "help_moving");
+      Label("HelpTopicMovingText", topic.transform, "help_moving");
       topic.SetActive(false);
       Make.Button("HelpMoving", helpPanel.tableOfContents.transform, () => helpPanel.ShowTopic(topic));
       KeyButton helpKey = Make.Ui("HelpKey", hud).AddComponent<KeyButton>();
@@ -159,7 +157,7 @@ namespace Start {
       ui.finishTutorialButton.gameObject.SetActive(false);
 
       game.gameOverMessage = Make.Ui("GameOver", hud);
-      Make.Text("GameOverText", game.gameOverMessage.transform, "game over");
+      Label("GameOverText", game.gameOverMessage.transform, "game_over_label");
       Make.Button("GameOverContinue", game.gameOverMessage.transform, game.GameOverContinue);
       game.gameOverMessage.SetActive(false);
       game.fadeScreen = Make.Ui("FadeScreen", hud);
@@ -234,8 +232,6 @@ namespace Start {
       infoObject.AddComponent<CanvasGroup>();
       s.info = infoObject.AddComponent<InvisibleTopHat>();
       s.info.isOn = true;
-      s.info.hatOnEvents = new string[0];
-      s.info.hatOffEvents = new string[0];
       s.info.steps = 1;
       InfoPanel info = infoObject.AddComponent<InfoPanel>();
       info.content = Make.Ui("InfoContent" + side, infoObject.transform).GetComponent<RectTransform>();
@@ -292,8 +288,6 @@ namespace Start {
       }
       T drawer = column.AddComponent<T>();
       drawer.updateEventCode = eventCode;
-      drawer.onShow = new UnityEvent();
-      drawer.onHide = new UnityEvent();
       return drawer;
     }
 
@@ -339,8 +333,6 @@ namespace Start {
       GameObject box = Make.Ui(name + "Box", go.transform);
       DisablerHat hat = go.AddComponent<DisablerHat>();
       hat.isOn = hidden;
-      hat.onShow = new UnityEvent();
-      hat.onHide = new UnityEvent();
       box.SetActive(!hidden);
       return go;
     }

@@ -59,7 +59,6 @@ namespace Start {
       game.dungeonBgm = new AudioClip("dungeonBgm");
       game.lastLevelBgm = new AudioClip("lastLevelBgm");
       game.playerDeathSfx = new AudioClip("playerDeathSfx");
-      game.levelTickEvent = new LevelTickEvent();
       GameOfLife life = Make.Add<GameOfLife>("GameOfLife");
       game.levelTickEvent.AddListener(life.ProcessLevel);
 

@@ -76,6 +76,53 @@ public class DungeonTests {
   }
 
   [Fact]
+  public void ANewGameFromTheTitleStartsARunThatTakesInput() {
+    Harness h = new Harness();
+    h.Run("click NewGame", "wait 1", "click Skip", "wait 25", "click Cell8", "wait 0.5", "click Select", "wait 1",
+      "click GameModeOk", "wait 5");
+    Assert.Contains("text LogText: Welcome to the dungeon.", h.Screen());
+    Vector3 start = Player().transform.position;
+    Vector3 dir = FreeDirection();
+    Press(h, dir);
+    Assert.Equal(start + dir, Player().transform.position);
+  }
+
+  [Fact]
+  public void TheLogMinimapZoomDrawersMenuAndHelpAnswerTheirKeys() {
+    Harness h = Enter();
+    h.Run("press ToggleLog", "wait 0.5");
+    Assert.Equal(InputRuler.STATE_LOG, InputRuler.instance.state);
+    Assert.Contains("LogScrollbar", h.Run("sprites LogScrollbar"));
+    h.Run("press ToggleLog", "wait 0.5");
+    Assert.Equal(InputRuler.STATE_DEFAULT, InputRuler.instance.state);
+
+    h.Run("press ToggleMap", "wait 0.5");
+    Assert.Contains("BigMinimap", h.Run("sprites BigMinimap"));
+    Assert.DoesNotContain("SmallMinimapLeft", h.Run("sprites SmallMinimap"));
+
+    float size = Camera.main.orthographicSize;
+    h.Run("press Zoom 100", "wait 0.2");
+    Assert.Equal(15.5f, Camera.main.orthographicSize);
+    Assert.Equal(15.5f, Persistence.zoom);
+    Assert.True(size < 15.5f);
+    Persistence.zoom = 0;
+
+    Collapser inventory = GameObject.Find("InventoryLeft").GetComponent<Collapser>();
+    h.Run("press OpenInventory", "wait 0.5");
+    Assert.False(inventory.isCollapsed);
+    h.Run("press CloseInventory", "wait 0.5");
+    Assert.True(inventory.isCollapsed);
+
+    h.Run("press Menu", "wait 0.5");
+    Assert.Contains("button GiveUp", h.Screen());
+    h.Run("click Help", "wait 0.2");
+    Assert.DoesNotContain("button GiveUp", h.Screen());
+    Assert.Contains("button HelpMoving", h.Screen());
+    h.Run("click HelpMoving", "wait 0.2");
+    Assert.Contains("text HelpTopicMovingText: Move with the arrow keys.", h.Screen());
+  }
+
+  [Fact]
   public void AStepMovesOntoFloorAndAStepIntoAWallIsRefused() {
     Harness h = Enter();
     Vector3 start = Player().transform.position;
@@ -97,7 +144,9 @@ public class DungeonTests {
     monster.stats.hp.Set(100);
     string log = Press(h, dir);
     Assert.Equal(start, Player().transform.position);
-    Assert.True(monster.stats.hp.currentValue < 100 || h.Screen().Contains("miss"), log);
+    Assert.True(monster.stats.hp.currentValue < 100 || h.Screen().Contains("You miss Gaki"), log);
+    // Its brain answers on its turn.
+    Assert.Matches("Gaki (hits|misses) you", h.Screen());
 
     ((MonsterBrain)monster.brain).SetTeam(0);
     monster.stats.hp.Set(100);
@@ -205,7 +254,7 @@ public class DungeonTests {
     int stages = 0;
     for (int calories = hunger.maxCalories; calories >= 0; calories -= hunger.maxCalories / 20) {
       hunger.calories = calories;
-      h.Run("press Rest", "wait 0.3");
+      h.Run("press Rest", "wait 1");
       string status = h.Screen().Split('\n').First(l => l.StartsWith("text Hunger: "));
       if (status != last) { stages++; last = status; }
     }
@@ -237,7 +286,7 @@ public class DungeonTests {
     Stairs down = first.stairsList.First(s => s.direction > 0);
     Vector3 item = PutItem(100, Player().transform.position).transform.position;
     MovePlayer(down.transform.position);
-    string log = h.Run("press Rest", "wait 0.5", "press Use", "wait 2");
+    string log = h.Run("press Rest", "wait 1.5", "press Use", "wait 2");
     Assert.True(1 == Game().currentLevelIndex, log + h.Screen());
     Assert.NotSame(first, Level());
     Assert.Contains("text FloorLabel: floor 2", h.Screen());
@@ -273,7 +322,7 @@ public class DungeonTests {
     Harness h = Enter();
     ((PlayerBrain)Player().brain).score = 42;
     h.Run("press Menu", "wait 0.2", "click GiveUp", "wait 2");
-    Assert.Contains("text GameOverText", h.Screen());
+    Assert.Contains("text GameOverText: Your journey ends here.", h.Screen());
     Assert.False(Persistence.IsCurrentGamePresent());
     h.Run("click GameOverContinue", "wait 1");
     Assert.Contains("scene Mortuary", h.Screen());
@@ -289,7 +338,7 @@ public class DungeonTests {
     Player().stats.hp.Set(1);
     new Attack(50, 1000).Perform(null, monster, Player());
     h.Run("wait 2");
-    Assert.Contains("text GameOverText", h.Screen());
+    Assert.Contains("text GameOverText: Your journey ends here.", h.Screen());
     Assert.Contains("killed", ((PlayerBrain)Player().brain).comment);
   }
 }

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using Xunit;
 
@@ -15,10 +18,26 @@ public class Harness {
     this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
     EngineHost.Reset();
-    // A fresh program reads its settings from its own data folder.
-    typeof(Persistence).TypeInitializer.Invoke(null, null);
+    FreshStatics();
     Console.SetOut(output);
     Start.Program.Boot();
+  }
+
+  /// The game's static fields as a new process has them (its settings read from its own data folder).
+  /// Reflection runs a static constructor only once, so each is called again through IL.
+  public static void FreshStatics() {
+    Type[] types = typeof(Game).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+    foreach (Type type in types)
+      foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        if (!field.IsLiteral && !field.IsInitOnly)
+          field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+    foreach (Type type in types.Where(t => t.TypeInitializer != null)) {
+      DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, typeof(Harness).Module, true);
+      ILGenerator il = rerun.GetILGenerator();
+      il.Emit(OpCodes.Call, type.TypeInitializer);
+      il.Emit(OpCodes.Ret);
+      ((Action)rerun.CreateDelegate(typeof(Action)))();
+    }
   }
 
   /// Runs the commands and returns what they printed (Debug.Log lines and scene loads included).

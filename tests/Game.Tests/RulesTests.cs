@@ -97,7 +97,7 @@ public class RulesTests {
     string dir = Path.Combine(Path.GetTempPath(), "game-rules-" + System.Guid.NewGuid().ToString("N"));
     System.Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
     EngineHost.Reset();
-    typeof(Persistence).TypeInitializer.Invoke(null, null);
+    Harness.FreshStatics();
     Assert.False(Persistence.IsYokaiInfoPresent());
     Stats stats = Persistence.LoadStats();
     stats.totalKills = 7;
@@ -108,7 +108,7 @@ public class RulesTests {
     Persistence.SaveSettings();
     Persistence.SaveYokaiInfo(new List<YokaiEntry.Snapshot>());
 
-    typeof(Persistence).TypeInitializer.Invoke(null, null);
+    Harness.FreshStatics();
     Assert.Equal(0, Persistence.dpad);
     Assert.Equal(LocalizationManager.RUSSIAN, Persistence.language);
     Assert.True(Persistence.IsYokaiInfoPresent());

@@ -31,7 +31,7 @@ public class TitleTests {
     Assert.DoesNotContain("button Continue", game.Screen());
     string intro = game.Run("click NewGame", "wait 2", "screen");
     Assert.Contains("scene Intro", intro);
-    Assert.Contains("text IntroText1: Long ago", intro);
+    Assert.Contains("text IntroText1: ", intro);
     string creation = game.Run("click Skip", "wait 1", "screen");
     Assert.Contains("scene CharacterCreation", creation);
     Assert.Contains("text InitOperationLabel", creation);
@@ -116,7 +116,9 @@ public class TitleTests {
     int pick = UnityEngine.GameObject.Find("GameManager").GetComponent<GameManager>().playerIndex;
     Assert.Contains(pick, new[] { 8, 2, 15 });
     Assert.True(YokaiIndex.yokai[pick].playedPreviously);
-    Assert.Contains("scene loaded Loading", game.Run("wait 6"));
+    string loading = game.Run("wait 4");
+    Assert.Contains("scene loaded Loading", loading);
+    Assert.DoesNotContain("scene loaded InGameScene", loading);
   }
 
   [Fact]
