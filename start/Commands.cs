@@ -34,9 +34,16 @@ namespace Start {
           return true;
         case "type":
           InputField field = Active<InputField>(words[1]);
-          if (field == null) { output.WriteLine("no input field " + words[1]); return true; }
-          field.text = words.Length > 2 ? words[2] : "";
-          field.onEndEdit.Invoke(field.text);
+          Slider slider = Active<Slider>(words[1]);
+          if (field != null) {
+            field.text = words.Length > 2 ? words[2] : "";
+            field.onEndEdit.Invoke(field.text);
+          } else if (slider != null && words.Length > 2) {
+            slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
+          } else {
+            output.WriteLine("no input field " + words[1]);
+            return true;
+          }
           EngineHost.Frame();
           return true;
         case "wait":
@@ -64,12 +71,21 @@ namespace Start {
 
     static void Screen(TextWriter output) {
       output.WriteLine("scene " + SceneManager.GetActiveScene().name);
-      foreach (GameObject go in EngineHost.GameObjects().Where(g => g.activeInHierarchy)) {
+      foreach (GameObject go in EngineHost.GameObjects().Where(g => g.activeInHierarchy && Shown(g.transform))) {
         Text text = go.GetComponent<Text>();
         if (text != null && !string.IsNullOrEmpty(text.text)) output.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " | "));
         Button button = go.GetComponent<Button>();
-        if (button != null && button.interactable) output.WriteLine("button " + go.name);
+        if (button != null && button.IsInteractable()) output.WriteLine("button " + go.name);
       }
+    }
+
+    // Faded out by a CanvasGroup, a thing is on the screen but not seen.
+    static bool Shown(Transform t) {
+      for (; t != null; t = t.parent) {
+        CanvasGroup group = t.GetComponent<CanvasGroup>();
+        if (group != null && group.alpha <= 0f) return false;
+      }
+      return true;
     }
   }
 }

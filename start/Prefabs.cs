@@ -49,6 +49,8 @@ namespace Start {
         entry.playable = info.playable;
         entry.tier = info.tier;
         entry.countsAsKill = info.countsAsKill;
+        // The random slot is always open; its state survives a reset of the yokai info.
+        if (i == global::YokaiIndex.RANDOM_YOKAI_ID) entry.state = YokaiEntry.State.Unlocked;
       }
       return index;
     }

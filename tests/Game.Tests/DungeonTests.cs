@@ -9,14 +9,14 @@ public class DungeonTests {
   static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
 
   /// Boots, picks yokai 8 for an endless run and loads InGameScene with a fixed first-floor seed.
-  static Harness Enter(int seed = 7) {
+  static Harness Enter() {
     Harness h = new Harness();
     GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
     gameManager.playerIndex = 8;
     gameManager.playerName = "Tester";
     gameManager.gameMode = new GameMode(GameMode.ENDLESS, 0);
     EngineHost.SceneLoaded += (scene, mode) => {
-      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = seed;
+      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
     };
     SceneManager.LoadScene("InGameScene");
     h.Run("wait 1");
@@ -42,7 +42,7 @@ public class DungeonTests {
     });
   }
 
-  /// Puts the player on a free floor tile next to a wall (out of the way of the tests' spawns).
+  /// Sets the player down on a tile at once (a test's setting, not a move).
   static void MovePlayer(Vector3 to) {
     Player().SetPosition(to, true);
     Level().RefreshVisibility(Player().fov);

@@ -37,7 +37,7 @@ public class TitleTests {
     Assert.Contains("text InitOperationLabel", creation);
     Assert.False(File.Exists(Path.Combine(game.dataDir, "yokai.dat")));
     game.Run("wait 25");
-    Assert.Equal(3, YokaiIndex.UnlockedYokaiCount());
+    Assert.Equal(3 + 1, YokaiIndex.UnlockedYokaiCount()); // and the random slot, always open
     Assert.Equal(YokaiEntry.State.Unlocked, YokaiIndex.yokai[8].state);
     Assert.True(File.Exists(Path.Combine(game.dataDir, "yokai.dat")));
     Assert.Contains("text YokaiName: ", game.Screen());
