@@ -30,6 +30,11 @@ namespace Start {
       return go;
     }
 
+    /// The sound an effect plays through its AudioFeedback when it hurts someone in sight.
+    static void Sound(Component effect, string clip) {
+      effect.gameObject.AddComponent<AudioFeedback>().staticSfx = new AudioClip(clip);
+    }
+
     static GameObject Decor(string name, bool traversable = true, bool lantern = false) {
       Decor decor = Prefab<Decor>(name);
       decor.traversable = traversable;
@@ -52,8 +57,8 @@ namespace Start {
       effects[13] = Effect<SpiderWeb>("spiderWeb", EffectType.GROUND, true, e => e.stuckFor = 2);
       effects[0] = Effect<SmokeCloud>("smokeCloud", EffectType.ATMOSPHERIC);
       effects[1] = Effect<FireCloud>("fireCloud", EffectType.ATMOSPHERIC, true);
-      effects[2] = Effect<SlimyPool>("slimyPool", EffectType.GROUND, true);
-      effects[3] = Effect<Snowpatch>("snowpatch", EffectType.GROUND);
+      effects[2] = Effect<SlimyPool>("slimyPool", EffectType.GROUND, true, e => Sound(e, "slime"));
+      effects[3] = Effect<Snowpatch>("snowpatch", EffectType.GROUND, false, e => Sound(e, "frost"));
       effects[4] = Effect<Hole>("hole", EffectType.IN_GROUND);
       effects[5] = Effect<EnchantedSpiderWeb>("enchantedSpiderWeb", EffectType.GROUND, true, e => e.stuckFor = 2);
       effects[6] = Effect<KodamaGrass>("kodamaGrass", EffectType.VEGETATION, false, e => e.healing = new Dice(1, 2));

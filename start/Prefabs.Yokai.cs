@@ -11,6 +11,7 @@ namespace Start {
 
     static Entry[] roster;
     static AnimatedAction attack;
+    static GameObject wanderingIcon, attackingIcon; // the AI state icons over a yokai
 
     /// An ability prefab: Ability (locked, per-level costs) + T + a blank icon; T's per-level arrays
     /// that set leaves empty get plain rising values.
@@ -71,6 +72,17 @@ namespace Start {
       abilities.CopyTo(actions, 1);
       go.AddComponent<ActionPool>().actions = actions;
       go.AddComponent<Visibility>();
+      SoulMirror mirror = go.AddComponent<SoulMirror>();
+      mirror.wanderingImage = wanderingIcon;
+      mirror.attackingImage = attackingIcon;
+      SoundGenerator sounds = go.AddComponent<SoundGenerator>();
+      sounds.move = new[] { new AudioClip("move") };
+      sounds.bump = new AudioClip("bump");
+      sounds.open = new AudioClip("open");
+      sounds.close = new AudioClip("close");
+      sounds.attack = new AudioClip("attack");
+      sounds.miss = new AudioClip("miss");
+      sounds.alert = new AudioClip("alert");
       go.AddComponent<ActorStatus>();
       go.AddComponent<Traversability>();
       go.AddComponent<TurnExecutor>();
@@ -93,6 +105,10 @@ namespace Start {
       roster = new Entry[YokaiCount];
       roster[global::YokaiIndex.RANDOM_YOKAI_ID] = new Entry { key = "yokai_random", playable = true };
       attack = EngineHost.NewPrefab("attack").AddComponent<AttackActionAnimated>();
+      wanderingIcon = EngineHost.NewPrefab("wanderingIcon");
+      wanderingIcon.AddComponent<SpriteRenderer>().sprite = Make.Art("wanderingIcon");
+      attackingIcon = EngineHost.NewPrefab("attackingIcon");
+      attackingIcon.AddComponent<SpriteRenderer>().sprite = Make.Art("attackingIcon");
       CutsWebs(attack);
 
       Yokai<AobouzuBrain>(0, "aobouzu", true, 1, 14, 8, new Dice(1, 6),
@@ -161,7 +177,7 @@ namespace Start {
         A<ThrowIcicleAnimated>("throwIcicle", a => a.icicle = projectile), A<FreezingHugAnimated>("freezingHug"), A<WinterAnimated>("winter"), A<VaporizeAnimated>("vaporize"));
       Yokai<MonsterBrain>(22, "skeleton", false, 0, 5, 0, new Dice(1, 4), attack);
       Yokai<TanukiBrain>(23, "tanuki", true, 2, 12, 10, new Dice(1, 6),
-        Breath<TanukiAttackActionAnimated>("tanukiAttack", (a, fx) => a.steamingBreath = Animated<Effect>("tanukiSteam", "OnFinish")),
+        Breath<TanukiAttackActionAnimated>("tanukiAttack", (a, fx) => a.steamingBreath = fx),
         A<HiddenAbility>("hidden1"), A<HiddenAbility>("hidden2"), A<HiddenAbility>("hidden3"), A<HiddenAbility>("hidden4"));
       Yokai<KodamaBrain>(24, "kodamaSapling", false, 0, 4, 4, new Dice(1, 3), attack, kodama);
       Yokai<OniBrain>(25, "summonedOni", false, 3, 12, 6, new Dice(1, 8), attack, oni);
@@ -176,12 +192,10 @@ namespace Start {
         }
     }
 
-    /// An attack that also shows a breath sprite on its target.
+    /// An attack that also shows a breath effect on its target, ended by its clip.
     static AnimatedAction Breath<T>(string name, Action<T, GameObject> set) where T : AnimatedAction {
       T action = EngineHost.NewPrefab(name).AddComponent<T>();
-      GameObject fx = EngineHost.NewPrefab(name + "Fx");
-      fx.AddComponent<SpriteRenderer>().sprite = Make.Art(name + "Fx");
-      set(action, fx);
+      set(action, Animated<Effect>(name + "Fx", "OnFinish"));
       return action;
     }
 

@@ -163,6 +163,7 @@ namespace Start {
       game.fadeScreen = Make.Ui("FadeScreen", hud);
       game.fadeScreen.SetActive(false);
       ProgressionPanels(hud, ui);
+      TutorialPanel(hud, ui, game);
     }
 
     class Side {
