@@ -10,20 +10,7 @@ using Xunit;
 public class AbilityTests {
   static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
 
-  /// Boots and starts an endless run as the given yokai on the fixed first floor of seed 7.
-  static Harness Enter(int yokai, GameMode mode = null) {
-    Harness h = new Harness();
-    GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
-    gameManager.playerIndex = yokai;
-    gameManager.playerName = "Tester";
-    gameManager.gameMode = mode ?? new GameMode(GameMode.ENDLESS, 0);
-    EngineHost.SceneLoaded += (scene, mode) => {
-      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
-    };
-    SceneManager.LoadScene("InGameScene");
-    h.Run("wait 1");
-    return h;
-  }
+  static Harness Enter(int yokai, GameMode mode = null) { return Harness.InDungeon(yokai, mode); }
 
   static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
   static Actor Player() { return Game().playerMonster; }

@@ -8,20 +8,7 @@ using Xunit;
 public class DungeonTests {
   static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
 
-  /// Boots, picks yokai 8 for an endless run and loads InGameScene with a fixed first-floor seed.
-  static Harness Enter() {
-    Harness h = new Harness();
-    GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
-    gameManager.playerIndex = 8;
-    gameManager.playerName = "Tester";
-    gameManager.gameMode = new GameMode(GameMode.ENDLESS, 0);
-    EngineHost.SceneLoaded += (scene, mode) => {
-      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
-    };
-    SceneManager.LoadScene("InGameScene");
-    h.Run("wait 1");
-    return h;
-  }
+  static Harness Enter() { return Harness.InDungeon(); }
 
   static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
   static Actor Player() { return Game().playerMonster; }

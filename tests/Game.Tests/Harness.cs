@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -38,6 +39,24 @@ public class Harness {
       il.Emit(OpCodes.Ret);
       ((Action)rerun.CreateDelegate(typeof(Action)))();
     }
+  }
+
+  /// Boots and starts a run as the yokai, in the mode (endless by default), on the fixed first floor
+  /// of seed 7, or from a later floor index.
+  public static Harness InDungeon(int yokai = 8, GameMode mode = null, int floor = 0) {
+    Harness h = new Harness();
+    GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
+    gameManager.playerIndex = yokai;
+    gameManager.playerName = "Tester";
+    gameManager.gameMode = mode ?? new GameMode(GameMode.ENDLESS, 0);
+    EngineHost.SceneLoaded += (scene, loadMode) => {
+      if (scene.name != "InGameScene") return;
+      GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
+      GameObject.Find("Game").GetComponent<Game>().startingLevelIndex = floor;
+    };
+    SceneManager.LoadScene("InGameScene");
+    h.Run("wait 1");
+    return h;
   }
 
   /// Runs the commands and returns what they printed (Debug.Log lines and scene loads included).

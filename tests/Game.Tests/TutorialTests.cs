@@ -6,22 +6,7 @@ using Xunit;
 
 // The tutorial run and the hunt's scrolls and summon room, through the start's builders and commands.
 public class TutorialTests {
-  /// Boots and starts a run as yokai 8 in the given mode; a hunt may start on a later floor.
-  static Harness Enter(GameMode mode, int floor = 0) {
-    Harness h = new Harness();
-    GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
-    gameManager.playerIndex = 8;
-    gameManager.playerName = "Tester";
-    gameManager.gameMode = mode;
-    EngineHost.SceneLoaded += (scene, loadMode) => {
-      if (scene.name != "InGameScene") return;
-      GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
-      Game().startingLevelIndex = floor;
-    };
-    SceneManager.LoadScene("InGameScene");
-    h.Run("wait 1");
-    return h;
-  }
+  static Harness Enter(GameMode mode, int floor = 0) { return Harness.InDungeon(8, mode, floor); }
 
   static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
   static Actor Player() { return Game().playerMonster; }
@@ -29,6 +14,10 @@ public class TutorialTests {
 
   static T[] All<T>() where T : Component {
     return EngineHost.GameObjects().Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+  }
+
+  static bool Lit(string statue) {
+    return All<Effect>().Any(e => e.name.StartsWith(statue));
   }
 
   static string Log(Harness h) {
@@ -90,10 +79,6 @@ public class TutorialTests {
     Assert.Contains("button UpLeft", screen);
   }
 
-  static bool Lit(string statue) {
-    return All<Effect>().Any(e => e.name.StartsWith(statue));
-  }
-
   [Fact]
   public void AHuntFloorHoldsAScrollTellingTheTargetsLore() {
     Harness h = Enter(new GameMode(GameMode.HUNT, 2));
@@ -122,7 +107,7 @@ public class TutorialTests {
       EventManager.TriggerEventNoArgs("inventory update");
       Assert.Contains("the scroll into the slot", h.Run("press Drop", "wait 1", "screen"));
       Assert.Equal(3 - i - 1, All<ScrollSlot>().Length);
-      Assert.Equal(i >= 0, Lit("komaInuActivatedA"));
+      Assert.True(Lit("komaInuActivatedA"));
       Assert.Equal(i >= 1, Lit("komaInuActivatedN"));
       if (i < 2) Assert.DoesNotContain(Level().GetActors(), a => a.yokaiIndex == YokaiIndex.ENMA_ID);
     }
