@@ -200,19 +200,7 @@ namespace Start {
       intro.scanOperation.onComplete.AddListener(() => intro.captureOperation.Commence(0.5f));
       intro.captureOperation.onComplete.AddListener(() => intro.ShowEyeballs(1f));
 
-      GameObject eyes = Make.Ui("EyeballThing", container.transform);
-      eyes.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 480);
-      eyes.AddComponent<Image>();
-      EyeballThing thing = intro.eyeballThing = eyes.AddComponent<EyeballThing>();
-      thing.eyeball = IconPrefab("Eyeball");
-      thing.fixedEyeball = Make.Art("fixedEyeball");
-      thing.firstEyeTime = 0.5f;
-      thing.eyeOpeningInterval = 1f;
-      thing.lookingTime = 1f;
-      thing.eyeballPull = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-      thing.eyeballPullSteps = 20;
-      thing.flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(2f, 0f));
-      thing.onComplete = new UnityEvent();
+      EyeballThing thing = intro.eyeballThing = Eyeballs("EyeballThing", container.transform);
       thing.onComplete.AddListener(() => intro.ChangeInterface(0.5f));
 
       intro.iconPanel = Make.Ui("IconPanel", container.transform);
@@ -234,6 +222,24 @@ namespace Start {
       operation.exitX = 800f;
       operation.exitSteps = 10;
       return operation;
+    }
+
+    /// The staring eyes of a capture: an eye grid that opens, pulls together and flashes.
+    static EyeballThing Eyeballs(string name, Transform parent) {
+      GameObject eyes = Make.Ui(name, parent);
+      eyes.GetComponent<RectTransform>().sizeDelta = new Vector2(800, 480);
+      eyes.AddComponent<Image>();
+      EyeballThing thing = eyes.AddComponent<EyeballThing>();
+      thing.eyeball = IconPrefab(name + "Eyeball");
+      thing.fixedEyeball = Make.Art("fixedEyeball");
+      thing.firstEyeTime = 0.5f;
+      thing.eyeOpeningInterval = 1f;
+      thing.lookingTime = 1f;
+      thing.eyeballPull = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+      thing.eyeballPullSteps = 20;
+      thing.flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(2f, 0f));
+      thing.onComplete = new UnityEvent();
+      return thing;
     }
 
     static GameObject IconPrefab(string name) {

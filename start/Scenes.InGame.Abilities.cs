@@ -28,18 +28,7 @@ namespace Start {
       Make.Button("UnlockSkill", container.transform, () => { dialogue.UnlockAbility(); hat.Toggle(); });
 
       SummonRitualComplete ritual = Make.Ui("SummonRitual", hud).AddComponent<SummonRitualComplete>();
-      GameObject eyes = Make.Ui("RitualEyes", ritual.transform);
-      eyes.AddComponent<Image>();
-      EyeballThing thing = ritual.eyeballThing = eyes.AddComponent<EyeballThing>();
-      thing.eyeball = IconPrefab("RitualEyeball");
-      thing.fixedEyeball = Make.Art("fixedEyeball");
-      thing.firstEyeTime = 0.5f;
-      thing.eyeOpeningInterval = 1f;
-      thing.lookingTime = 1f;
-      thing.eyeballPull = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-      thing.eyeballPullSteps = 20;
-      thing.flash = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.2f, 1f), new Keyframe(2f, 0f));
-      thing.onComplete = new UnityEvent();
+      EyeballThing thing = ritual.eyeballThing = Eyeballs("RitualEyes", ritual.transform);
       thing.onComplete.AddListener(ritual.ShowYokai);
       ritual.yokaiPanel = Make.Ui("RitualYokaiPanel", ritual.transform);
       ritual.yokaiPanel.AddComponent<CanvasGroup>();

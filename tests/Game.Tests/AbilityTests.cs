@@ -181,10 +181,10 @@ public class AbilityTests {
   public void CancellingAStanceEndsItOnTheNextTurn() {
     Harness h = Enter(12);
     Game().ProcessCommand("abi 1 0");
-    Assert.Contains("under meditation", h.Run("press Ability2", "wait 1", "screen"));
+    Assert.Contains("are meditating", h.Run("press Ability2", "wait 1", "screen"));
     Assert.NotNull(Player().GetComponentInChildren<KiStanceEffect>());
     string log = h.Run("press ExitAiming", "wait 0.3", "press Rest", "wait 0.5", "screen");
-    Assert.Contains("no longer under meditation", log);
+    Assert.Contains("no longer meditating", log);
     Assert.Null(Player().GetComponentInChildren<KiStanceEffect>());
   }
 
