@@ -76,6 +76,8 @@ namespace Start {
         if (text != null && !string.IsNullOrEmpty(text.text)) output.WriteLine("text " + go.name + ": " + text.text.Replace("\n", " | "));
         Button button = go.GetComponent<Button>();
         if (button != null && button.IsInteractable()) output.WriteLine("button " + go.name);
+        Slider slider = go.GetComponent<Slider>();
+        if (slider != null) output.WriteLine("slider " + go.name + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
       }
     }
 

@@ -8,6 +8,7 @@ public sealed class Player
     internal Player(int id) {
         this.id = id;
         controllers = new ControllerHelper();
+        UserDataStore.Load(this);
     }
 
     public int id { get; }

@@ -69,4 +69,43 @@ public class PrefabTests {
     Assert.Contains("scene InGameScene", log);
     Assert.Contains("text HPText: ", log);
   }
+
+  /// The dungeon as an immortal kitsune; `free` is a free tile next to the player (as an offset).
+  static Harness Dungeon(out Game game, out Vector3 free) {
+    Harness h = Harness.InDungeon();
+    Game g = game = GameObject.Find("Game").GetComponent<Game>();
+    game.ProcessCommand("god 1");
+    Vector3 at = game.playerMonster.transform.position;
+    free = new[] { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) }
+      .First(d => g.playerMonster.CanOccupy(at + d) && g.level.ActorAt(at + d) == null);
+    return h;
+  }
+
+  [Fact]
+  public void AMonsterInSightAndHarmfulGroundLogNoErrors() {
+    Harness h = Dungeon(out Game game, out Vector3 free);
+    Vector3 at = game.playerMonster.transform.position;
+    // A yuki-onna (its state icon, alert sound and freezing breath) next to the player, who stands
+    // in a slimy pool beside a snow patch (their hurt sounds).
+    game.ProcessCommand("mon 21 " + free.x + " " + free.y);
+    game.ProcessCommand("eff 2 0 0");
+    game.ProcessCommand("eff 3 " + free.x + " " + free.y);
+    Actor yukiOnna = game.level.ActorAt(at + free);
+    string log = h.Run("press Rest", "wait 1", "press Rest", "wait 1", "press Rest", "wait 1", "press Rest", "wait 1");
+    Assert.DoesNotContain("Error", log);
+    Assert.DoesNotContain("Exception", log);
+    Assert.NotNull(yukiOnna.GetComponentsInChildren<SpriteRenderer>().FirstOrDefault(r => r.name.StartsWith("attackingIcon")));
+    Assert.True(game.playerMonster.stats.hp.currentValue < game.playerMonster.stats.hp.maximumValue);
+  }
+
+  [Fact]
+  public void StatusMessagesTakeThePlayersVerbForm() {
+    Harness h = Dungeon(out Game game, out Vector3 free);
+    game.ProcessCommand("mon 20 " + free.x + " " + free.y);
+    game.ProcessCommand("sef 0 0 15 5");
+    game.ProcessCommand("sef " + free.x + " " + free.y + " 15 5");
+    string log = h.Screen();
+    Assert.Contains("You are meditating.", log);
+    Assert.Contains(game.level.ActorAt(game.playerMonster.transform.position + free).GetName() + " is meditating.", log);
+  }
 }

@@ -154,6 +154,47 @@ public class TitleTests {
   }
 
   [Fact]
+  public void OptionsSlidersSetTheVolumesAndTheDpadAndKeepThemAfterARestart() {
+    Harness game = Boot();
+    string shown = game.Run("click Options", "screen");
+    Assert.Contains("slider BgmSlider: 10", shown); // 0 dB
+    Assert.Contains("slider DpadSizeSlider: 6", shown);
+    game.Run("type BgmSlider 5", "type SfxSlider 0", "type DpadSizeSlider 10", "type DpadSpacingSlider 5");
+    Assert.Equal(-20f, SoundManager.instance.BgmVolume);
+    Assert.Equal(-80f, SoundManager.instance.SfxVolume); // the bottom mutes
+    game.Run("click CloseOptions");
+
+    game = new Harness(game.dataDir);
+    game.Run("wait 0.2");
+    Assert.Equal(-20f, SoundManager.instance.BgmVolume);
+    string reopened = game.Run("click Options", "screen");
+    Assert.Contains("slider BgmSlider: 5", reopened);
+    Assert.Contains("slider SfxSlider: 0", reopened);
+    Assert.Contains("slider DpadSpacingSlider: 5", reopened);
+    // In the dungeon the pad is 1.2 times its size and its buttons 30 units off centre.
+    UnityEngine.GameObject.Find("GameManager").GetComponent<GameManager>().playerIndex = 8;
+    UnityEngine.SceneManagement.SceneManager.LoadScene("InGameScene");
+    Assert.Matches(@"Up(Left|Right) 0,-36\b", game.Run("wait 1", "sprites Up"));
+  }
+
+  [Fact]
+  public void AKeyReboundInTheControlMapperIsKeptAfterARestart() {
+    Harness game = Boot();
+    string keys = game.Run("click Options", "click Controls", "screen");
+    Assert.Contains("text RestKey: Space", keys);
+    Assert.Contains("text Ability1Key: 1", keys);
+    game.Run("click Rest", "type KeyField t", "type KeyField NoSuchKey", "click ControlsDone");
+    Assert.True(File.Exists(Path.Combine(game.dataDir, "bindings.txt")));
+
+    game = new Harness(game.dataDir);
+    Assert.Contains("text RestKey: T", game.Run("click Options", "click Controls", "screen"));
+    var player = Rewired.ReInput.players.GetPlayer(0);
+    // Only the layout of the pad's side (dpad on the right: the Default map) was changed.
+    foreach (Rewired.ActionElementMap map in player.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, RewiredConsts.Action.Rest, true))
+      Assert.Equal(map.controllerMap.categoryId == RewiredConsts.Category.Default ? "T" : "Space", map.elementIdentifierName);
+  }
+
+  [Fact]
   public void BackFromCharacterCreationReturnsToTheTitle() {
     Harness game = Boot("yokai.dat");
     ToCreation(game, 8, 2, 15);
