@@ -139,7 +139,7 @@ namespace Start {
       helpKey.action = RewiredConsts.Action.ToggleHelp;
       helpKey.ignoreInputRuler = true;
       helpKey.onKey.AddListener(help.Toggle);
-      ui.optionsDisablerHat = Hat("Options", hud, true).GetComponent<DisablerHat>();
+      ui.optionsDisablerHat = OptionsPanel(hud);
       // The quit confirmation hat hides the menu's buttons (its first child) and shows the
       // confirmation beside them; save & quit is taken only while it is on.
       ui.quitConfirmationDialogue = Hat("QuitDialogue", menuBox, false).GetComponent<DisablerHat>();
@@ -151,6 +151,7 @@ namespace Start {
       ui.saveAndExitButton = Make.Button("SaveAndQuit", confirm.transform, () => ui.HandleInput("save&quit"));
       Make.Button("QuitCancel", confirm.transform, () => ui.HandleInput("quit"));
       Make.Button("Help", menuButtons, () => { ui.menuPanelDisablerHat.Toggle(); help.Toggle(); });
+      Make.Button("Options", menuButtons, () => { ui.menuPanelDisablerHat.Toggle(); ui.optionsDisablerHat.Toggle(); });
       ui.quitButton = Make.Button("Quit", menuButtons, () => ui.HandleInput("quit"));
       Make.Button("GiveUp", menuButtons, () => ui.HandleInput("give up"));
       ui.finishTutorialButton = Make.Button("FinishTutorial", menuButtons);
