@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// The title menu, the story intro, character creation and the loading screen, driven by the start's commands.
@@ -85,6 +86,38 @@ public class TitleTests {
     game.Run("click Rename", "wait 0.2", "type NameField ", "click NameOk", "wait 0.2");
     Assert.Equal(species, YokaiIndex.yokai[8].givenName);
     Assert.DoesNotContain("YokaiSpecies", game.Screen());
+  }
+
+  [Fact]
+  public void ExitQuitsTheProgram() {
+    Harness game = Boot();
+    game.Run("click Exit", "wait 0.5");
+    Assert.True(UnityEngine.EngineHost.QuitRequested);
+  }
+
+  [Fact]
+  public void PowersPreviewAYokaisStatsAndEachLevelOfItsAbility() {
+    Harness game = Boot("yokai.dat");
+    ToCreation(game, 8, 2, 15);
+    string powers = game.Run("click Cell8", "click Powers", "wait 0.5", "screen");
+    Assert.Contains("text PowersName: " + YokaiIndex.yokai[8].givenName, powers);
+    Assert.Contains("text HpText: 10 hp", powers);
+    string first = game.Run("click Level0", "wait 0.2", "screen");
+    string third = game.Run("click Level2", "wait 0.2", "screen");
+    Assert.Contains(" +2", third.Split('\n').First(l => l.StartsWith("text AbilityName")));
+    Assert.NotEqual(first, third);
+  }
+
+  [Fact]
+  public void LoreShowsTheArtThenTheTranscript() {
+    Harness game = Boot("yokai.dat");
+    ToCreation(game, 8, 2, 15);
+    string art = game.Run("click Cell8", "click Lore", "wait 0.5", "screen");
+    Assert.Contains("button ShowTranscript", art);
+    Assert.DoesNotContain("text Transcript:", art);
+    string transcript = game.Run("click ShowTranscript", "wait 0.2", "screen");
+    Assert.Contains("text Transcript: " + LocalizationManager.instance.GetLocalizedValue(YokaiIndex.yokai[8].lore1Key), transcript);
+    Assert.Contains("button ShowArt", transcript);
   }
 
   [Fact]
