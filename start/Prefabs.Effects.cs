@@ -54,13 +54,14 @@ namespace Start {
       auraBeam = Animated<AuraBeam>("auraBeam", "OnFinish");
 
       effects = new GameObject[22];
-      effects[13] = Effect<SpiderWeb>("spiderWeb", EffectType.GROUND, true, e => e.stuckFor = 2);
+      // Webs and traps don't turn paths away: travellers stop before them (PlayerTraveling).
+      effects[13] = Effect<SpiderWeb>("spiderWeb", EffectType.GROUND, false, e => e.stuckFor = 2);
       effects[0] = Effect<SmokeCloud>("smokeCloud", EffectType.ATMOSPHERIC);
       effects[1] = Effect<FireCloud>("fireCloud", EffectType.ATMOSPHERIC, true);
       effects[2] = Effect<SlimyPool>("slimyPool", EffectType.GROUND, true, e => Sound(e, "slime"));
       effects[3] = Effect<Snowpatch>("snowpatch", EffectType.GROUND, false, e => Sound(e, "frost"));
       effects[4] = Effect<Hole>("hole", EffectType.IN_GROUND);
-      effects[5] = Effect<EnchantedSpiderWeb>("enchantedSpiderWeb", EffectType.GROUND, true, e => e.stuckFor = 2);
+      effects[5] = Effect<EnchantedSpiderWeb>("enchantedSpiderWeb", EffectType.GROUND, false, e => e.stuckFor = 2);
       effects[6] = Effect<KodamaGrass>("kodamaGrass", EffectType.VEGETATION, false, e => e.healing = new Dice(1, 2));
       effects[7] = Effect<KodamaShrub>("kodamaShrub", EffectType.VEGETATION, true, e => e.damage = new Dice(1, 3));
       effects[8] = Effect<KodamaTree>("kodamaTree", EffectType.VEGETATION, false, e => FillLevels(e));
@@ -72,7 +73,7 @@ namespace Start {
       effects[15] = Effect<MiniAobouzu>("miniAobouzu", EffectType.ATMOSPHERIC, true);
       effects[16] = Effect<BriefCloud>("briefCloud", EffectType.ATMOSPHERIC, false, e => e.lifespan = 0.5f);
       effects[17] = Effect<Ice>("ice", EffectType.GROUND);
-      effects[18] = Effect<Beartrap>("beartrap", EffectType.GROUND, true, e => {
+      effects[18] = Effect<Beartrap>("beartrap", EffectType.GROUND, false, e => {
         e.armedSprite = e.spriteRenderer.sprite;
         e.disarmedSprite = Make.Art("beartrapDisarmed");
         e.gameObject.AddComponent<UsableBeartrap>().verbKey = "verb_toggle_trap";
