@@ -297,6 +297,7 @@ public class DungeonTests {
     Assert.Contains("scene TitleMenu", h.Screen());
     Assert.True(Persistence.IsCurrentGamePresent());
 
+    h = new Harness(h.dataDir); // the program started again
     string log = h.Screen() + h.Run("click Continue", "wait 4");
     Assert.True(h.Screen().Contains("scene InGameScene"), log);
     Assert.Equal(at, Player().transform.position);
