@@ -7,14 +7,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Abilities, aiming, stances, progression and possession in a run, through the start's builders and commands.
-public class AbilityTests {
-  static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
-
+public class AbilityTests : DungeonTestBase {
   static Harness Enter(int yokai, GameMode mode = null) { return Harness.InDungeon(yokai, mode); }
 
-  static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
-  static Actor Player() { return Game().playerMonster; }
-  static Level Level() { return Game().level; }
   static Ability Ability(int slot) { return Player().actionPool.GetAbilities()[slot - 1]; }
 
   /// A sturdy monster of the given yokai on a free tile next to the player.

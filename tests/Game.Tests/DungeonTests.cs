@@ -5,14 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The dungeon jobs of InGameScene, run through the start's builders and commands.
-public class DungeonTests {
-  static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
-
+public class DungeonTests : DungeonTestBase {
   static Harness Enter() { return Harness.InDungeon(); }
-
-  static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
-  static Actor Player() { return Game().playerMonster; }
-  static Level Level() { return Game().level; }
 
   static string Press(Harness h, Vector3 dir) {
     return h.Run(dir.x != 0 ? "press MoveHorizontal " + dir.x : "press MoveVertical " + dir.y, "wait 1.5");

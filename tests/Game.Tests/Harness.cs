@@ -70,3 +70,12 @@ public class Harness {
     return Run("screen");
   }
 }
+
+/// What the tests of a run read: the game, the player's actor, the floor, the four steps.
+public abstract class DungeonTestBase {
+  protected static readonly Vector3[] Dirs = { new Vector3(1, 0), new Vector3(-1, 0), new Vector3(0, 1), new Vector3(0, -1) };
+
+  protected static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
+  protected static Actor Player() { return Game().playerMonster; }
+  protected static Level Level() { return Game().level; }
+}

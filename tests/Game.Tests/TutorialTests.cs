@@ -5,12 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The tutorial run and the hunt's scrolls and summon room, through the start's builders and commands.
-public class TutorialTests {
+public class TutorialTests : DungeonTestBase {
   static Harness Enter(GameMode mode, int floor = 0) { return Harness.InDungeon(8, mode, floor); }
-
-  static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
-  static Actor Player() { return Game().playerMonster; }
-  static Level Level() { return Game().level; }
 
   static T[] All<T>() where T : Component {
     return EngineHost.GameObjects().Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
