@@ -96,14 +96,9 @@ namespace Start {
 
     /// A DisablerHat, hidden at first, whose first child is the container it shows and hides.
     static DisablerHat Hat(string name, Transform parent, out GameObject container) {
-      GameObject go = Make.Ui(name, parent);
-      DisablerHat hat = go.AddComponent<DisablerHat>();
-      hat.isOn = true;
-      hat.onShow = new UnityEvent();
-      hat.onHide = new UnityEvent();
-      container = Make.Ui(name + "Container", go.transform);
-      container.SetActive(false);
-      return hat;
+      GameObject go = Hat(name, parent, true);
+      container = go.transform.GetChild(0).gameObject;
+      return go.GetComponent<DisablerHat>();
     }
 
     /// A text that shows the string of the key in the current language, and follows language changes.
