@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds the strings of the chosen language, read from Resources/Localization/&lt;language&gt;.txt:
+/// Holds the strings of the chosen language, read from Resources/Localization/&lt;language&gt;.txt
+/// over those of en.txt, so a key that a language lacks keeps its English text:
 /// one "key = value" line each, the value being all after "= " with "\n" for a line break; blank
 /// lines and lines starting with '#' are skipped. Lives through scene loads; "changed language"
 /// fires after every load.
@@ -37,6 +38,18 @@ public class LocalizationManager : MonoBehaviour {
     public void ReloadLanguage(string language, System.Action onDone) {
         isReady = false;
         localizedText = new Dictionary<string, string>();
+        Read(ENGLISH);
+        if (language != ENGLISH) {
+            Read(language);
+        }
+        isReady = true;
+        EventManager.TriggerEventNoArgs("changed language");
+        if (onDone != null) {
+            onDone();
+        }
+    }
+
+    private void Read(string language) {
         TextAsset file = Resources.Load<TextAsset>("Localization/" + language);
         foreach (string line in file.text.Split('\n')) {
             string entry = line.TrimEnd('\r');
@@ -50,11 +63,6 @@ public class LocalizationManager : MonoBehaviour {
                 value = value.Substring(1);
             }
             localizedText[entry.Substring(0, separator).Trim()] = value.Replace("\\n", "\n");
-        }
-        isReady = true;
-        EventManager.TriggerEventNoArgs("changed language");
-        if (onDone != null) {
-            onDone();
         }
     }
 

@@ -15,6 +15,7 @@ namespace Start {
     public static bool Run(string line, TextWriter output) {
       string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
       if (words.Length == 0) return true;
+      if (words.Length == 1) words = new[] { words[0], "" }; // a missing name is answered as an unknown one
       switch (words[0]) {
         case "press":
           FieldInfo action = typeof(RewiredConsts.Action).GetField(words[1]);
@@ -27,7 +28,8 @@ namespace Start {
         case "click":
           Selectable control = (Selectable)Active<Button>(words[1]) ?? Active<Toggle>(words[1]);
           if (control == null) { output.WriteLine("no button " + words[1]); return true; }
-          // As a pointer press does, the click selects what it presses.
+          // As a pointer press does, the click selects what it presses; the mouse is the device used last.
+          Rewired.InputDevice.Click();
           if (control.IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(control.gameObject);
           ExecuteEvents.Execute(control.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
           EngineHost.Frame();
@@ -53,7 +55,7 @@ namespace Start {
           Screen(output);
           return true;
         case "sprites":
-          foreach (GameObject go in EngineHost.GameObjects().Where(g => g.activeInHierarchy && g.name.Contains(words[1])))
+          foreach (GameObject go in EngineHost.GameObjects().Where(g => g.activeInHierarchy && words[1].Length > 0 && g.name.Contains(words[1])))
             output.WriteLine(go.name + " " + go.transform.position.x.ToString(CultureInfo.InvariantCulture) + "," + go.transform.position.y.ToString(CultureInfo.InvariantCulture));
           return true;
         case "quit":

@@ -96,7 +96,6 @@ namespace Start {
       go.AddComponent<Hunger>().hungerFactor = 1f; // 0 would freeze calories
       Death death = go.AddComponent<Death>();
       death.drop = Item(400);
-      death.dropExp = playable;
       death.deathSoundLog = true;
       death.deathSfx = new AudioClip("death");
     }

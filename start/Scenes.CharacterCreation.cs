@@ -24,7 +24,7 @@ namespace Start {
       YokaiList list = listObject.AddComponent<YokaiList>();
       Material locked = new Material((Shader)null);
       foreach (YokaiEntry entry in global::YokaiIndex.yokai)
-        if (entry.playable) ListCell("Cell" + entry.yokaiIndex, listObject.transform);
+        if (entry.playable) ListCell(Make.Ui("Cell" + entry.yokaiIndex, listObject.transform)).onClick.AddListener(list.ChangeFocus);
       list.listItem = EngineHost.NewPrefab("ListItem");
       list.listItem.AddComponent<RectTransform>();
       ListCell(list.listItem);
@@ -92,15 +92,12 @@ namespace Start {
     }
 
     /// A cell of the yokai grid.
-    static void ListCell(string name, Transform parent) {
-      ListCell(Make.Ui(name, parent));
-    }
-
-    static void ListCell(GameObject cell) {
+    static Button ListCell(GameObject cell) {
       cell.AddComponent<Image>();
-      cell.AddComponent<Button>();
+      Button button = cell.AddComponent<Button>();
       cell.AddComponent<EventTrigger>();
       cell.AddComponent<Animator>();
+      return button;
     }
 
     static void LorePanel(Transform parent, Button loreButton) {

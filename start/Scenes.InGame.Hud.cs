@@ -119,6 +119,10 @@ namespace Start {
       Transform menuBox = menuObject.transform.GetChild(0);
       ui.menu = menuObject;
       ui.menuPanelDisablerHat = menuObject.GetComponent<DisablerHat>();
+      // The menu tells the tutorial and the info panels when it opens and closes.
+      Shouter shouter = menuObject.AddComponent<Shouter>();
+      ui.menuPanelDisablerHat.onShow.AddListener(() => shouter.Shout("menu on"));
+      ui.menuPanelDisablerHat.onHide.AddListener(() => shouter.Shout("menu off"));
       Make.Button("ShowMenu", hud, () => ui.HandleInput("showMenu")).gameObject.AddComponent<KeyButton>().action = RewiredConsts.Action.Menu;
       DisablerHat help = Hat("Help", hud, true).GetComponent<DisablerHat>();
       InGameHelp helpPanel = help.gameObject.AddComponent<InGameHelp>();
@@ -150,7 +154,7 @@ namespace Start {
       ui.quitConfirmationDialogue.onShow.AddListener(() => confirm.SetActive(false));
       ui.saveAndExitButton = Make.Button("SaveAndQuit", confirm.transform, () => ui.HandleInput("save&quit"));
       Make.Button("QuitCancel", confirm.transform, () => ui.HandleInput("quit"));
-      Make.Button("Help", menuButtons, () => { ui.menuPanelDisablerHat.Toggle(); help.Toggle(); });
+      Make.Button("Help", menuButtons, () => { shouter.Shout("hide menu"); help.Toggle(); });
       Make.Button("Options", menuButtons, () => { ui.menuPanelDisablerHat.Toggle(); ui.optionsDisablerHat.Toggle(); });
       ui.quitButton = Make.Button("Quit", menuButtons, () => ui.HandleInput("quit"));
       Make.Button("GiveUp", menuButtons, () => ui.HandleInput("give up"));
@@ -160,6 +164,9 @@ namespace Start {
       game.gameOverMessage = Make.Ui("GameOver", hud);
       Label("GameOverText", game.gameOverMessage.transform, "game_over_label");
       Make.Button("GameOverContinue", game.gameOverMessage.transform, game.GameOverContinue);
+      // On to the Mortuary with the score upload kept on, or turned off.
+      LabelledButton("GameOverUploadOn", game.gameOverMessage.transform, "mortuary_upload_on", () => game.ToTheNextScreen(true));
+      LabelledButton("GameOverUploadOff", game.gameOverMessage.transform, "mortuary_upload_off", () => game.ToTheNextScreen(false));
       game.gameOverMessage.SetActive(false);
       game.fadeScreen = Make.Ui("FadeScreen", hud);
       game.fadeScreen.SetActive(false);
@@ -198,11 +205,15 @@ namespace Start {
 
       GameObject dpad = Make.Ui("DirectionalPad" + side, hud);
       DirectionalPad pad = dpad.AddComponent<DirectionalPad>();
-      pad.buttonUp = PadButton("Up" + side, dpad.transform, () => pad.MoveInDirection("n"));
-      pad.buttonDown = PadButton("Down" + side, dpad.transform, () => pad.MoveInDirection("s"));
-      pad.buttonLeft = PadButton("Left" + side, dpad.transform, () => pad.MoveInDirection("w"));
-      pad.buttonRight = PadButton("Right" + side, dpad.transform, () => pad.MoveInDirection("e"));
-      PadButton("Wait" + side, dpad.transform, () => pad.MoveInDirection("wait"));
+      // The pad's buttons sit in its first child, which DpadDisabler hides when the pad is off or
+      // the device used last is a keyboard or a gamepad; the keys still move through the pad.
+      Transform buttons = Make.Ui("DpadButtons" + side, dpad.transform).transform;
+      dpad.AddComponent<DpadDisabler>();
+      pad.buttonUp = PadButton("Up" + side, buttons, () => pad.MoveInDirection("n"));
+      pad.buttonDown = PadButton("Down" + side, buttons, () => pad.MoveInDirection("s"));
+      pad.buttonLeft = PadButton("Left" + side, buttons, () => pad.MoveInDirection("w"));
+      pad.buttonRight = PadButton("Right" + side, buttons, () => pad.MoveInDirection("e"));
+      PadButton("Wait" + side, buttons, () => pad.MoveInDirection("wait"));
       GameObject tpad = Make.Ui("TargetingPad" + side, hud);
       TargetingDpad targetingPad = tpad.AddComponent<TargetingDpad>();
 
@@ -287,6 +298,8 @@ namespace Start {
         slot.transfer.shiverDx = 4;
         // A tap on the slot: LongPress tells it from a long press.
         button.onClick.AddListener(() => slot.longPress.onClick.Invoke());
+        // The column's keys submit the focused slot (ColumnNavigator sets its listener).
+        button.gameObject.AddComponent<ReactWhenFocused>();
       }
       T drawer = column.AddComponent<T>();
       drawer.updateEventCode = eventCode;

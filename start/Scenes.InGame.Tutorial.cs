@@ -40,8 +40,9 @@ namespace Start {
     /// The tutorial unlocks a pad's buttons by Directional value in child order: left, right, the rest.
     static GameObject Pad(Transform hud, string side) {
       Transform pad = hud.Find("DirectionalPad" + side);
-      pad.Find("Left" + side).SetSiblingIndex(0);
-      pad.Find("Right" + side).SetSiblingIndex(1);
+      Transform buttons = pad.GetChild(0);
+      buttons.Find("Left" + side).SetSiblingIndex(0);
+      buttons.Find("Right" + side).SetSiblingIndex(1);
       return pad.gameObject;
     }
 

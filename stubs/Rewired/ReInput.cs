@@ -1,4 +1,4 @@
-// Stand-in for Rewired.ReInput: the players, the controllers (the keyboard only) and the game's actions.
+// Stand-in for Rewired.ReInput: the players, the controllers (the keyboard and the mouse) and the game's actions.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,7 +32,7 @@ public static class ReInput
     {
         internal ControllerHelper() { }
 
-        public Controller GetLastActiveController() => keyboard;
+        public Controller GetLastActiveController() => InputDevice.lastActive;
     }
 
     public sealed class MappingHelper

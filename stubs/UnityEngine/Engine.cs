@@ -20,6 +20,7 @@ internal static class Engine
         public Behaviour owner;
         public string name;
         public double due;
+        public int frame;
         public Action action;
     }
 
@@ -158,7 +159,7 @@ internal static class Engine
     }
 
     internal static void Schedule(Behaviour owner, string name, float delay, Action action) =>
-        scheduled.Add(new Scheduled { owner = owner, name = name, due = Now + delay, action = action });
+        scheduled.Add(new Scheduled { owner = owner, name = name, due = Now + delay, frame = Time.frameCount, action = action });
 
     internal static void CancelScheduled(Behaviour owner, string name) =>
         scheduled.RemoveAll(s => s.owner == (object)owner && (name == null || s.name == name));
@@ -172,7 +173,8 @@ internal static class Engine
         Each("Update");
         foreach (Scheduled s in scheduled.ToArray()) {
             if (s.owner.destroyed) { scheduled.Remove(s); continue; }
-            if (Now + 1e-5 < s.due) continue;
+            // As in Unity, even a 0-second call runs on a later frame than the one that made it.
+            if (Now + 1e-5 < s.due || s.frame == Time.frameCount) continue;
             scheduled.Remove(s);
             try { s.action(); }
             catch (TargetInvocationException e) { LogException(e.InnerException); }

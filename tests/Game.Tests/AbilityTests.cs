@@ -20,11 +20,6 @@ public class AbilityTests : DungeonTestBase {
     return monster;
   }
 
-  static Vector3 FreeDirection() {
-    Actor player = Player();
-    return Dirs.FirstOrDefault(d => player.CanOccupy(player.transform.position + d) && Level().ActorAt(player.transform.position + d) == null);
-  }
-
   /// The tiles the aim marks, read from the `sprites` command.
   static List<Vector2> Trajectory(Harness h) {
     return h.Run("sprites TrajectorySymbol").Split('\n').Where(l => l.StartsWith("TrajectorySymbol")).Select(l => {
@@ -131,6 +126,7 @@ public class AbilityTests : DungeonTestBase {
     int hp = Player().stats.hp.maximumValue, sp = Player().stats.sp.maximumValue;
     h.Run(dir.x != 0 ? "press MoveHorizontal " + dir.x : "press MoveVertical " + dir.y, "wait 1");
     Assert.Equal(1, Player().characterProgression.level);
+    Assert.Null(Level().ActorAt(Player().transform.position + dir)); // no new spirit where it died
     Assert.Equal(hp + 1, Player().stats.hp.maximumValue);
     Assert.Equal(sp + 1, Player().stats.sp.maximumValue);
     string sheet = h.Screen();
@@ -145,6 +141,20 @@ public class AbilityTests : DungeonTestBase {
     h.Run("click ClosePowers", "wait 0.5");
     Assert.Equal(InputRuler.STATE_DEFAULT, InputRuler.instance.state);
     Assert.Contains("button Ability1", h.Screen());
+  }
+
+  [Fact]
+  public void AMonsterDropsAnExperienceSpiritOnlyOnceItHasGainedARank() {
+    Harness h = Enter(8);
+    Vector3 dir = FreeDirection();
+    for (int ranked = 0; ranked < 2; ranked++) {
+      Actor gaki = Monster(26, dir, 1);
+      if (ranked == 1) gaki.characterProgression.LevelUp();
+      new Attack(50, 1000).Perform(null, Player(), gaki);
+      h.Run("wait 1");
+      Actor left = Level().ActorAt(Player().transform.position + dir);
+      Assert.Equal(ranked == 1, left != null && left.yokaiIndex == YokaiIndex.HITODAMA_ID);
+    }
   }
 
   [Fact]

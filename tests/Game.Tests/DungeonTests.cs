@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -10,17 +11,6 @@ public class DungeonTests : DungeonTestBase {
 
   static string Press(Harness h, Vector3 dir) {
     return h.Run(dir.x != 0 ? "press MoveHorizontal " + dir.x : "press MoveVertical " + dir.y, "wait 1.5");
-  }
-
-  /// A neighbouring tile the player can step on: floor, no one there, no door, no map effect.
-  static Vector3 FreeDirection(bool free = true) {
-    Actor player = Player();
-    return Dirs.First(d => {
-      Vector3 p = player.transform.position + d;
-      bool open = player.CanOccupy(p) && Level().ActorAt(p) == null && !Level().doorsByTile.ContainsKey(new Vec2d(p))
-        && Level().EffectsAt(p) == null;
-      return free ? open : !Level().mapLayer[(int)p.y, (int)p.x].traversable;
-    });
   }
 
   /// Sets the player down on a tile at once (a test's setting, not a move).
@@ -43,26 +33,18 @@ public class DungeonTests : DungeonTestBase {
   }
 
   [Fact]
-  public void ARunStartsOnTheFirstFloorWithTheHud() {
-    Harness h = Enter();
-    string screen = h.Screen();
-    Assert.Contains("scene InGameScene", screen);
-    Assert.Contains("text LogText: Welcome to the dungeon.", screen);
-    Assert.Contains("text FloorLabel: floor 1", screen);
-    Assert.Contains("text Hunger: Satiated", screen);
-    Assert.Contains("text Name: Tester", screen);
-    Assert.Matches("text HPText: (\\d+)/\\1", screen);
-    Vector3 p = Player().transform.position;
-    Assert.Contains(Player().name + " " + p.x + "," + p.y, h.Run("sprites " + Player().name));
-  }
-
-  [Fact]
-  public void ANewGameFromTheTitleStartsARunThatTakesInput() {
+  public void ANewGameFromTheTitleStartsARunOnTheFirstFloorThatTakesInput() {
     Harness h = new Harness();
     h.Run("click NewGame", "wait 1", "click Skip", "wait 25", "click Cell8", "wait 0.5", "click Select", "wait 1",
       "click GameModeOk", "wait 5");
-    Assert.Contains("text LogText: Welcome to the dungeon.", h.Screen());
+    string screen = h.Screen();
+    Assert.Contains("text LogText: Welcome to the dungeon.", screen);
+    Assert.Contains("text FloorLabel: floor 1", screen);
+    Assert.Contains("text Hunger: Satiated", screen);
+    Assert.Contains("text Name: Kitsune", screen);
+    Assert.Matches("text HPText: (\\d+)/\\1", screen);
     Vector3 start = Player().transform.position;
+    Assert.Contains(Player().name + " " + start.x + "," + start.y, h.Run("sprites " + Player().name));
     Vector3 dir = FreeDirection();
     Press(h, dir);
     Assert.Equal(start + dir, Player().transform.position);
@@ -107,7 +89,7 @@ public class DungeonTests : DungeonTestBase {
   public void AStepMovesOntoFloorAndAStepIntoAWallIsRefused() {
     Harness h = Enter();
     Vector3 start = Player().transform.position;
-    Vector3 wall = FreeDirection(false);
+    Vector3 wall = Dirs.First(d => !Level().mapLayer[(int)(start.y + d.y), (int)(start.x + d.x)].traversable);
     Press(h, wall);
     Assert.Equal(start, Player().transform.position);
     Vector3 free = FreeDirection();
@@ -167,6 +149,25 @@ public class DungeonTests : DungeonTestBase {
     Assert.True(door.Value.isOpened);
     Assert.Equal(doorPos - dir, Player().transform.position);
     Assert.Contains("open the door", log + h.Screen());
+  }
+
+  [Fact]
+  public void TheUseKeyWithSeveralThingsAtHandAndTheInventoryKeyFocusTheSlotsAndSubmitOne() {
+    Harness h = Enter();
+    ClearGround();
+    Vector3 at = Player().transform.position;
+    PutItem(100, at);
+    PutItem(0, at);
+    h.Run("wait 0.2", "press Use", "wait 0.5");
+    Assert.Equal(InputRuler.STATE_INVENTORY, InputRuler.instance.state);
+    Assert.StartsWith("GroundLeft", EventSystem.current.currentSelectedGameObject.name);
+    Assert.Contains("text InfoTitleLeft: ", h.Run("press Use", "wait 1", "screen"));
+
+    h.Run("click InfoCancelLeft", "wait 0.5", "press Get", "wait 1");
+    Assert.Equal(1, Player().GetComponent<Inventory>().Count);
+    h.Run("press Inventory", "wait 0.5");
+    Assert.Equal("InventoryLeft0", EventSystem.current.currentSelectedGameObject.name);
+    Assert.Contains("text InfoTitleLeft: ", h.Run("press Use", "wait 1", "screen"));
   }
 
   [Fact]
@@ -271,9 +272,11 @@ public class DungeonTests : DungeonTestBase {
     Assert.True(1 == Game().currentLevelIndex, log + h.Screen());
     Assert.NotSame(first, Level());
     Assert.Contains("text FloorLabel: floor 2", h.Screen());
-    Assert.Contains("floor 2", h.Screen());
 
-    h.Run("press Use", "wait 2");
+    // Back up by the stairs' slot in the interactions drawer, whatever else this floor puts at hand.
+    string slot = EngineHost.GameObjects().First(g => g.activeInHierarchy && g.name.StartsWith("InteractionsLeft")
+      && g.GetComponent<StackableButton>()?.thing?.GetComponent<Stairs>() != null).name;
+    h.Run("click " + slot, "wait 2");
     Assert.Equal(0, Game().currentLevelIndex);
     Assert.Equal(first.levelSeed, Level().levelSeed);
     Assert.Equal(down.transform.position, Player().transform.position);
@@ -322,5 +325,8 @@ public class DungeonTests : DungeonTestBase {
     h.Run("wait 2");
     Assert.Contains("text GameOverText: Your journey ends here.", h.Screen());
     Assert.Contains("killed", ((PlayerBrain)Player().brain).comment);
+    string mortuary = h.Run("click GameOverUploadOff", "wait 2", "screen");
+    Assert.Contains("scene Mortuary", mortuary);
+    Assert.Contains("text UploadOff: Score upload: off", mortuary);
   }
 }

@@ -16,12 +16,20 @@ public class Harness {
   readonly StringWriter output = new StringWriter();
 
   public Harness(string dataDir = null) {
-    this.dataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    this.dataDir = dataDir ?? NewDataDir();
     Environment.SetEnvironmentVariable("GAME_DATA_DIR", this.dataDir);
     EngineHost.Reset();
     FreshStatics();
     Console.SetOut(output);
     Start.Program.Boot();
+    // Every run's first floor is laid out from one seed; the floors after it take the clock's, as the game does.
+    EngineHost.SceneLoaded += (scene, loadMode) => {
+      if (scene.name == "InGameScene") GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
+    };
+  }
+
+  public static string NewDataDir() {
+    return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
   }
 
   /// The game's static fields as a new process has them (its settings read from its own data folder).
@@ -41,18 +49,16 @@ public class Harness {
     }
   }
 
-  /// Boots and starts a run as the yokai, in the mode (endless by default), on the fixed first floor
-  /// of seed 7, or from a later floor index.
+  /// Boots and starts a run as the yokai, in the mode (endless by default), on the fixed first floor,
+  /// or from a later floor index.
   public static Harness InDungeon(int yokai = 8, GameMode mode = null, int floor = 0) {
     Harness h = new Harness();
     GameManager gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
     gameManager.playerIndex = yokai;
-    gameManager.playerName = "Tester";
+    gameManager.playerName = YokaiIndex.yokai[yokai].givenName = "Tester"; // named, as a capture names it
     gameManager.gameMode = mode ?? new GameMode(GameMode.ENDLESS, 0);
     EngineHost.SceneLoaded += (scene, loadMode) => {
-      if (scene.name != "InGameScene") return;
-      GameObject.Find("World").GetComponent<World>().specifiedSeed = 7;
-      GameObject.Find("Game").GetComponent<Game>().startingLevelIndex = floor;
+      if (scene.name == "InGameScene") GameObject.Find("Game").GetComponent<Game>().startingLevelIndex = floor;
     };
     SceneManager.LoadScene("InGameScene");
     h.Run("wait 1");
@@ -78,4 +84,11 @@ public abstract class DungeonTestBase {
   protected static Game Game() { return GameObject.Find("Game").GetComponent<Game>(); }
   protected static Actor Player() { return Game().playerMonster; }
   protected static Level Level() { return Game().level; }
+
+  /// A neighbouring step onto open floor: no one there, no door, no map effect (zero if there is none).
+  protected static Vector3 FreeDirection() {
+    Vector3 at = Player().transform.position;
+    return Dirs.FirstOrDefault(d => Player().CanOccupy(at + d) && Level().ActorAt(at + d) == null
+      && !Level().doorsByTile.ContainsKey(new Vec2d(at + d)) && Level().EffectsAt(at + d) == null);
+  }
 }

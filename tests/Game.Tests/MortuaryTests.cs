@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// The Mortuary (scenes.md §7, jobs 48–53): the run's results, the upload toggle, retry, back and the
+// The Mortuary: the run's results, the upload toggle, retry, back and the
 // rankings; and the rules they rest on: the endings' ranking and the ranking answer's parsing.
 public class MortuaryTests {
   // A run's end as Game.HandlePersistence leaves it: the ending ranked into the stats, the
@@ -137,6 +137,7 @@ public class MortuaryTests {
       Post(8, "Hoshi", 300);
       // Unlocked and saved as a capture does; the roster reloads from the save.
       YokaiIndex.yokai[8].state = YokaiEntry.State.Unlocked;
+      YokaiIndex.yokai[8].playedPreviously = true;
       YokaiIndex.SaveYokaiInfo();
       YokaiIndex.ReloadYokaiInfo();
     });
@@ -147,7 +148,8 @@ public class MortuaryTests {
       + "text Place: 3\ntext Name: Kasa\ntext Points: 120 points", screen);
     Assert.DoesNotContain("DailyEmpty", screen);
     Assert.Contains("text Place: 3", h.Run("click AllTimeTab", "screen"));
-    screen = h.Run("click YokaiTab", "click Yokai8", "wait 0.2", "screen");
+    // The tab keys reach the Yokai tab from the endings, on the last played yokai.
+    screen = h.Run("click EndingsTab", "press PreviousTarget", "wait 0.2", "screen");
     Assert.Contains("text Place: 1\ntext Name: Hoshi\ntext Points: 300 points\ntext Place: 2\ntext Name: Kasa", screen);
     Assert.DoesNotContain("Tarō", screen);
   }

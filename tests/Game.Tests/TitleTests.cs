@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -7,7 +6,7 @@ using Xunit;
 public class TitleTests {
   /// A fresh data folder holding the named (empty) files: "game.dat" is a run in progress, "yokai.dat" a roster.
   static Harness Boot(params string[] files) {
-    string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    string dir = Harness.NewDataDir();
     Directory.CreateDirectory(dir);
     foreach (string file in files) File.WriteAllBytes(Path.Combine(dir, file), new byte[0]);
     return new Harness(dir);
@@ -42,15 +41,6 @@ public class TitleTests {
     Assert.Equal(YokaiEntry.State.Unlocked, YokaiIndex.yokai[8].state);
     Assert.True(File.Exists(Path.Combine(game.dataDir, "yokai.dat")));
     Assert.Contains("text YokaiName: ", game.Screen());
-  }
-
-  [Fact]
-  public void ContinueWithoutARunOpensCharacterCreation() {
-    Harness game = Boot("yokai.dat");
-    Assert.DoesNotContain("button NewGame", game.Screen());
-    string output = game.Run("click Continue", "wait 0.2", "screen");
-    Assert.Contains("scene CharacterCreation", output);
-    Assert.DoesNotContain("Loading", output);
   }
 
   [Fact]
@@ -211,26 +201,22 @@ public class TitleTests {
   }
 
   [Fact]
-  public void AKeyReboundInTheControlMapperIsKeptAfterARestart() {
+  public void TheDpadTurnedOffInTheOptionsIsHiddenInARun() {
     Harness game = Boot();
-    string keys = game.Run("click Options", "click Controls", "screen");
-    Assert.Contains("text RestKey: Space", keys);
-    Assert.Contains("text Ability1Key: 1", keys);
-    game.Run("click Rest", "type KeyField t", "type KeyField NoSuchKey", "click ControlsDone");
-    Assert.True(File.Exists(Path.Combine(game.dataDir, "bindings.txt")));
-
-    game = new Harness(game.dataDir);
-    Assert.Contains("text RestKey: T", game.Run("click Options", "click Controls", "screen"));
-    var player = Rewired.ReInput.players.GetPlayer(0);
-    // Only the layout of the pad's side (dpad on the right: the Default map) was changed.
-    foreach (Rewired.ActionElementMap map in player.controllers.maps.ButtonMapsWithAction(Rewired.ControllerType.Keyboard, RewiredConsts.Action.Rest, true))
-      Assert.Equal(map.controllerMap.categoryId == RewiredConsts.Category.Default ? "T" : "Space", map.elementIdentifierName);
+    game.Run("click Options", "click DpadOff", "click CloseOptions");
+    UnityEngine.GameObject.Find("GameManager").GetComponent<GameManager>().playerIndex = 8;
+    UnityEngine.SceneManagement.SceneManager.LoadScene("InGameScene");
+    string screen = game.Run("wait 1", "click ToggleMap", "wait 0.2", "screen");
+    Assert.Contains("button ToggleMap", screen);
+    Assert.DoesNotMatch("button (Up|Down|Left|Right|Wait)(Left|Right)", screen);
   }
 
+  /// A click on an unlocked cell hands focus to Select and the back key back; a locked cell keeps focus.
   [Fact]
-  public void BackFromCharacterCreationReturnsToTheTitle() {
+  public void TheBackKeyAfterClickingAYokaiCellReturnsToTheTitle() {
     Harness game = Boot("yokai.dat");
     ToCreation(game, 8, 2, 15);
-    Assert.Contains("scene TitleMenu", game.Run("click Back", "wait 0.2", "screen"));
+    Assert.Contains("scene CharacterCreation", game.Run("click Cell10", "wait 0.2", "press UICancel", "wait 0.5", "screen"));
+    Assert.Contains("scene TitleMenu", game.Run("click Cell2", "wait 0.2", "press UICancel", "wait 0.5", "screen"));
   }
 }

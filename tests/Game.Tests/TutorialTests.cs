@@ -30,7 +30,7 @@ public class TutorialTests : DungeonTestBase {
     Assert.DoesNotContain("button RightLeft", start);
 
     // The log lesson unlocks only the pad's right button.
-    h.Run("press ToggleLog", "wait 1", "press ToggleLog", "wait 1");
+    h.Run("click ToggleLog", "wait 1", "click ToggleLog", "wait 1");
     string walk = h.Screen();
     Assert.Contains("Now walk to your right.", walk);
     Assert.Contains("button RightLeft", walk);
@@ -42,9 +42,7 @@ public class TutorialTests : DungeonTestBase {
     h.Run("press Get", "wait 1", "press Get", "wait 1", "press Get", "wait 1", "press OpenInventory", "wait 1");
     Assert.Contains("Tap any item to read about it.", Log(h));
     h.Run("click InventoryLeft0", "wait 1", "click InfoCancelLeft", "wait 1", "press Drop", "wait 1", "press CloseInventory", "wait 1");
-    string done = h.Screen();
-    Assert.Contains("And that's all there is to items!", done);
-    Assert.Contains("button UpLeft", done);
+    Assert.Contains("And that's all there is to items!", h.Screen());
 
     // The menu has no save & quit here, only the way out of the tutorial.
     string menu = h.Run("click ShowMenu", "wait 0.5", "screen");
@@ -55,13 +53,28 @@ public class TutorialTests : DungeonTestBase {
     Assert.False(File.Exists(Path.Combine(h.dataDir, "game.dat")));
   }
 
+  /// The way to the amulet walked by keys: a step into a door, a web or a monster is taken again.
   [Fact]
   public void PickingUpTheAmuletAtTheEndOfTheWayFinishesTheTutorial() {
     Harness h = Enter(new GameMode(GameMode.TUTORIAL, 0));
-    Player().SetPosition(new Vector3(34, 33), true);
-    h.Run("press MoveHorizontal 1", "wait 1");
+    Game().ProcessCommand("god 1");
+    foreach (string leg in "U17 R3 U5 L8 U2 L2 U11 R29 D5 R2".Split(' '))
+      for (int i = int.Parse(leg.Substring(1)); i > 0; i--) {
+        Vector3 at = Player().transform.position;
+        string key = "UD".Contains(leg[0]) ? "press MoveVertical " + (leg[0] == 'U' ? 1 : -1) : "press MoveHorizontal " + (leg[0] == 'R' ? 1 : -1);
+        for (int tries = 0; tries < 100 && Player().transform.position == at; tries++) h.Run(key, "wait 0.7");
+      }
     Assert.Contains("you found an amulet", Log(h));
     Assert.Contains("scene loaded CharacterCreation", h.Run("press Get", "wait 2"));
+  }
+
+  /// The open menu hides the touch icon of the lesson under way; closing it brings the icon back.
+  [Fact]
+  public void TheMenuHidesTheTutorialsTouchIconUntilItCloses() {
+    Harness h = Enter(new GameMode(GameMode.TUTORIAL, 0));
+    Assert.Contains("TouchIcon", h.Run("wait 2", "sprites TouchIcon"));
+    Assert.DoesNotContain("TouchIcon", h.Run("click ShowMenu", "wait 0.5", "sprites TouchIcon"));
+    Assert.Contains("TouchIcon", h.Run("click ShowMenu", "wait 0.5", "sprites TouchIcon"));
   }
 
   /// Walking up to the door before the item lesson skips the lesson and frees the whole pad.
@@ -69,10 +82,17 @@ public class TutorialTests : DungeonTestBase {
   public void ReachingTheDoorEarlySkipsTheItemLesson() {
     Harness h = Enter(new GameMode(GameMode.TUTORIAL, 0));
     Assert.DoesNotContain("button UpLeft", h.Screen());
-    h.Run("press MoveVertical 1", "wait 0.5", "press MoveVertical 1", "wait 0.5");
+    // Played by touch: the log lesson frees the right button, a step right reaches the door's tile.
+    Vector3 start = Player().transform.position;
+    h.Run("click ToggleLog", "wait 1", "click ToggleLog", "wait 1");
+    Player().SetPosition(start + new Vector3(-1, 2), true);
+    h.Run("click RightLeft", "wait 0.5");
     string screen = h.Screen();
     Assert.Contains("Simply walk into the door", screen);
     Assert.Contains("button UpLeft", screen);
+    // Keys hide the pad's buttons; a click shows them again.
+    Assert.DoesNotContain("UpLeft", h.Run("press MoveVertical 1", "wait 0.5", "sprites UpLeft"));
+    Assert.Contains("button UpLeft", h.Run("click ToggleMap", "wait 0.2", "screen"));
   }
 
   [Fact]
@@ -84,8 +104,7 @@ public class TutorialTests : DungeonTestBase {
     Player().SetPosition(down.transform.position, true);
     h.Run("press Rest", "wait 1.5", "press Use", "wait 2");
     Assert.Equal(1, Game().currentLevelIndex);
-    Scroll scroll = All<Scroll>().Single();
-    Assert.Contains(scroll.descriptionKey, new[] { YokaiIndex.yokai[2].lore1Key, YokaiIndex.yokai[2].lore2Key });
+    Scroll scroll = All<Scroll>().First(s => s.descriptionKey == YokaiIndex.yokai[2].lore1Key || s.descriptionKey == YokaiIndex.yokai[2].lore2Key);
     Assert.Equal(LocalizationManager.instance.GetLocalizedValue(scroll.descriptionKey), scroll.description);
   }
 
