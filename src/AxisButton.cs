@@ -23,6 +23,10 @@ public class AxisButton : MonoBehaviour {
     player = ReInput.players.GetPlayer(0);
   }
 
+  void OnDisable() {
+    pointerUpCoroutine = null;
+  }
+
   void Update() {
     // A press is handled on release. The axis reads zero now but was non-zero last frame on the
     // side chosen by `positive`.
