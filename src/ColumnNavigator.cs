@@ -38,7 +38,7 @@ public class ColumnNavigator : MonoBehaviour {
 	UnityEngine.Events.UnityAction refocusAction;
 
 	void OnDisable() {
-		if(isFocused) {
+		if(isFocused && isCurrent) {
 			ToggleFocus();
 		}
 	}
