@@ -65,9 +65,9 @@ public class GlobalRanking : MonoBehaviour {
         UnityWebRequest www = UnityWebRequest.Get (finalUri);
         yield return www.Send ();
 
-		// Only network errors are caught here; an HTTP error status falls through and its body is
+		// Network errors and HTTP error statuses are both caught here; neither body is
 		// parsed as records.
-		if (www.isNetworkError) {
+		if (www.isNetworkError || www.isHttpError) {
             Debug.Log (www.error);
             emptyMessage.text = LocalizationManager.instance.GetLocalizedValue ("nothing_here_label");
 

@@ -214,7 +214,7 @@ public class PerYokaiRecords : MonoBehaviour
 
         scrollbar.SetActive(true);
 
-        if (www.isNetworkError)
+        if (www.isNetworkError || www.isHttpError)
         {
             Debug.Log(www.error);
             emptyMessage.text = LocalizationManager.instance.GetLocalizedValue("nothing_here_label");

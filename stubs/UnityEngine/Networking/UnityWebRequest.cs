@@ -8,6 +8,7 @@ public class UnityWebRequest
     public static UnityWebRequest Get(string uri) => new UnityWebRequest { url = uri };
 
     public bool isNetworkError { get; private set; }
+    public bool isHttpError { get; private set; }
     public string error { get; private set; }
     public DownloadHandler downloadHandler { get; private set; }
 
