@@ -28,7 +28,7 @@ public class Hasted : StatusEffect
         if (!restored)
         {
             actor.stats.bonusSpeed -= 100;
-            actor.energy.energy += Energy.ACTION_COST;
+            actor.energy.energy -= Energy.ACTION_COST;
             actor.GetComponent<Hunger>().baseHungerRate -= caloriesPerTurn;
         }
     }
