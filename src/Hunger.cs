@@ -186,8 +186,8 @@ public class Hunger : MonoBehaviour, IPersistent, TurnExecutor.ITurnListener
         int newSatiationLevel = this.GetSatiationLevel();
         if (this.satiationLevel != newSatiationLevel)
         {
-            // Only the first matching branch runs. A jump that crosses both the FAMISHED and
-            // STUFFED boundaries in one turn skips the stuffed rate adjustment.
+            // The block flags and the stuffed rate are adjusted separately. A jump that crosses both
+            // the FAMISHED and STUFFED boundaries in one turn applies both changes.
             if (this.satiationLevel < Hunger.FAMISHED && newSatiationLevel >= Hunger.FAMISHED) // Worse
             {
                 this.hpRegen.hungerBlocked = true;
@@ -198,7 +198,8 @@ public class Hunger : MonoBehaviour, IPersistent, TurnExecutor.ITurnListener
                 this.hpRegen.hungerBlocked = false;
                 this.mpRegen.blocked = false;
             }
-            else if (this.satiationLevel <= Hunger.STUFFED && newSatiationLevel > Hunger.STUFFED) // Less stuffed
+
+            if (this.satiationLevel <= Hunger.STUFFED && newSatiationLevel > Hunger.STUFFED) // Less stuffed
             {
                 // Leaving STUFFED removes the bonus that was added on entering it. The two
                 // branches must stay paired, or basicRate will drift.

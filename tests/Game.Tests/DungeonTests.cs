@@ -242,6 +242,16 @@ public class DungeonTests : DungeonTestBase {
     }
     Assert.Contains("Starving", last);
     Assert.True(stages >= 4, "stages seen: " + stages);
+    // A meal from starving to stuffed in one turn, then back to satiated: the regeneration is as before.
+    HpRegen regen = Player().GetComponent<HpRegen>();
+    float rate = regen.basicRate;
+    hunger.calories = hunger.maxCalories;
+    h.Run("press Rest", "wait 1");
+    Assert.Equal(rate + hunger.stuffedModifier, regen.basicRate, 4);
+    hunger.calories = 4000;
+    h.Run("press Rest", "wait 1");
+    Assert.Equal(rate, regen.basicRate, 4);
+    Assert.False(regen.hungerBlocked);
   }
 
   [Fact]
