@@ -53,7 +53,7 @@ public class ItemTransfer : MonoBehaviour {
             Transform myParent = transform.parent.transform;
             // Moves this drawer three places from the top of its parent's children, so the moving
             // item draws above earlier siblings.
-            myParent.SetSiblingIndex(myParent.childCount - 3);
+            myParent.SetSiblingIndex(myParent.parent.childCount - 3);
             
             Vector2 thisStackableButtonPosition = (Vector2)args["position"];
             Vector2 drawerPosition = (Vector2)args["container"];
