@@ -628,6 +628,11 @@ public class Level
         {
             tickEvent.RemoveListener(ticker.ProcessTurnLevel);
         }
+        Ticker newTicker = newItem.GetComponent<Ticker>();
+        if (newTicker != null)
+        {
+            tickEvent.AddListener(newTicker.ProcessTurnLevel);
+        }
     }
 
     Vec2d replaceItemPosition = new Vec2d();
