@@ -88,9 +88,10 @@ public class MassExorcism : GarravexAction
                 }
                 var attack = new Attack (damage.Roll (), Attack.MAX_TO_HIT, Attack.DamageType.Other);
                 attack.toHit = Attack.MAX_TO_HIT;
+                var hpBeforeHit = enemy.stats.hp.currentValue;
                 attack.Perform (this, actor, enemy);
                 // Foes whose rolled damage reaches their hp are not pushed.
-                if (attack.baseDamage >= enemy.stats.hp.currentValue)
+                if (attack.baseDamage >= hpBeforeHit)
                     continue;
 
                 Vector3 enemyPos = enemy.transform.position;
