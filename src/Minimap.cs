@@ -162,7 +162,7 @@ public class Minimap : MonoBehaviour
 
         RectTransform panelRect = transform.parent.parent.GetComponent<RectTransform>();
         // Centres the big map in the panel two levels up, assuming a top-left anchor.
-        bigMapPos = new Vector2(-(panelRect.sizeDelta.x - bigWidth) / 2, -(panelRect.sizeDelta.y - bigHeight) / 2);
+        bigMapPos = new Vector2((panelRect.sizeDelta.x - bigWidth) / 2, -(panelRect.sizeDelta.y - bigHeight) / 2);
 
         if (bigMinimap.texture != null)
         {
