@@ -67,12 +67,14 @@ public class PasswallAnimated : AbilityAction, TargetingAction {
 		Vector3 dirVector = Vector3.zero;
 		// The default aim is the first adjacent wall found in direction order.
 		foreach (Vec2d dir in SquareGrid.DIRS)
-			if (level.mapLayer[actorPosY + dir.y, actorPosX + dir.x].wall) {
+			if (level.mapLayer[actorPosY + dir.y, actorPosX + dir.x] != null
+			    && level.mapLayer[actorPosY + dir.y, actorPosX + dir.x].wall) {
 				dirVector = dir.ToVector3();
 				break;
 			}
 		// An actor facing left with a wall to its left aims there instead.
-		if (!actor.facingRight && level.mapLayer[actorPosY, actorPosX - 1].wall)
+		if (!actor.facingRight && level.mapLayer[actorPosY, actorPosX - 1] != null
+		    && level.mapLayer[actorPosY, actorPosX - 1].wall)
 			dirVector = new Vector3(-1, 0, 0);
 
 		Dictionary<string, object> eventArgs = new Dictionary<string, object>();
