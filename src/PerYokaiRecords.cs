@@ -31,6 +31,7 @@ public class PerYokaiRecords : MonoBehaviour
 
     private int currentIndex;
     private int showIndex;
+    private Coroutine recordsCoroutine;
 
 	void Start ()
     {
@@ -150,6 +151,12 @@ public class PerYokaiRecords : MonoBehaviour
 
         currentIndex = index;
 
+        if (recordsCoroutine != null)
+        {
+            StopCoroutine(recordsCoroutine);
+            recordsCoroutine = null;
+        }
+
         scrollbar.SetActive(false);
         RemoveChildren(recordsRoot);
 
@@ -197,7 +204,7 @@ public class PerYokaiRecords : MonoBehaviour
 
     void GetRecords(int yid)
     {
-        StartCoroutine(GetRecordsCoroutine(yid));
+        recordsCoroutine = StartCoroutine(GetRecordsCoroutine(yid));
     }
 
     /// <summary>
