@@ -169,8 +169,7 @@ public class Pile
             itemSnapshots = new List<Dictionary<string, object>>();
             foreach (Item item in pile.items)
             {
-                // Skipping null entries leaves trailing zeros in itemIndices, and restoring them
-                // makes code-0 items.
+                // Null entries are skipped; itemIndices is trimmed to the saved count afterwards.
                 if (item == null)
                 {
                     continue;
@@ -191,6 +190,7 @@ public class Pile
                 }
                 itemIndices[i++] = item.itemIndex;
             }
+            Array.Resize(ref itemIndices, i);
         }
     }
 }
