@@ -323,15 +323,18 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
                   if (((Beartrap)effect).isDisarmed)
                   {
                      // ItemsAt can return null, as the check later in this method shows. Here the
-                     // pile is used with no null check.
+                     // pile is checked before it is used.
                      this.pile = this.level.ItemsAt(this.nearbyPosition);
 
-                     foreach (Item item in this.pile.GetItems())
+                     if (this.pile != null)
                      {
-                        if (item.itemIndex == 600)
+                        foreach (Item item in this.pile.GetItems())
                         {
-                           thing.spriteRenderer = item.spriteRenderer;
-                           break;
+                           if (item.itemIndex == 600)
+                           {
+                              thing.spriteRenderer = item.spriteRenderer;
+                              break;
+                           }
                         }
                      }
                   }

@@ -268,6 +268,14 @@ public class DungeonTests : DungeonTestBase {
     Assert.Equal(armed, beartrap.isDisarmed);
     h.Run("click InteractionsLeft0", "wait 0.5");
     Assert.Equal(armed, !beartrap.isDisarmed);
+    // Sprung under the player, the trap lies disarmed with no trap item; a step off still lists it.
+    Vector3 dir = at - Player().transform.position;
+    Press(h, dir);
+    Assert.True(beartrap.isDisarmed);
+    string log = h.Run("press Rest", "wait 1", "press Rest", "wait 1", "press Rest", "wait 1") + Press(h, -dir);
+    Assert.Equal(at - dir, Player().transform.position);
+    Assert.DoesNotContain("Exception", log);
+    Assert.Same(trap, GameObject.Find("InteractionsLeft0").GetComponent<StackableButton>().thing.GetComponent<Beartrap>());
   }
 
   [Fact]
