@@ -94,7 +94,7 @@ public class Powers : MonoBehaviour
 		Ability ability = AbilityIndex.GetAbilityInfo(unlockedAbilityIndex).animatedAction.GetComponent<Ability>();
 		// The hidden ability's slot is still the selected one (abilityIndex), so its button takes
 		// the unlocked ability's sprite.
-		abilityBox.GetChild(abilityIndex).GetComponent<Image>().sprite = ability.GetComponent<SpriteRenderer>().sprite;
+		toggles[abilityIndex].GetComponent<Image>().sprite = ability.GetComponent<SpriteRenderer>().sprite;
 		string eventName = "ability unlock";
 		var dict = new Dictionary<string, object>();
 		dict.Add("hidden ability index", abilityIndex);
@@ -177,7 +177,7 @@ public class Powers : MonoBehaviour
  
 		abilities = actor.actionPool.GetAbilities();
 		var group = abilityBox.GetComponent<ToggleGroup>();
-		int front = 0;
+		int front = System.Array.FindIndex(abilities, a => a.showInPowers);
 
 		// These arrays are indexed by ability, not by button. An ability with showInPowers off
 		// leaves a null slot in toggles.
@@ -194,8 +194,8 @@ public class Powers : MonoBehaviour
 			button.GetComponent<Image>().sprite = abilities[i].GetComponent<SpriteRenderer>().sprite;
 			var toggle = button.GetComponent<Toggle>();
 			toggles[i] = toggle;
-            // If ability 0 is hidden, no toggle is switched on here, yet SelectAbility(0) still
-            // runs further down.
+            // front is the first shown ability, so its toggle is switched on here and it is
+            // selected further down.
             if (i == front)
             {
                 toggle.isOn = true;
@@ -205,6 +205,7 @@ public class Powers : MonoBehaviour
             int index = i;
 			// prevStates filters out repeated isOn=true notifications, so the ability is selected
 			// only on a real off-to-on change.
+			toggle.onValueChanged.RemoveAllListeners();
 			toggle.onValueChanged.AddListener(delegate (bool isOn)
 			{
                 if (isOn)
@@ -224,9 +225,9 @@ public class Powers : MonoBehaviour
 
         }
 
-		// The length equals the number of abilities, not the number of shown ones. Zero means the
-		// actor has no abilities at all.
-		if (toggles.Length == 0)
+		// front is the first shown ability. Below zero means the actor has no shown abilities at
+		// all.
+		if (front < 0)
 		{
 			noPowers.SetActive(true);
 			abilityLevelHintLeft.SetActive(false);
