@@ -150,8 +150,8 @@ public class KazekiriAnimated : AbilityAction, TargetingAction {
         Vector2 position = new Vector2(target.transform.position.x, target.transform.position.y);
         DirectionTargeting targeting = new DirectionTargeting();
         targeting.Init(TargetingInfo(actor));
-        // This stores the checked trajectory in the cache as a side effect, even when the target
-        // turns out not to be on it.
+        // This stores the checked trajectory in the cache as a side effect; the cache is cleared
+        // when the target turns out not to be on it.
         trajectory = CheckTrajectory(targeting.GetTrajectoryForTarget(position), target.game.level);
 
         foreach (Vector2 pos in trajectory) {
@@ -159,6 +159,7 @@ public class KazekiriAnimated : AbilityAction, TargetingAction {
                 return true;
             }
         }
+        trajectory = new Vector2[0];
         return false;
     }
 
