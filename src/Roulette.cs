@@ -89,8 +89,8 @@ public class Roulette : MonoBehaviour
 
 	/// <summary>
 	/// Each step moves to a random nearest cell other than the current or previous one, widening
-	/// the search distance when none qualify. With fewer than three unlocked cells this loop never
-	/// finds a candidate.
+	/// the search distance when none qualify. When no cell qualifies at any distance, the walk
+	/// steps back to the previous cell.
 	/// </summary>
 	List<int> MakePath(int startingIndex, int steps) {
 		var path = new List<int>();
@@ -115,7 +115,10 @@ public class Roulette : MonoBehaviour
 						candidates.Add(entry.Key);
 					}
 				}
-				if (candidates.Count == 0) {
+				if (candidates.Count == 0 && min == 1000) {
+					// Nothing left at any distance, go back to the previous cell
+					next = previous;
+				} else if (candidates.Count == 0) {
 					// No candidate found, consider the next larger distance
 					prevMin = min;
 					min = 1000;
