@@ -45,8 +45,8 @@ public class SoulMirror : MonoBehaviour
         if (this.currentImage != null)
         {
             // Parenting to the owner makes the icon follow it. It was spawned at the world origin,
-            // and worldPositionStays defaults to true.
-            this.currentImage.transform.SetParent(this.transform);
+            // and with worldPositionStays false that becomes its local position on the owner.
+            this.currentImage.transform.SetParent(this.transform, false);
         }
     }
 
