@@ -174,7 +174,7 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// currentBgm is not updated here, so later comparisons still treat the old clip as current.
+    /// currentBgm becomes null here, so the faded-out clip is no longer treated as current.
     /// </summary>
     void FadeOut(AudioClip nextBgm)
     {
@@ -190,6 +190,8 @@ public class SoundManager : MonoBehaviour
             bgmSourceA.clip = nextBgm;
             ba.TransitionTo(transitionTime);
         }
+
+        currentBgm = nextBgm;
     }
 
     void StartListening()
