@@ -364,8 +364,8 @@ public class FickleTanuki : SubBrain
 					// The map is indexed as row y, then column x.
 					if (actor.game.level.mapLayer[pos.y + dir.y, pos.x + dir.x].wall)
 					{
-						passwall.Init(TargetingPart.NOT_NEEDED);
-						return passwall;
+						ability.Init(TargetingPart.NOT_NEEDED);
+						return ability;
 					}
 				}
 			}
