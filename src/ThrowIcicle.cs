@@ -82,7 +82,7 @@ public class ThrowIcicle : GarravexAction {
 
 	private bool OnIcicleHit(Actor obstacle, int trajectoryIndex, int toHit) {
 
-		Attack attack = new Attack (icicleDamage.Roll(), icicletoHit, true);
+		Attack attack = new Attack (icicleDamage.Roll(), toHit, true);
 		Attack.Info get = attack.Perform (this, actor, obstacle);
 
 		// Freezing is only rolled on a hit; a chance of 0.25 freezes about one hit in four.
