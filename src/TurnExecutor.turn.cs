@@ -43,7 +43,7 @@ public class TurnExecutor : MonoBehaviour {
     /// </summary>
     public void ExecuteTurn(Actor actor) {
         foreach (var listener in listeners) {
-            if (listener != null) {
+            if (listener != null && !(listener is UnityEngine.Object && (UnityEngine.Object)listener == null)) {
                 listener.TurnAction();
                 if (actor.status.isDead) {
                     break;
