@@ -502,6 +502,10 @@ public class Tutorial : MonoBehaviour {
 		// inventory listeners are dropped and all dpad buttons are unlocked.
 		if (demoState != DemoState.FINISHED) {
 			playerInventory.inventoryUpdated.RemoveAllListeners();
+			inventory.unfolded.RemoveListener(InventoryOpenedListener);
+			infoPanel.showedInfo.RemoveListener(TappedItemListener);
+			infoPanel.hidInfo.RemoveListener(ClosedItemInfo);
+			inventory.collapsed.RemoveListener(ClosedInventoryListener);
 			
 			demoState = DemoState.FINISHED;
 			dpadState = new bool[] { true, true, true, true, true };
