@@ -30,8 +30,8 @@ public class VisibleGrid {
     }
 
     /// <summary>
-    /// Unlike SquareGrid, max is clamped to the last index and walls are built inclusively, yet
-    /// InBounds treats max as exclusive, so the last row and column are never neighbours.
+    /// Unlike SquareGrid, max is clamped to the last index and walls are built inclusively, and
+    /// InBounds treats max as inclusive too, so the last row and column can be neighbours.
     /// </summary>
     void Restrict(Level level, int x, int y, int width, int height) {
         minX = x - width < 0 ? 0 : x - width;
@@ -89,7 +89,7 @@ public class VisibleGrid {
 
     public bool InBounds(Vec2d id) {
         // Null tiles count as out of bounds, even with ignoreWalls.
-        return minX <= id.x && id.x < maxX && minY <= id.y && id.y < maxY && !empty.Contains(id);
+        return minX <= id.x && id.x <= maxX && minY <= id.y && id.y <= maxY && !empty.Contains(id);
     }
 
     public bool Passable(Vec2d id) {
