@@ -21,5 +21,9 @@ public class Waves : MonoBehaviour {
             processed = true;
             hit = processed ? false : true;
         }
+        else if (processed)
+        {
+            material.SetInt("Hit", 0);
+        }
     }
 }
