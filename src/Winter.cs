@@ -54,10 +54,11 @@ public class Winter : GarravexAction {
 		for (int i = 0; i < turnEffects; i++) {     
 			Vector3 pos = openSpace [k]; 
 			// Skips over tiles already used, in case openSpace lists the same tile more than once.
-			while (used.Contains (pos)) {
-				pos = openSpace [k++];
+			while (used.Contains (pos) && ++k < openSpace.Count) {
+				pos = openSpace [k];
 			}                            
 			k++;                                    
+			if (k > openSpace.Count) break;
 			used.Add (pos);
 
 			pile = lvl.EffectsAt (pos);
@@ -70,6 +71,7 @@ public class Winter : GarravexAction {
 			Snowpatch snowpatch = (Snowpatch)EffectIndex.MakeEffect (EffectIndex.SNOWPATCH, pos);
 			snowpatch.Init (this.actor, damage, lifetime, freezingChance, freezingDamage, freezingSlowdown, freezingDuration, lvl);
 			lvl.AddEffect (snowpatch);
+			if (k >= openSpace.Count) break;
 		}
 
 		return Succeed ();
