@@ -843,18 +843,19 @@ public class World : MonoBehaviour {
 				}
 				if (Random.value <= chance) {
 					int placeCount = 1;
+					int groupLevel = monsterLevel;
 					float threshold = Random.value;
 					if (monsterLevel > 2 && threshold <= 0.1f) {
-						// Groups of 3 or 2 weaker monsters lower monsterLevel for the rest of this
-						// floor, since the variable is not restored.
-						monsterLevel = Mathf.CeilToInt(monsterLevel/3f);
+						// Groups of 3 or 2 weaker monsters use a lowered level for this group
+						// only.
+						groupLevel = Mathf.CeilToInt(monsterLevel/3f);
 						placeCount = 3;
 					} else if (monsterLevel > 1 && threshold <= 0.3f) {
-						monsterLevel = Mathf.CeilToInt(monsterLevel/2f);
+						groupLevel = Mathf.CeilToInt(monsterLevel/2f);
 						placeCount = 2;
 					}
 					for (int k = 0; k < placeCount; k++) {
-						PlaceMonster(game, level, tileCell.cell, usedPositions, monsterTier, monsterLevel);
+						PlaceMonster(game, level, tileCell.cell, usedPositions, monsterTier, groupLevel);
 						i++;
 					}
 				}
