@@ -78,7 +78,7 @@ public class YokaiIndex : MonoBehaviour {
 
     public static bool AreThereAnyUnlockedYokai() {
         foreach (var yokai in YokaiIndex.yokai) {
-            if (yokai.state == YokaiEntry.State.Unlocked) {
+            if (yokai.playable && yokai.yokaiIndex != RANDOM_YOKAI_ID && yokai.state == YokaiEntry.State.Unlocked) {
                 return true;
             }
         }

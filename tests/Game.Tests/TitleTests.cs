@@ -142,6 +142,10 @@ public class TitleTests {
     string loading = game.Run("wait 4");
     Assert.Contains("scene loaded Loading", loading);
     Assert.DoesNotContain("scene loaded InGameScene", loading);
+    // A roster with no playable yokai caught is told as not loaded; the random slot has none to spin to.
+    game = Boot("yokai.dat");
+    ToCreation(game);
+    Assert.Contains("text FailedToLoadData", game.Screen());
   }
 
   [Fact]
