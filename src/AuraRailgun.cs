@@ -33,29 +33,29 @@ public class AuraRailgun : GarravexAction {
         if (game.SeenByThePlayer(trajectory)) {
             // The beam prefab is chosen by path length, so beams needs one entry per possible
             // length, index 0 included.
-            GameObject gameObject = Object.Instantiate(beams[trajectory.Length], actorPos, Quaternion.identity);
+            GameObject beam = Object.Instantiate(beams[trajectory.Length], actorPos, Quaternion.identity);
             if (!actor.facingRight) {
-                gameObject.transform.localScale = new Vector3(-1f, 1f, 1f);
+                beam.transform.localScale = new Vector3(-1f, 1f, 1f);
             }
             Vector2 direction = trajectory[0] - new Vector2(actorPos.x, actorPos.y);
             // Vertical shots rotate the sprite 90 degrees, the sign swapped when facing left to
             // undo the mirroring above.
             if (direction.y > 0f) {
-                int num = actor.facingRight ? 90 : -90;
-                gameObject.transform.localRotation = Quaternion.AngleAxis((float)num, new Vector3(0f, 0f, 1f));
+                int angle = actor.facingRight ? 90 : -90;
+                beam.transform.localRotation = Quaternion.AngleAxis((float)angle, new Vector3(0f, 0f, 1f));
             } else if (direction.y < 0f) {
-                int num = actor.facingRight ? -90 : 90;
-                gameObject.transform.localRotation = Quaternion.AngleAxis((float)num, new Vector3(0f, 0f, 1f));
+                int angle = actor.facingRight ? -90 : 90;
+                beam.transform.localRotation = Quaternion.AngleAxis((float)angle, new Vector3(0f, 0f, 1f));
             }
-            List<Actor> list = new List<Actor>();
+            List<Actor> actorsInPath = new List<Actor>();
             foreach (Vector2 v in trajectory) {
                 Actor obstacle = level.ActorAt(v);
                 if (obstacle != null) {
-                    list.Add(obstacle);
+                    actorsInPath.Add(obstacle);
                 }
             }
-            AuraBeam component = gameObject.GetComponent<AuraBeam>();
-            component.Init(actor, list, d, level);
+            AuraBeam auraBeam = beam.GetComponent<AuraBeam>();
+            auraBeam.Init(actor, actorsInPath, d, level);
         } else {
             // Unseen shots use the same damage on every actor in the path, with no stop on a hit.
             int toHit = actor.stats.ToHit();

@@ -31,10 +31,10 @@ public class BunchOfButtons : MonoBehaviour {
   }
 
   public void SetButtonsInFocusNextFrame(bool inFocus) {
-    StartCoroutine(Coroutine(inFocus));
+    StartCoroutine(SetButtonsInFocusAfterFrame(inFocus));
   }
 
-  IEnumerator Coroutine(bool inFocus) {
+  IEnumerator SetButtonsInFocusAfterFrame(bool inFocus) {
     yield return new WaitForEndOfFrame();
     SetButtonsInFocus(inFocus);
   }

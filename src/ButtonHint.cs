@@ -46,7 +46,7 @@ public class ButtonHint : MonoBehaviour, ButtonInterface {
   /// the keyboard. Glyphs only show for joysticks with an enabled map whose pole matches
   /// axisContribution. In every other case the images are hidden.
   /// </summary>
-  void Foo() {
+  void ShowGlyph() {
     activeController = ReInput.controllers.GetLastActiveController();
     if(activeController == null) {
       if(player.controllers.joystickCount > 0) {

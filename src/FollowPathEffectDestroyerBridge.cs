@@ -9,14 +9,14 @@ public class FollowPathEffectDestroyerBridge : MonoBehaviour {
     /// projectile stops.
     /// </summary>
     void Start() {
-        FollowTrajectory fot = GetComponent<FollowTrajectory>();
-        EffectDestroyer ed = GetComponent<EffectDestroyer>();
+        FollowTrajectory follower = GetComponent<FollowTrajectory>();
+        EffectDestroyer effectDestroyer = GetComponent<EffectDestroyer>();
         // Does nothing unless both components are on the same object.
-        if (fot == null || ed == null) {
+        if (follower == null || effectDestroyer == null) {
             return;
         }
-        fot.reachedTheEnd.AddListener(delegate(Level LEVEL) {
-            ed.DestroyEffects(new []{ transform.position }, LEVEL);
+        follower.reachedTheEnd.AddListener(delegate(Level level) {
+            effectDestroyer.DestroyEffects(new []{ transform.position }, level);
         });
     }
 }

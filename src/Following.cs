@@ -98,14 +98,14 @@ public class Following : Dormant
 		if (path != null)
 		{
 			// Vec2d is stored as a float[n,2] for saving; loading casts the values back to int.
-			float[,] __path = new float[path.Length, 2];
+			float[,] savedPath = new float[path.Length, 2];
 			int i = 0;
 			foreach (Vec2d p in path)
 			{
-				__path[i,0] = p.x;
-				__path[i++,1] = p.y;
+				savedPath[i,0] = p.x;
+				savedPath[i++,1] = p.y;
 			}
-			dictionary.Add(FOLLOWING_KEY + PATH_KEY, __path);
+			dictionary.Add(FOLLOWING_KEY + PATH_KEY, savedPath);
 		}
 		// The index is always written, even without a path, so loading only reads it when the path
 		// key exists.
@@ -117,11 +117,11 @@ public class Following : Dormant
 		object obj;
 		if (dictionary.TryGetValue(FOLLOWING_KEY + PATH_KEY, out obj))
 		{
-			float[,] __path = (float[,])dictionary[FOLLOWING_KEY + PATH_KEY];
-			int length = __path.GetLength(0);
+			float[,] savedPath = (float[,])dictionary[FOLLOWING_KEY + PATH_KEY];
+			int length = savedPath.GetLength(0);
 			path = new Vec2d[length];
 			for (int i = 0; i < length; ++i)
-				path[i] = new Vec2d((int)__path[i, 0], (int)__path[i, 1]);
+				path[i] = new Vec2d((int)savedPath[i, 0], (int)savedPath[i, 1]);
 			indexInPath = (int)dictionary[FOLLOWING_KEY + INDEX_KEY];
 		} else {
 			// With no saved path, a new one is computed on the first turn.

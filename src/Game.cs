@@ -477,9 +477,9 @@ public class Game : MonoBehaviour {
 
     levelIndexDiff = snapshot.levelIndexDiff;
 
-    Level.Snapshot levelSnapshot__ = levelSnapshots[CurrentIndexToLevelIndex(currentLevelIndex)];
-    world.MakeLevel(this, gameMode, currentLevelIndex, levelSnapshot__);
-    level.Restore(this, levelSnapshot__);
+    Level.Snapshot currentLevelSnapshot = levelSnapshots[CurrentIndexToLevelIndex(currentLevelIndex)];
+    world.MakeLevel(this, gameMode, currentLevelIndex, currentLevelSnapshot);
+    level.Restore(this, currentLevelSnapshot);
     MakeMonsterIntoPlayer(level.GetActorByIndex(snapshot.playerIndex));
     player.Restore(snapshot.player);
     player.OnPositionChanged(Vector3.zero);

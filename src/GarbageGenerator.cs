@@ -21,9 +21,9 @@ public class GarbageGenerator : MonoBehaviour {
     }
   }
 
-  string foo;
+  string found;
   void Update() {
-    dict.TryGetValue(Vec2d.zero, out foo);
+    dict.TryGetValue(Vec2d.zero, out found);
   }
 
 }

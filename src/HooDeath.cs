@@ -22,19 +22,19 @@ public class HooDeath : MonoBehaviour {
         Pile pile = level.ItemsAt(this.transform.position);
         if (pile != null)
         {
-            Item omamori = null;
+            Item corpse = null;
             foreach (var item in pile.GetItems())
             {
                 if (item.itemIndex == 400)
                 {
-                    omamori = item;
+                    corpse = item;
                     break;
                 }
             }
-            if (omamori != null)
+            if (corpse != null)
             {
-                level.RemoveItem(omamori);
-                Destroy(omamori.gameObject);
+                level.RemoveItem(corpse);
+                Destroy(corpse.gameObject);
             }
         }
 

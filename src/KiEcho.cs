@@ -50,9 +50,9 @@ public class KiEcho : GarravexAction
         // If too few close cells were found, fills up from the rest of openSpace, skipping
         // duplicates, until echoCount is reached.
         if (space.Count < echoCount) {
-            foreach (var xx in openSpace) {
-                if (!space.Contains (xx)) {
-                    space.Add (xx);
+            foreach (var cell in openSpace) {
+                if (!space.Contains (cell)) {
+                    space.Add (cell);
                     if (space.Count == echoCount)
                         break;
                 }
@@ -61,17 +61,17 @@ public class KiEcho : GarravexAction
         // Capping at space.Count keeps the loop below finite: it retries random picks until it has
         // count distinct cells.
         int count = Mathf.Min (echoCount, space.Count);
-        int i_ = 0;
+        int spawnedCount = 0;
         List<Vector3> candidates = new List<Vector3> ();
-        while (i_ < count) {
-            Vector3 xx = space [Random.Range (0, space.Count)].ToVector3 ();
-            if (candidates.Contains (xx))
+        while (spawnedCount < count) {
+            Vector3 spawnPosition = space [Random.Range (0, space.Count)].ToVector3 ();
+            if (candidates.Contains (spawnPosition))
                 continue;
-            i_++;
-            candidates.Add (xx);
-            var OYUNAT_SEKIT_MASINI = YokaiIndex.MakeYokai (echoPrefab, xx);
-            ((HibikiBrain)OYUNAT_SEKIT_MASINI.brain).Init (actor, echoDamage.Roll(), echoLifetime);
-            OYUNAT_SEKIT_MASINI.InitOnLevel (game, level, xx);
+            spawnedCount++;
+            candidates.Add (spawnPosition);
+            var echo = YokaiIndex.MakeYokai (echoPrefab, spawnPosition);
+            ((HibikiBrain)echo.brain).Init (actor, echoDamage.Roll(), echoLifetime);
+            echo.InitOnLevel (game, level, spawnPosition);
         }
         // Visibility is refreshed only when the caster is seen, so new echoes appear to the player
         // at once.

@@ -698,10 +698,10 @@ public class Level
 
     public int AddItems(List<Item> bunch, Vec2d position)
     {
-        int num = Pile.SIZE;
+        int count = Pile.SIZE;
         if (itemsByTile.TryGetValue(position, out itemPile))
         {
-            num -= itemPile.ItemCount();
+            count -= itemPile.ItemCount();
         }
         else
         {
@@ -711,16 +711,16 @@ public class Level
         }
         // This is capped by the room left on the pile and by the bunch size. It is never negative
         // unless the pile already holds more than SIZE items.
-        num = Mathf.Min(num, bunch.Count);
-        for (int i = 0; i < num; i++)
+        count = Mathf.Min(count, bunch.Count);
+        for (int i = 0; i < count; i++)
         {
             AddItemToPile(bunch[i], itemPile);
         }
-        if (num > 0 && actorsByTile.TryGetValue(position, out actorInPosition) && !actorInPosition.status.isDead)
+        if (count > 0 && actorsByTile.TryGetValue(position, out actorInPosition) && !actorInPosition.status.isDead)
         {
             actorInPosition.SendMessage("OnItemsChanged", SendMessageOptions.DontRequireReceiver);
         }
-        return num;
+        return count;
     }
 
     public Vector3 RemoveItem(Item item)
@@ -765,9 +765,9 @@ public class Level
         {
             List<Vec2d> freeSpaces = PathFinder.FindUnoccupiedSpace(this, actor, addActorPosition);
             addActorPosition = freeSpaces[0];
-            Vector3 localPosition2 = addActorPosition.ToVector3();
-            actor.transform.localPosition = localPosition2;
-            actor.SendMessage("RegeneratePaths", localPosition2, SendMessageOptions.DontRequireReceiver);
+            Vector3 freePosition = addActorPosition.ToVector3();
+            actor.transform.localPosition = freePosition;
+            actor.SendMessage("RegeneratePaths", freePosition, SendMessageOptions.DontRequireReceiver);
             actor.SendMessage("OnPositionChanged", localPosition);
         }
         actorsByTile[addActorPosition] = actor;
@@ -852,37 +852,37 @@ public class Level
 
     public void SwitchActors(Actor a, Actor b)
     {
-        Vector3 localPosition = a.transform.localPosition;
-        Vector3 localPosition2 = b.transform.localPosition;
-        Vec2d vec2d = new Vec2d(localPosition);
-        Vec2d vec2d2 = new Vec2d(localPosition2);
-        a.transform.localPosition = localPosition2;
-        b.transform.localPosition = localPosition;
-        actorsByTile.Remove(vec2d);
-        actorsByTile.Remove(vec2d2);
-        actorsByTile[vec2d] = b;
-        actorsByTile[vec2d2] = a;
-        a.SendMessage("RegeneratePaths", localPosition2, SendMessageOptions.DontRequireReceiver);
-        b.SendMessage("RegeneratePaths", localPosition, SendMessageOptions.DontRequireReceiver);
+        Vector3 positionA = a.transform.localPosition;
+        Vector3 positionB = b.transform.localPosition;
+        Vec2d tileA = new Vec2d(positionA);
+        Vec2d tileB = new Vec2d(positionB);
+        a.transform.localPosition = positionB;
+        b.transform.localPosition = positionA;
+        actorsByTile.Remove(tileA);
+        actorsByTile.Remove(tileB);
+        actorsByTile[tileA] = b;
+        actorsByTile[tileB] = a;
+        a.SendMessage("RegeneratePaths", positionB, SendMessageOptions.DontRequireReceiver);
+        b.SendMessage("RegeneratePaths", positionA, SendMessageOptions.DontRequireReceiver);
     }
 
     public int RemoveActor(Actor actor)
     {
-        int num = actors.IndexOf(actor);
-        if (num < 0)
+        int index = actors.IndexOf(actor);
+        if (index < 0)
         {
             return -1;
         }
-        actors.RemoveAt(num);
+        actors.RemoveAt(index);
         // Removing an actor at or before the current index moves the current index back, so the
         // same next actor still gets the turn. The index is never taken below 0.
-        if (currentActorIndex > 0 && currentActorIndex >= num)
+        if (currentActorIndex > 0 && currentActorIndex >= index)
         {
             currentActorIndex--;
         }
         removeActorPosition.FillWith(actor.transform.position);
         actorsByTile.Remove(removeActorPosition);
-        return num;
+        return index;
     }
 
     public void RemoveDuplicateActor(int actorIndex)
@@ -989,12 +989,12 @@ public class Level
         List<Vector3> list = new List<Vector3>();
         for (int i = 0, len = positions.GetLength(0); i < len; i++)
         {
-            int num = positions[i, 0];
-            int num2 = positions[i, 1];
+            int x = positions[i, 0];
+            int y = positions[i, 1];
             // Each row is an (x, y) pair. Pairs outside the map, or on null cells, are skipped.
-            if (num >= 0 && num < width && num2 >= 0 && num2 < height && mapLayer[num2, num] != null)
+            if (x >= 0 && x < width && y >= 0 && y < height && mapLayer[y, x] != null)
             {
-                list.Add(new Vector3(num, num2));
+                list.Add(new Vector3(x, y));
             }
         }
         return list;
@@ -1032,23 +1032,23 @@ public class Level
                 }
             }
         }
-        EffectPile pile2 = EffectsAt(position);
-        if (pile2 != null)
+        EffectPile effectPile = EffectsAt(position);
+        if (effectPile != null)
         {
-            foreach (Effect effect in pile2.GetEffects())
+            foreach (Effect effect in effectPile.GetEffects())
             {
                 list.Add(effect.transform);
             }
         }
-        Stairs value = null;
-        if (stairsByTile.TryGetValue(position, out value))
+        Stairs stairs = null;
+        if (stairsByTile.TryGetValue(position, out stairs))
         {
-            list.Add(value.transform);
+            list.Add(stairs.transform);
         }
-        DecorPile value2 = null;
-        if (decorByTile.TryGetValue(position, out value2))
+        DecorPile decorPile = null;
+        if (decorByTile.TryGetValue(position, out decorPile))
         {
-            foreach (Decor decor in value2.Decor())
+            foreach (Decor decor in decorPile.Decor())
             {
                 // Decor flagged actorStuff is skipped here, since the actor entry above already
                 // covers it.
@@ -1075,16 +1075,16 @@ public class Level
         int mapWidth = mapLayer.GetLength(1);
         // Tiles are rescanned in a square twice the FOV size around the viewer. Tiles outside that
         // square keep their last visibility.
-        int num = fov.size * 2;
-        for (int i = -num; i <= num; i++)
+        int scanRange = fov.size * 2;
+        for (int i = -scanRange; i <= scanRange; i++)
         {
-            for (int j = -num; j <= num; j++)
+            for (int j = -scanRange; j <= scanRange; j++)
             {
-                int num2 = i + x;
-                int num3 = j + y;
-                if (num2 >= 0 && num2 < mapWidth && num3 >= 0 && num3 < mapHeight && mapLayer[num3, num2] != null)
+                int tileX = i + x;
+                int tileY = j + y;
+                if (tileX >= 0 && tileX < mapWidth && tileY >= 0 && tileY < mapHeight && mapLayer[tileY, tileX] != null)
                 {
-                    mapLayer[num3, num2].SetVisible(fov.fovMap[num3, num2] == id);
+                    mapLayer[tileY, tileX].SetVisible(fov.fovMap[tileY, tileX] == id);
                 }
             }
         }

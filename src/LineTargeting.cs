@@ -114,35 +114,35 @@ public class LineTargeting : BaseMode{
     /// </summary>
     public override void Update(float dt){
         if(trajectorySymbols.Length > 1){
-            int num = trajectorySymbols.Length;
+            int symbolCount = trajectorySymbols.Length;
             animTimePile -= dt;
             if(animTimePile <= 0f){
-                if(symbolIndex == num){
-                    trajectorySymbols[num - 1].GetComponent<SpriteRenderer>().color = trajectoryColor;
+                if(symbolIndex == symbolCount){
+                    trajectorySymbols[symbolCount - 1].GetComponent<SpriteRenderer>().color = trajectoryColor;
                     if(radius > 0){
                         for(int i = 0, rtsl = radiusTrajectorySymbols.Length;i < rtsl;i++){
                             radiusTrajectorySymbols[i].GetComponent<SpriteRenderer>().color = trajectoryColor;
                         }
                         // In splash mode the second-to-last line tile is excluded from the ring
                         // symbols, so it is recoloured here together with the ring.
-                        if(num > 1){
-                            trajectorySymbols[num - 2].GetComponent<SpriteRenderer>().color = trajectoryColor;
+                        if(symbolCount > 1){
+                            trajectorySymbols[symbolCount - 2].GetComponent<SpriteRenderer>().color = trajectoryColor;
                         }                        
                     }
                     animTimePile = animRest;
                     symbolIndex = -1;
                 }
                 else{
-                    for(int i = 0;i < num;i++){
+                    for(int i = 0;i < symbolCount;i++){
                         trajectorySymbols[i].GetComponent<SpriteRenderer>().color = i == symbolIndex ? activeSymbolColor : trajectoryColor;
                     }
                     if(radius > 0){
-                        if(symbolIndex == num - 1){
+                        if(symbolIndex == symbolCount - 1){
                             for(int i = 0, rtsl = radiusTrajectorySymbols.Length;i < rtsl;i++){
                                 radiusTrajectorySymbols[i].GetComponent<SpriteRenderer>().color = activeSymbolColor;
                             }
-                            if(num > 1){
-                                trajectorySymbols[num - 2].GetComponent<SpriteRenderer>().color = activeSymbolColor;
+                            if(symbolCount > 1){
+                                trajectorySymbols[symbolCount - 2].GetComponent<SpriteRenderer>().color = activeSymbolColor;
                             }
                         }
                     }

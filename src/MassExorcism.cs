@@ -54,12 +54,12 @@ public class MassExorcism : GarravexAction
         Vector3 actorPos = actor.transform.position;
         int team = actor.brain.GetTeam ();
         List<Actor> enemies = new List<Actor>();
-        foreach (var fff in actor.ActorsInFov ()) {
+        foreach (var other in actor.ActorsInFov ()) {
             // Only actors whose faction relation is 0 are treated as targets.
-            if (Constants.FACTIONS_RELATIONS [team, fff.brain.GetTeam ()] != 0) {
+            if (Constants.FACTIONS_RELATIONS [team, other.brain.GetTeam ()] != 0) {
                 continue;
             }
-            enemies.Add (fff);
+            enemies.Add (other);
         }
         if (enemies.Count > 0) {
             // Sorted farthest first, so outer foes are pushed before nearer ones and free the
@@ -69,9 +69,9 @@ public class MassExorcism : GarravexAction
             });
             List<Vector2> futurePositions = new List<Vector2> ();
             // Cells of every non-target actor are reserved so pushed foes never land on them.
-            foreach (var fff in level.GetActors()) {
-                if (!enemies.Contains (fff)) {
-                    futurePositions.Add (new Vector2 (fff.transform.position.x, fff.transform.position.y));
+            foreach (var other in level.GetActors()) {
+                if (!enemies.Contains (other)) {
+                    futurePositions.Add (new Vector2 (other.transform.position.x, other.transform.position.y));
                 }
             } 
             foreach (var enemy in enemies) {
@@ -102,11 +102,11 @@ public class MassExorcism : GarravexAction
                 direction.y = direction.y < 0 ? Mathf.Floor (direction.y) : Mathf.Ceil (direction.y);
                 Vector3 dest = enemyPos + direction;
                 Vector2[] path = Brezenham.MakeLine (enemyPos, dest, false);
-                for (int ppp = 1; ppp < path.Length; ppp++) {
+                for (int step = 1; step < path.Length; step++) {
                     // At the first blocked or reserved cell the rest of the path is rerouted from
                     // the last free cell.
-                    if (!enemy.CanOccupy (path [ppp]) || futurePositions.Contains(path[ppp])) {
-                        MoveSomewhere (path, ppp - 1, actorPos, enemy, futurePositions);
+                    if (!enemy.CanOccupy (path [step]) || futurePositions.Contains(path[step])) {
+                        MoveSomewhere (path, step - 1, actorPos, enemy, futurePositions);
                         break;
                     }
                 }
@@ -137,29 +137,29 @@ public class MassExorcism : GarravexAction
         if (step == path.Length - 1)
             return;
         int length = path.Length;
-        Vector2 vvv = path[step];
-        float distance = Vector2.Distance (awayFrom, vvv);
-        var borders = FOV.SquareBorder ((int)vvv.x, (int)vvv.y, 1);
-        List<DistancePoint> candi = new List<DistancePoint>();
-        for (int i = 0, ips = borders.GetLength (0); i < ips; i++) {
-            candi.Add (new DistancePoint (borders [i, 0], borders [i, 1], awayFrom));
+        Vector2 current = path[step];
+        float distance = Vector2.Distance (awayFrom, current);
+        var borders = FOV.SquareBorder ((int)current.x, (int)current.y, 1);
+        List<DistancePoint> candidates = new List<DistancePoint>();
+        for (int i = 0, borderCount = borders.GetLength (0); i < borderCount; i++) {
+            candidates.Add (new DistancePoint (borders [i, 0], borders [i, 1], awayFrom));
         }
-        candi.Sort (delegate(DistancePoint a, DistancePoint b) {
+        candidates.Sort (delegate(DistancePoint a, DistancePoint b) {
             return b.distance.CompareTo (a.distance);
         });
-        bool f = false;
-        foreach (var xxx in candi) {
-            if (step == 0 || (step > 0 && xxx.point != path[step - 1])) {
-                if (xxx.distance > distance && actor.CanOccupy (xxx.point) && !futurePositions.Contains(xxx.point)) {
+        bool moved = false;
+        foreach (var candidate in candidates) {
+            if (step == 0 || (step > 0 && candidate.point != path[step - 1])) {
+                if (candidate.distance > distance && actor.CanOccupy (candidate.point) && !futurePositions.Contains(candidate.point)) {
                     step += 1;
-                    path [step] = xxx.point;
+                    path [step] = candidate.point;
                     MoveSomewhere (path, step, awayFrom, actor, futurePositions);
-                    f = true;
+                    moved = true;
                     break;
                 }
             }
         }
-        if (!f) {
+        if (!moved) {
             for (int i = step + 1; i < length; i++) {
                 path [i] = path [step];
             }

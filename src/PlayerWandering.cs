@@ -198,13 +198,13 @@ public class PlayerWandering : Dormant
 	public override void SaveToDictionary(Dictionary<string, object> dictionary)
 	{
 		if (path != null) {
-			float[,] __path = new float[path.Length, 2];
+			float[,] savedPath = new float[path.Length, 2];
 			int i = 0;
 			foreach (Vec2d p in path) {
-				__path[i,0] = p.x;
-				__path[i++,1] = p.y;
+				savedPath[i,0] = p.x;
+				savedPath[i++,1] = p.y;
 			}
-			dictionary.Add(WANDERING_KEY + PATH_KEY, __path);
+			dictionary.Add(WANDERING_KEY + PATH_KEY, savedPath);
 			// Nothing is saved without a path, so loading keeps the defaults.
 			dictionary.Add(WANDERING_KEY + INDEX_KEY, indexInPath);
 		}
@@ -213,11 +213,11 @@ public class PlayerWandering : Dormant
 	public override void LoadFromDictionary(Dictionary<string, object> dictionary)
 	{
 		if (dictionary.ContainsKey(WANDERING_KEY + PATH_KEY)) {
-			float[,] __path = (float[,])dictionary[WANDERING_KEY + PATH_KEY];
-			int length = __path.GetLength(0);
+			float[,] savedPath = (float[,])dictionary[WANDERING_KEY + PATH_KEY];
+			int length = savedPath.GetLength(0);
 			path = new Vec2d[length];
 			for (int i = 0; i < length; ++i)
-				path[i] = new Vec2d((int)__path[i, 0], (int)__path[i, 1]);
+				path[i] = new Vec2d((int)savedPath[i, 0], (int)savedPath[i, 1]);
 			indexInPath = (int)dictionary[WANDERING_KEY + INDEX_KEY];
 		}
 	}

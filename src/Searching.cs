@@ -92,25 +92,25 @@ public class Searching : Dormant
 	public override void SaveToDictionary(Dictionary<string, object> dictionary)
 	{
 		// Requires a non-null path, unlike the other states; a null path throws here.
-		float[,] __path = new float[path.Length, 2];
+		float[,] savedPath = new float[path.Length, 2];
 		int i = 0;
 		foreach (Vec2d p in path)
 		{
-			__path[i,0] = p.x;
-			__path[i++,1] = p.y;
+			savedPath[i,0] = p.x;
+			savedPath[i++,1] = p.y;
 		}
-		dictionary.Add(SEARCHING_KEY + PATH_KEY, __path);
+		dictionary.Add(SEARCHING_KEY + PATH_KEY, savedPath);
 		dictionary.Add(SEARCHING_KEY + INDEX_KEY, indexInPath);
 	}
 
 	public override void LoadFromDictionary(Dictionary<string, object> dictionary)
 	{
 		// Unlike the other states, both keys must be present.
-		float[,] __path = (float[,])dictionary[SEARCHING_KEY + PATH_KEY];
-		int length = __path.GetLength(0);
+		float[,] savedPath = (float[,])dictionary[SEARCHING_KEY + PATH_KEY];
+		int length = savedPath.GetLength(0);
 		path = new Vec2d[length];
 		for (int i = 0; i < length; ++i)
-			path[i] = new Vec2d((int)__path[i, 0], (int)__path[i, 1]);
+			path[i] = new Vec2d((int)savedPath[i, 0], (int)savedPath[i, 1]);
 		indexInPath = (int)dictionary[SEARCHING_KEY + INDEX_KEY];
 	}
 }

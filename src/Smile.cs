@@ -16,18 +16,18 @@ public class Smile : GarravexAction {
 	public override ActionResult OnPerform() {
 		Level level = game.level;
 		Pile corpses = level.ItemsAt(actor.transform.position);
-		Item necronomicon = null;
+		Item corpse = null;
 		foreach (Item item in corpses.GetItems()) {
 			// Item index 400 is the only item this ability consumes; SmileAnimated checks for the
 			// same index before allowing the action.
 			if (item.itemIndex == 400) {
-				necronomicon = item;
+				corpse = item;
 				break;
 			}
 		}
-		level.RemoveItem(necronomicon);
-		int oldYokaiIndex = necronomicon.GetComponent<MadeFrom>().yokaiIndex;
-		GameObject.Destroy(necronomicon.gameObject);
+		level.RemoveItem(corpse);
+		int oldYokaiIndex = corpse.GetComponent<MadeFrom>().yokaiIndex;
+		GameObject.Destroy(corpse.gameObject);
 		// isDead is set around the inventory transfer, and again on the clone below, so the item
 		// move runs under the dead flag; the flag is cleared right after.
 		actor.status.isDead = true;

@@ -90,8 +90,8 @@ public class TanukiBrain : MonsterBrain
 			{
 				// Every pool ability is expected to carry a HiddenAbility component; a missing one
 				// gives null and the next line throws.
-				HiddenAbility imp = abilities[i].GetComponent<HiddenAbility>();
-				imp.UnlockAbility(AbilityIndex.FindIndex(subBrain.abilities[i]));
+				HiddenAbility hiddenAbility = abilities[i].GetComponent<HiddenAbility>();
+				hiddenAbility.UnlockAbility(AbilityIndex.FindIndex(subBrain.abilities[i]));
 			}
 		}
 	}
@@ -871,12 +871,12 @@ public class SummonerTanuki : SubBrain
 		}
 
 		ability = (HiddenAbility) actionPool.GetAction(1);
-		KiEchoAnimated wooshWoosh = (KiEchoAnimated) ability.GetHiddenAction();
+		KiEchoAnimated kiEcho = (KiEchoAnimated) ability.GetHiddenAction();
 		// The && binds first: used at distances in (1, 2], or at any distance once not at full
 		// health.
 		if (distance > 1 && distance <= 2 || !atFullHealth)
 		{
-			if (wooshWoosh.CanPerform(actor))
+			if (kiEcho.CanPerform(actor))
 			{
 				ability.Init(TargetingPart.NOT_NEEDED);
 				return ability;
@@ -887,16 +887,16 @@ public class SummonerTanuki : SubBrain
 		DeadPlaythingsAnimated deadPlaythings = (DeadPlaythingsAnimated) ability.GetHiddenAction();
 		if (deadPlaythings.CanPerform(actor))
 		{
-			bool sees169 = false;
+			bool seesBones = false;
 			foreach (Pile pile in actor.ItemsInFov())
 			{
 				if (pile.Contains(401))
 				{
-					sees169 = true;
+					seesBones = true;
 					break;
 				}
 			}
-			if (sees169)
+			if (seesBones)
 			{
 				ability.Init();
 				return ability;
