@@ -60,8 +60,8 @@ public class DeadPlaythings : GarravexAction
     {
         // If the tile is occupied, the first free space found nearby is used; with none, raising
         // fails.
-        Actor free = level.ActorAt(position);
-        if(free != null)
+        Actor occupant = level.ActorAt(position);
+        if(occupant != null)
         {
             List<Vector3> positions = PathFinder.FindUnoccupiedSpace(level, actor, position);
             if(positions.Count > 0)

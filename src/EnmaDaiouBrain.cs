@@ -60,22 +60,22 @@ public class EnmaDaiouBrain : MonsterBrain
 		SummonOniAnimated summon = (SummonOniAnimated)(actionPool.GetAction((int)ActionIndex.AI_SUMMONONIACTION));
 		if (summon.CanPerform(actor)) {
 			Level currentLevel = actor.game.level;
-			bool canSummon = false;
+			bool hasLiveSummon = false;
 
-			// canSummon is set true when one of this actor's summons is still alive, which blocks
+			// hasLiveSummon is set true when one of this actor's summons is still alive, which blocks
 			// another summon.
 			foreach (Actor actorInLevel in currentLevel.GetActors()) {
 				if (actorInLevel.status.isSummoned) {
 					Summoned summonedEffect = (Summoned)actorInLevel.GetComponent<ActiveEffects>().GetStatusEffect(StatusEffectIndex.SUMMONED);
 
 					if (summonedEffect.summonerIndex == actor.actorIndex) {
-						canSummon = true;
+						hasLiveSummon = true;
 						break;
 					}
 				}
 			}
 
-			if (!canSummon) {
+			if (!hasLiveSummon) {
 				summon.Init(new object[0]);
 				return summon;
 			}

@@ -1092,12 +1092,12 @@ public class Game : MonoBehaviour {
           break;
         }
         case "tabi": {
-          int yokaiIndex = Int32.Parse(args[1]);
-          int materialLevel = Int32.Parse(args[2]);
+          int slot = Int32.Parse(args[1]);
+          int unlockedAbilityIndex = Int32.Parse(args[2]);
           var abilities = player.actionPool.GetAbilities();
-          var hidden = abilities[yokaiIndex].GetComponent<HiddenAbility>();
+          var hidden = abilities[slot].GetComponent<HiddenAbility>();
           hidden.ability.level = 0;
-          hidden.UnlockAbility(materialLevel);
+          hidden.UnlockAbility(unlockedAbilityIndex);
           EventManager.TriggerEventOneArg("ability update", abilities);
           break;
         }

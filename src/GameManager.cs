@@ -80,8 +80,8 @@ public class GameManager : MonoBehaviour {
       Debug.Log("AdjustResolution " + resolition);
     }
     float ratio = resolition.x / resolition.y;
-    float epsilon = Mathf.Abs(ratio - (5.0f / 3.0f));
-    if(epsilon > Mathf.Epsilon && ratio < (5.0f / 3.0f)) {
+    float deviation = Mathf.Abs(ratio - (5.0f / 3.0f));
+    if(deviation > Mathf.Epsilon && ratio < (5.0f / 3.0f)) {
       Camera.main.orthographicSize = 15f * ((5.0f / 3.0f) / ratio) / 2f;
     } else {
       Camera.main.orthographicSize = 7.5f;

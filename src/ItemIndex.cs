@@ -53,10 +53,10 @@ public class ItemIndex : MonoBehaviour
     public static Item MakeItem(int code, Vector3 position)
     {
         int categoryCode = CategoryCode(code);
-        int itemCode = code - categoryCode;
+        int positionInCategory = code - categoryCode;
         // Fails if the code's category or position doesn't exist, for example -1 or a code beyond
         // the category's size.
-        return MakeItem(categories[categoryCode].items[itemCode].prefab, position);
+        return MakeItem(categories[categoryCode].items[positionInCategory].prefab, position);
     }
 
     public static int CategoryCode(int itemCode)
@@ -202,7 +202,7 @@ public class ItemIndex : MonoBehaviour
     {
         // Same split as CategoryCode.
         int categoryCode = (code / codeBase) * codeBase;
-        int itemCode = code - categoryCode;
-        return categories[categoryCode].items[itemCode];
+        int positionInCategory = code - categoryCode;
+        return categories[categoryCode].items[positionInCategory];
     }
 }

@@ -105,8 +105,8 @@ public static class PathFinder
     public static List<Vec2d> FindSpace(Level level, Vec2d start, CheckLocation checker, bool onlyFirst, bool ignoreWalls)
     {
         // The search is limited to a window of radius 4 around the start.
-        int temporaryFixRadius = 4;
-        visibleGrid.Fill(level, start.x, start.y, temporaryFixRadius, temporaryFixRadius);
+        int searchRadius = 4;
+        visibleGrid.Fill(level, start.x, start.y, searchRadius, searchRadius);
         breadthFirst.Fill(visibleGrid, start, checker, onlyFirst, ignoreWalls);
 
         // The list belongs to breadthFirst and is refilled by the next search, so callers must
@@ -116,8 +116,8 @@ public static class PathFinder
 
     public static List<Vec2d> FindSpace(Level level, Vec2d start, CheckLocation checker)
     {
-        int temporaryFixRadius = 4;
-        visibleGrid.Fill(level, start.x, start.y, temporaryFixRadius, temporaryFixRadius);
+        int searchRadius = 4;
+        visibleGrid.Fill(level, start.x, start.y, searchRadius, searchRadius);
         breadthFirst.Fill(visibleGrid, start, checker, false);
 
         return breadthFirst.result;

@@ -996,9 +996,9 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
       {
          // A long press on the player's own tile starts resting until the mouse is released or
          // leaves, which MouseUpExitListener handles.
-         PlayerResting walk = new PlayerResting();
-         walk.Init(null, null);
-         SetFsmState(walk, null);
+         PlayerResting resting = new PlayerResting();
+         resting.Init(null, null);
+         SetFsmState(resting, null);
          EventManager.TriggerEventOneArg("step game", RestAction.defaultRest);
       }
    }

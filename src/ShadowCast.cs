@@ -8,11 +8,11 @@ public static class ShadowCast {
     public static void ComputeVisibility (int posX, int posY, int size, int [,] fovMap, int fovId, TileMetaInfo [,] map)
     {
         fovMap [posY, posX] = fovId;
-		// Despite its name, this is the radius plus a half; CastLight squares it.
-		float sizeSquared = size + 0.5f;
+		// The radius plus a half; CastLight squares it.
+		float radius = size + 0.5f;
 		
         for (int i = 0; i < s_octantTransform.Length; i++) {
-            CastLight (posX, posY, sizeSquared, fovMap, fovId, map, 1, 1, 0, s_octantTransform [i]);
+            CastLight (posX, posY, radius, fovMap, fovId, map, 1, 1, 0, s_octantTransform [i]);
 		}
 	}
 
@@ -58,10 +58,9 @@ public static class ShadowCast {
 
         bool obstacleFound = false;
         float constrictedRightViewSlope = -1;
-        // The names are swapped, but the checks use GetLength(1) for x and GetLength(0) for y,
-        // which matches [y, x] indexing.
-        int mapHeight = fovMap.GetLength(1);
-        int mapWidth = fovMap.GetLength(0);
+        // The map is indexed [y, x]: GetLength(1) is its width and GetLength(0) its height.
+        int mapWidth = fovMap.GetLength(1);
+        int mapHeight = fovMap.GetLength(0);
 
         for (int x = startColumn; x <= sizeI; ++x) {
             int dx = x;
@@ -70,7 +69,7 @@ public static class ShadowCast {
                 int updatedPosX = posX + (dx * txfrm.xx) + (y * txfrm.xy);
                 int updatedPosY = posY + (dx * txfrm.yx) + (y * txfrm.yy);
                 
-                if (updatedPosX < 0 || updatedPosX >= mapHeight || updatedPosY < 0 || updatedPosY >= mapWidth) {
+                if (updatedPosX < 0 || updatedPosX >= mapWidth || updatedPosY < 0 || updatedPosY >= mapHeight) {
                     // Cells off the map are skipped without touching the blocked/open state.
                     continue;
                 }
@@ -94,10 +93,10 @@ public static class ShadowCast {
                 }
 
                 // A null tile counts as opaque.
-                bool sees = map[updatedPosY, updatedPosX] == null || !map[updatedPosY, updatedPosX].transparent;
+                bool blocksSight = map[updatedPosY, updatedPosX] == null || !map[updatedPosY, updatedPosX].transparent;
 
                 if (obstacleFound) {
-                    if (sees) {
+                    if (blocksSight) {
                         constrictedRightViewSlope = minCornerSlope;
                     } else {
                         obstacleFound = false;
@@ -105,7 +104,7 @@ public static class ShadowCast {
                         leftViewSlope = constrictedRightViewSlope;
                     }
                 } else {
-                    if (sees) {
+                    if (blocksSight) {
                         if (maxCornerSlope <= leftViewSlope) {
                             // Before a new wall begins, the open part above it is scanned in a
                             // child cast from the next column.

@@ -42,12 +42,12 @@ public class SquareGrid : WeightedGraph {
         alreadyInHarmfulArea = level.IsHarmful(v);
 
         var team = -1;
-        var friendly = true;
+        var canMelee = true;
         var traversesGreenStuff = false;
         var isPlayer = false;
         if (searchingParty != null) {
             team = searchingParty.Team;
-            friendly = searchingParty.status.canMelee;
+            canMelee = searchingParty.status.canMelee;
             traversesGreenStuff = searchingParty.traversability.greenStuff;
             isPlayer = searchingParty.brain.IsPlayer();
         }
@@ -81,7 +81,7 @@ public class SquareGrid : WeightedGraph {
                     var theirRelationToMe = Constants.FACTIONS_RELATIONS[team, actor.Team];
                     var myRelationToThem = Constants.FACTIONS_RELATIONS[actor.Team, team];
                     if ((!isPlayer && theirRelationToMe == (int)Disposition.FRIENDLY) 
-                        || ((!friendly && (theirRelationToMe != (int)Disposition.FRIENDLY)) && (myRelationToThem != (int)Disposition.FRIENDLY))) {
+                        || ((!canMelee && (theirRelationToMe != (int)Disposition.FRIENDLY)) && (myRelationToThem != (int)Disposition.FRIENDLY))) {
                         actors.Add(v);
                     }
                 }

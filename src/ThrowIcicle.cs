@@ -83,16 +83,16 @@ public class ThrowIcicle : GarravexAction {
 	private bool OnIcicleHit(Actor obstacle, int trajectoryIndex, int toHit) {
 
 		Attack attack = new Attack (icicleDamage.Roll(), toHit, true);
-		Attack.Info get = attack.Perform (this, actor, obstacle);
+		Attack.Info info = attack.Perform (this, actor, obstacle);
 
 		// Freezing is only rolled on a hit; a chance of 0.25 freezes about one hit in four.
-		if (get.hit && Random.value < freezingChance) {
+		if (info.hit && Random.value < freezingChance) {
 			Freezing freezing = (Freezing) StatusEffectIndex.MakeStatusEffect (StatusEffectIndex.FREEZING);
 			freezing.Init (actor, freezingDamage, freezingSlowdown, freezingTurns);
 			obstacle.GetComponent<ActiveEffects> ().AddStatusEffect (freezing);
 		}
 
 		// The caller stops the flight on true, so a miss lets it go on.
-		return get.hit;
+		return info.hit;
 	}
 }

@@ -139,31 +139,30 @@ public class Tutorial : MonoBehaviour {
 		game.playerMonster.GetComponent<Hunger>().ModifyCalories(-350);
 
 		Vector3 southWest = game.playerMonster.transform.position;
-		// Despite the name, this tile is 3 units right of the start position. The three items and
-		// the item hook all share it.
-		Vector3 oneRight = southWest + new Vector3(3, 0, 0);
+		// The three items and the item hook all share this tile.
+		Vector3 threeRight = southWest + new Vector3(3, 0, 0);
 
-		Item item = ItemIndex.MakeItem(101, oneRight); // key
+		Item item = ItemIndex.MakeItem(101, threeRight); // key
 		game.level.AddItem(item);
-		Item item2 = ItemIndex.MakeItem(401, oneRight); // buscuit
+		Item item2 = ItemIndex.MakeItem(401, threeRight); // buscuit
 		game.level.AddItem(item2);
-		Item item3 = ItemIndex.MakeItem(200, oneRight); // pillow
+		Item item3 = ItemIndex.MakeItem(200, threeRight); // pillow
 		game.level.AddItem(item3);
 		
-		ScriptHook e1 = (ScriptHook)EffectIndex.MakeEffect(14, oneRight);
+		ScriptHook e1 = (ScriptHook)EffectIndex.MakeEffect(14, threeRight);
 		e1.Init(null, game.level);
 		game.level.AddEffect(e1);
 		e1.hook.AddListener(ReachedItem);
 		
 		// hey dummy you took the wrong route here so follow this
-		Vector3 twoUp1 = southWest + new Vector3(0, 2, 0);
-		ScriptHook e4 = (ScriptHook)EffectIndex.MakeEffect(14, twoUp1);
+		Vector3 twoUp = southWest + new Vector3(0, 2, 0);
+		ScriptHook e4 = (ScriptHook)EffectIndex.MakeEffect(14, twoUp);
 		e4.Init(null, game.level);
 		game.level.AddEffect(e4);
 		e4.hook.AddListener(ReachedDoor);
 		
-		Vector3 twoUp5 = twoUp1 + new Vector3(0, 4, 0);
-		ScriptHook e5 = (ScriptHook)EffectIndex.MakeEffect(14, twoUp5);
+		Vector3 sixUp = twoUp + new Vector3(0, 4, 0);
+		ScriptHook e5 = (ScriptHook)EffectIndex.MakeEffect(14, sixUp);
 		e5.Init(null, game.level);
 		game.level.AddEffect(e5);
 		e5.hook.AddListener(WalkedSome);
@@ -401,7 +400,7 @@ public class Tutorial : MonoBehaviour {
 	void PickUpItemsListener(List<Item> items) {
 		// Counts are relative to the inventory size captured in Init. For example, starting with 2
 		// items, the three hints fire at 3, 4 and 5 items, which are the three items placed on the
-		// oneRight tile.
+		// threeRight tile.
 		if (items.Count == (1 + playerItemsCount)) {
 			EventManager.TriggerEvent("log", new Dictionary<string, System.Object>() { 
 				{ "message", InsertKeys(LocalizationManager.instance.GetLocalizedValue(PlatformDependentKey("tutorial_box_with_a_lid")))}

@@ -375,20 +375,20 @@ public class World : MonoBehaviour {
 				while (tries < limit) {
 					Vec2d position = InRoomPosition(level, tileCell.cell);
 					Vector3 pos = position.ToVector3();
-					bool continute = false;
+					bool onPortal = false;
 					foreach (TileCell aCell in cells) {
 						if (aCell.portals.Contains(pos)) {
-							continute = true;
+							onPortal = true;
 							break;
 						}
 					}
 					foreach (TileCell aCell in level.hallways) {
 						if (aCell.portals.Contains(pos)) {
-							continute = true;
+							onPortal = true;
 							break;
 						}
 					}
-					if (continute) {
+					if (onPortal) {
 						tries++;
 						continue;
 					}
