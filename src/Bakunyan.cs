@@ -36,7 +36,7 @@ public class Bakunyan : GarravexAction {
 		// Offscreen bombs skip the flight animation and apply damage at once; onscreen ones apply
 		// it only when the flight callback fires.
 		if (game.SeenByThePlayer(trajectory)) {
-			GameObject anim = GameObject.Instantiate(bakunyan, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject anim = GameObject.Instantiate(bakunyan, Vector3.zero, Quaternion.identity);
 			FollowToTheEnd fte = anim.GetComponent<FollowToTheEnd>();
 			// Flight time grows with path length, e.g. 10 cells * 0.06 = 0.6 seconds.
 			float flyingTime = trajectory.Length * FLYING_TIME;
@@ -61,7 +61,7 @@ public class Bakunyan : GarravexAction {
 
 	void SowFire(Vector2 place, Dice damage) {
 		if (game.SeenByThePlayer(place)) {
-			GameObject fclone = GameObject.Instantiate(fireCloud, (Vector3)place, Quaternion.identity) as GameObject;
+			GameObject fclone = GameObject.Instantiate(fireCloud, (Vector3)place, Quaternion.identity);
 			Effect fire = fclone.GetComponent<Effect>();
 			fire.Init(actor, actor.game.level);
 		}

@@ -39,7 +39,7 @@ public class BreathFire : GarravexAction {
 			burnDuration += scalingNumber;
 		}
 		if (game.SeenByThePlayer(trajectory)) {
-			GameObject fireAnim = GameObject.Instantiate(fireBreath, (Vector3)trajectory[0], Quaternion.identity) as GameObject;
+			GameObject fireAnim = GameObject.Instantiate(fireBreath, (Vector3)trajectory[0], Quaternion.identity);
 			if (!actor.facingRight)
 				fireAnim.transform.localScale = new Vector3(-1f, 1f, 1f);
 

@@ -90,7 +90,7 @@ public class FOV : MonoBehaviour
 						continue;
 					}
 					if (this.fovMap[currY, currX] == this.id){
-						this.debugSymbolArray[debugIndex++] = (GameObject)Instantiate(this.debugSymbol, new Vector3(((float)currX), ((float)currY), 0.0f), Quaternion.identity);
+						this.debugSymbolArray[debugIndex++] = Instantiate(this.debugSymbol, new Vector3(((float)currX), ((float)currY), 0.0f), Quaternion.identity);
 					}
 				}
 			}

@@ -80,7 +80,7 @@ public class Glide : GarravexAction
             hit = attackInfo.hit;
             if (hit) {
                 // Self damage is half the dealt damage, truncated, e.g. 7 gives 3.
-                int selfDamage = ((int)(attackInfo.damage / 2));
+                int selfDamage = attackInfo.damage / 2;
                 actor.TakeDamage (this, actor, selfDamage);
                 if (actor.visibility.playerVisible) {
                     EventManager.TriggerEvent ("log", new Dictionary<string, object> {

@@ -11,7 +11,7 @@ public class HanyaBrain : MonsterBrain
 	{
 		float distance = Vector3.Distance(actor.transform.position, target.transform.position);
 
-		SpiritShurikenAnimated spiritShuriken = (SpiritShurikenAnimated) actionPool.GetAction((int) AbilityIndex.SPIRIT_SHURIKEN);
+		SpiritShurikenAnimated spiritShuriken = (SpiritShurikenAnimated) actionPool.GetAction(AbilityIndex.SPIRIT_SHURIKEN);
 
 		// distance > 1 keeps the shuriken for non-adjacent targets. It also needs a clear shooting
 		// line within FOV range.
@@ -22,7 +22,7 @@ public class HanyaBrain : MonsterBrain
 			return spiritShuriken;
 		}
 		
-		IronMaidenAnimated ironMaiden = (IronMaidenAnimated) actionPool.GetAction((int) AbilityIndex.IRON_MAIDEN);
+		IronMaidenAnimated ironMaiden = (IronMaidenAnimated) actionPool.GetAction(AbilityIndex.IRON_MAIDEN);
 		
 		if (ironMaiden.CanPerform(actor) && actor.stats.hp.currentValue < actor.stats.hp.maximumValue && !activeEffects.UnderEffect(StatusEffectIndex.IRON_MAIDEN))
 		{
@@ -31,7 +31,7 @@ public class HanyaBrain : MonsterBrain
 			return ironMaiden;
 		}
 		
-		SyphonSpiritAnimated syphonSpirit = (SyphonSpiritAnimated)actionPool.GetAction((int) AbilityIndex.SYPHON_SPIRIT);
+		SyphonSpiritAnimated syphonSpirit = (SyphonSpiritAnimated)actionPool.GetAction(AbilityIndex.SYPHON_SPIRIT);
 		
 		if (syphonSpirit.CanPerform(actor)
 			&& distance == 1
@@ -43,7 +43,7 @@ public class HanyaBrain : MonsterBrain
 			return syphonSpirit;
 		}
 		
-		ShinigamiMaskAnimated shinigamiMask = (ShinigamiMaskAnimated) actionPool.GetAction((int) AbilityIndex.SHINIGAMI_MASK);
+		ShinigamiMaskAnimated shinigamiMask = (ShinigamiMaskAnimated) actionPool.GetAction(AbilityIndex.SHINIGAMI_MASK);
 		
 		// The effect check stops the mask being recast while it is still active. Iron Maiden above
 		// uses the same check.

@@ -39,7 +39,7 @@ public class IlluminateAnimated : AbilityAction, TargetingAction
         return new Dictionary<string, object> {
             { "shooter", new Vector2(actorPosition.x, actorPosition.y) },
             { "los", action.actor.fov },
-            { "range", (int)effectRadius[ability.level] },
+            { "range", effectRadius[ability.level] },
             { "mode", TargetingEvent.Mode.VECTOR },
             { "level", level },
             { "reflective", false }

@@ -35,7 +35,7 @@ public class Impale : GarravexAction {
 		// Only animates when the player can see the line; otherwise hits are resolved at once.
 		if (game.SeenByThePlayer(trajectory)) {
 			actor.visibility.SetVisibility(true, false, true);
-			GameObject flying = (GameObject) MonoBehaviour.Instantiate(
+			GameObject flying = MonoBehaviour.Instantiate(
 				tacklingOni, Vector3.zero, Quaternion.identity
 			);
 			if (!actor.facingRight) {

@@ -12,7 +12,7 @@ public class IttanMomenBrain : MonsterBrain
 			
 		targetActiveEffects = target.GetComponent<ActiveEffects>();
 
-		UltimateBindingAnimated ultimateBinding = (UltimateBindingAnimated) actionPool.GetAction((int) AbilityIndex.ULTIMATE_BINDING);
+		UltimateBindingAnimated ultimateBinding = (UltimateBindingAnimated) actionPool.GetAction(AbilityIndex.ULTIMATE_BINDING);
 		
 		// The binding radius is indexed by the ability's current level.
 		if (!targetActiveEffects.isImmuneToEverything && ultimateBinding.CanPerform(actor) && distance <= ultimateBinding.effectRadius[ultimateBinding.ability.level])
@@ -26,7 +26,7 @@ public class IttanMomenBrain : MonsterBrain
 			}
 		}
 		
-		BindingOfSilenceAnimated bindingOfSilence = (BindingOfSilenceAnimated) actionPool.GetAction((int) AbilityIndex.BINDING_OF_SILENCE);
+		BindingOfSilenceAnimated bindingOfSilence = (BindingOfSilenceAnimated) actionPool.GetAction(AbilityIndex.BINDING_OF_SILENCE);
 		
 		if (!targetActiveEffects.isImmuneToEverything && bindingOfSilence.CanPerform(actor) && target.status.canSpecial)
 		{
@@ -35,7 +35,7 @@ public class IttanMomenBrain : MonsterBrain
 			return bindingOfSilence;
 		}
 		
-		BindingOfPeaceAnimated bindingOfPeace = (BindingOfPeaceAnimated) actionPool.GetAction((int) AbilityIndex.BINDING_OF_PEACE);
+		BindingOfPeaceAnimated bindingOfPeace = (BindingOfPeaceAnimated) actionPool.GetAction(AbilityIndex.BINDING_OF_PEACE);
 		
 		if (!targetActiveEffects.isImmuneToEverything && bindingOfPeace.CanPerform(actor) && distance == 1 && target.status.canMelee)
 		{
@@ -44,7 +44,7 @@ public class IttanMomenBrain : MonsterBrain
 			return bindingOfPeace;
 		}
 		
-		WarpAnimated warp = (WarpAnimated) actionPool.GetAction((int) AbilityIndex.WARP);
+		WarpAnimated warp = (WarpAnimated) actionPool.GetAction(AbilityIndex.WARP);
 		
 		if (warp.CanPerform(actor) && distance > 3f && Random.value < 0.5f)
 		{

@@ -19,7 +19,7 @@ public class JorougumoBrain : MonsterBrain
 		float distance = Vector3.Distance(actor.transform.position, target.transform.position);
 		targetActiveEffects = target.GetComponent<ActiveEffects>();
 
-		CharmAnimated charm = (CharmAnimated) actionPool.GetAction((int) AbilityIndex.CHARM);
+		CharmAnimated charm = (CharmAnimated) actionPool.GetAction(AbilityIndex.CHARM);
 
 		// Charm needs an adjacent target that is not the player.
 		if (!targetActiveEffects.isImmuneToEverything && distance == 1 && !target.brain.IsPlayer() && charm.CanPerform(actor) && !targetActiveEffects.UnderEffect(StatusEffectIndex.CHARMED))
@@ -29,7 +29,7 @@ public class JorougumoBrain : MonsterBrain
 			return charm;
 		}
 
-		SpinWebAnimated spinWeb = (SpinWebAnimated) actionPool.GetAction((int) AbilityIndex.SPIN_WEB);
+		SpinWebAnimated spinWeb = (SpinWebAnimated) actionPool.GetAction(AbilityIndex.SPIN_WEB);
 
 		if (!target.status.isImmuneToSpiderWeb && !targetActiveEffects.isImmuneToEverything && !targetActiveEffects.UnderEffect(StatusEffectIndex.IMMOBILIZED) && spinWeb.CanPerform(actor) && spinWeb.IsValidTarget(actor, target))
 		{
@@ -38,7 +38,7 @@ public class JorougumoBrain : MonsterBrain
 			return spinWeb;
 		}
 		
-		PoisonKissAnimated poisonKiss = (PoisonKissAnimated) actionPool.GetAction((int) AbilityIndex.POISON_KISS);
+		PoisonKissAnimated poisonKiss = (PoisonKissAnimated) actionPool.GetAction(AbilityIndex.POISON_KISS);
 
 		if (distance == 1 && !targetActiveEffects.isImmuneToEverything && !targetActiveEffects.UnderEffect(StatusEffectIndex.POISONED) && poisonKiss.CanPerform(actor))
 		{
@@ -55,7 +55,7 @@ public class JorougumoBrain : MonsterBrain
 		// 1% chance per wandering turn to spin a web.
 		if (Random.value < 0.01f)
 		{
-			SpinWebAnimated spinWeb = (SpinWebAnimated) actionPool.GetAction((int) AbilityIndex.SPIN_WEB);
+			SpinWebAnimated spinWeb = (SpinWebAnimated) actionPool.GetAction(AbilityIndex.SPIN_WEB);
 
 			if (spinWeb.CanPerform(actor))
 			{
@@ -65,7 +65,7 @@ public class JorougumoBrain : MonsterBrain
 			}
 		}
 
-		EnchantedThreadAnimated enchantedThread = (EnchantedThreadAnimated) actionPool.GetAction((int) AbilityIndex.ENCHANTED_THREAD);
+		EnchantedThreadAnimated enchantedThread = (EnchantedThreadAnimated) actionPool.GetAction(AbilityIndex.ENCHANTED_THREAD);
 
 		if (enchantedThread.CanPerform(actor))
 		{

@@ -6,7 +6,7 @@ public class KamaitachiBrain : MonsterBrain
 	{
 		float distance = Vector3.Distance(actor.transform.position, target.transform.position);
 
-		HamstringAnimated hamstring = (HamstringAnimated) actionPool.GetAction((int) AbilityIndex.HAMSTRING);
+		HamstringAnimated hamstring = (HamstringAnimated) actionPool.GetAction(AbilityIndex.HAMSTRING);
 
 		// Hamstring is skipped on targets that already can't move. Lingchi is the adjacent
 		// fallback.
@@ -17,7 +17,7 @@ public class KamaitachiBrain : MonsterBrain
 			return hamstring;
 		}
 
-		LingchiAnimated lingchi = (LingchiAnimated) actionPool.GetAction((int) AbilityIndex.LINGCHI);
+		LingchiAnimated lingchi = (LingchiAnimated) actionPool.GetAction(AbilityIndex.LINGCHI);
 
 		if (distance == 1 && lingchi.CanPerform(actor))
 		{
@@ -26,7 +26,7 @@ public class KamaitachiBrain : MonsterBrain
 			return lingchi;
 		}
 
-		MedicineAnimated medicine = (MedicineAnimated) actionPool.GetAction((int) AbilityIndex.MEDICINE);
+		MedicineAnimated medicine = (MedicineAnimated) actionPool.GetAction(AbilityIndex.MEDICINE);
 
 		if (medicine.CanPerform(actor))
 		{
@@ -39,7 +39,7 @@ public class KamaitachiBrain : MonsterBrain
 			}
 		}
 
-		TatsumakiAnimated tatsumaki = (TatsumakiAnimated) actionPool.GetAction((int) AbilityIndex.TATSUMAKI);
+		TatsumakiAnimated tatsumaki = (TatsumakiAnimated) actionPool.GetAction(AbilityIndex.TATSUMAKI);
 
 		if (tatsumaki.CanPerform(actor))
 		{

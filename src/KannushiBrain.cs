@@ -56,7 +56,7 @@ public class KannushiBrain : MonsterBrain
 			}
 		}
 
-		KiEchoAnimated kiEcho = (KiEchoAnimated) actionPool.GetAction((int) AbilityIndex.KI_ECHO);
+		KiEchoAnimated kiEcho = (KiEchoAnimated) actionPool.GetAction(AbilityIndex.KI_ECHO);
 
 		// Ki Echo is used at range 1 to 2, or at any range while hurt.
 		if ((distance > 1f && distance <= 2f) || !fullHP)
@@ -69,7 +69,7 @@ public class KannushiBrain : MonsterBrain
 			}
 		}
 
-		KiStanceAnimated kiStance = (KiStanceAnimated) actionPool.GetAction((int) AbilityIndex.KI_STANCE);
+		KiStanceAnimated kiStance = (KiStanceAnimated) actionPool.GetAction(AbilityIndex.KI_STANCE);
 
 		if (currentSpiritPower < (actor.stats.sp.maximumValue / 2) && kiStance.CanPerform(actor))
 		{
@@ -78,7 +78,7 @@ public class KannushiBrain : MonsterBrain
 			return kiStance;
 		}
 
-		MassExorcismAnimated massExorcism = (MassExorcismAnimated) actionPool.GetAction((int) AbilityIndex.MASS_EXORCISM);
+		MassExorcismAnimated massExorcism = (MassExorcismAnimated) actionPool.GetAction(AbilityIndex.MASS_EXORCISM);
 
 		if (massExorcism.CanPerform(actor))
 		{
@@ -92,7 +92,7 @@ public class KannushiBrain : MonsterBrain
 			}
 		}
 
-		KiArrowAnimated kiArrow = (KiArrowAnimated) actionPool.GetAction((int) AbilityIndex.KI_ARROW);
+		KiArrowAnimated kiArrow = (KiArrowAnimated) actionPool.GetAction(AbilityIndex.KI_ARROW);
 
 		if (distance > 1f && kiArrow.CanPerform(actor) && Brezenham.CanMakeShootingLine(actor.transform.position, target.transform.position, actor.fov.size, actor.game.level))
 		{
@@ -112,7 +112,7 @@ public class KannushiBrain : MonsterBrain
 		// 5% chance per wandering turn to start the stance.
 		if (Random.value < 0.05f)
 		{
-			KiStanceAnimated kiStance = (KiStanceAnimated) actionPool.GetAction((int) AbilityIndex.KI_STANCE);
+			KiStanceAnimated kiStance = (KiStanceAnimated) actionPool.GetAction(AbilityIndex.KI_STANCE);
 
 			if (kiStance.CanPerform(actor))
 			{

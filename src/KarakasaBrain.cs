@@ -21,7 +21,7 @@ public class KarakasaBrain : MonsterBrain
 		
 		targetActiveEffects = target.GetComponent<ActiveEffects>();
 		
-		TasteAnimated taste = (TasteAnimated) actionPool.GetAction((int) AbilityIndex.TASTE);
+		TasteAnimated taste = (TasteAnimated) actionPool.GetAction(AbilityIndex.TASTE);
 		
 		if (distance == 1 && !targetActiveEffects.isImmuneToEverything && taste.CanPerform(actor) && !targetActiveEffects.UnderEffect(StatusEffectIndex.PARALYZED))
 		{
@@ -30,7 +30,7 @@ public class KarakasaBrain : MonsterBrain
 			return taste;
 		}
 		
-		GlideAnimated glide = (GlideAnimated) actionPool.GetAction((int) AbilityIndex.GLIDE);
+		GlideAnimated glide = (GlideAnimated) actionPool.GetAction(AbilityIndex.GLIDE);
 		
 		if (glide.CanPerform(actor) && glide.IsValidTarget(actor, target))
 		{
@@ -39,7 +39,7 @@ public class KarakasaBrain : MonsterBrain
 			return glide;
 		}
 		
-		KaitenAnimated kaiten = (KaitenAnimated) actionPool.GetAction((int) AbilityIndex.KAITEN);
+		KaitenAnimated kaiten = (KaitenAnimated) actionPool.GetAction(AbilityIndex.KAITEN);
 		
 		// distance < 2 covers adjacent cells, including diagonals at about 1.41.
 		if (distance < 2f && !targetActiveEffects.isImmuneToEverything && kaiten.CanPerform(actor) && !targetActiveEffects.UnderEffect(StatusEffectIndex.PARALYZED))
@@ -59,7 +59,7 @@ public class KarakasaBrain : MonsterBrain
 		if (activeEffects.UnderEffect(StatusEffectIndex.UMBRELLIZED))
 			return RestAction.defaultRest;
 		
-		UmbrellaShapeAnimated umbrellaShape = (UmbrellaShapeAnimated) actionPool.GetAction((int) AbilityIndex.UMBRELLA_SHAPE);
+		UmbrellaShapeAnimated umbrellaShape = (UmbrellaShapeAnimated) actionPool.GetAction(AbilityIndex.UMBRELLA_SHAPE);
 		
 		if (umbrellaShape.CanPerform(actor))
 		{
@@ -84,7 +84,7 @@ public class KarakasaBrain : MonsterBrain
 	/// </summary>
 	public override IAction GetBeginAmbushAction()
 	{
-		UmbrellaShapeAnimated umbrellaShape = (UmbrellaShapeAnimated) actionPool.GetAction((int) AbilityIndex.UMBRELLA_SHAPE);
+		UmbrellaShapeAnimated umbrellaShape = (UmbrellaShapeAnimated) actionPool.GetAction(AbilityIndex.UMBRELLA_SHAPE);
 		
 		if (umbrellaShape.CanPerform(actor))
 		{

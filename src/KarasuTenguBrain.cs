@@ -17,7 +17,7 @@ public class KarasuTenguBrain : MonsterBrain
 		if (chargingSynchroStrike)
 			return RestAction.defaultRest;
 		
-		KazekiriAnimated kazekiri = (KazekiriAnimated) actionPool.GetAction((int) AbilityIndex.KAZEKIRI);
+		KazekiriAnimated kazekiri = (KazekiriAnimated) actionPool.GetAction(AbilityIndex.KAZEKIRI);
 
 		if (kazekiri.CanPerform(actor) && kazekiri.IsValidTarget(actor, target))
 		{
@@ -26,7 +26,7 @@ public class KarasuTenguBrain : MonsterBrain
 			return kazekiri;
 		}
 
-		SmokescreenAnimated smokescreen = (SmokescreenAnimated) actionPool.GetAction((int) AbilityIndex.SMOKESCREEN);
+		SmokescreenAnimated smokescreen = (SmokescreenAnimated) actionPool.GetAction(AbilityIndex.SMOKESCREEN);
 
 		if (distance < 2f && smokescreen.CanPerform(actor))
 		{
@@ -41,7 +41,7 @@ public class KarasuTenguBrain : MonsterBrain
 			}
 		}
 
-		BlindSpotAnimated blindSpot = (BlindSpotAnimated)actionPool.GetAction((int) AbilityIndex.BLIND_SPOT);
+		BlindSpotAnimated blindSpot = (BlindSpotAnimated)actionPool.GetAction(AbilityIndex.BLIND_SPOT);
 			
 		if (blindSpot.CanPerform(actor) && distance < blindSpot.range[blindSpot.ability.level] + 1)
 		{
@@ -62,7 +62,7 @@ public class KarasuTenguBrain : MonsterBrain
 			}
 		}
 		
-		SynchroStrikeAnimated synchroStrike = (SynchroStrikeAnimated)actionPool.GetAction((int) AbilityIndex.SYNCHRO_STRIKE);
+		SynchroStrikeAnimated synchroStrike = (SynchroStrikeAnimated)actionPool.GetAction(AbilityIndex.SYNCHRO_STRIKE);
 		
 		// At 3 or more cells, it needs any free or self-occupied cell around the target to land
 		// in.

@@ -37,7 +37,7 @@ public class KitsuneBrain : MonsterBrain
 			return RestAction.defaultRest;
 		}
 		
-		AuraRailgunAnimated auraRailgun = (AuraRailgunAnimated) actionPool.GetAction((int) AbilityIndex.AURA_RAILGUN);
+		AuraRailgunAnimated auraRailgun = (AuraRailgunAnimated) actionPool.GetAction(AbilityIndex.AURA_RAILGUN);
 
 		if (auraRailgun.CanPerform(actor) && sameAxis && distance <= auraRailgun.range[auraRailgun.ability.level])
 		{
@@ -46,7 +46,7 @@ public class KitsuneBrain : MonsterBrain
 			return auraRailgun;
 		}
 
-		AuraBulletAnimated auraBullet = (AuraBulletAnimated) actionPool.GetAction((int) AbilityIndex.AURA_BULLET);
+		AuraBulletAnimated auraBullet = (AuraBulletAnimated) actionPool.GetAction(AbilityIndex.AURA_BULLET);
 
 		if (distance > 1f && auraBullet.CanPerform(actor) && Brezenham.CanMakeShootingLine(actor.transform.position, target.transform.position, actor.fov.size, actor.game.level))
 		{
@@ -55,7 +55,7 @@ public class KitsuneBrain : MonsterBrain
 			return auraBullet;
 		}
 
-		RechargeAnimated recharge = (RechargeAnimated) actionPool.GetAction((int) AbilityIndex.RECHARGE);
+		RechargeAnimated recharge = (RechargeAnimated) actionPool.GetAction(AbilityIndex.RECHARGE);
 
 		if (recharge.CanPerform(actor) && currentSpiritPower < (actor.stats.sp.maximumValue / 2))
 		{
@@ -64,7 +64,7 @@ public class KitsuneBrain : MonsterBrain
 			return recharge;
 		}
 
-		AuraBubbleAnimated auraBubble = (AuraBubbleAnimated) actionPool.GetAction((int) AbilityIndex.AURA_BUBBLE);
+		AuraBubbleAnimated auraBubble = (AuraBubbleAnimated) actionPool.GetAction(AbilityIndex.AURA_BUBBLE);
 
 		if (auraBubble.CanPerform(actor))
 		{

@@ -60,7 +60,7 @@ public class KodamaBrain : MonsterBrain
         {
             if (targetingPart != null)
             {
-                Vector3 d = targetingPart.InDirectionOfAnItem(actor, (int)ItemIndex.PILE_OF_BONES);
+                Vector3 d = targetingPart.InDirectionOfAnItem(actor, ItemIndex.PILE_OF_BONES);
                 // A zero vector means no aguri was found, and the wandering turn ends with no
                 // action at all, skipping the grass and shrub rolls below.
                 if (d == Vector3.zero)
@@ -71,7 +71,7 @@ public class KodamaBrain : MonsterBrain
                 Vector3 p = actor.transform.position + d;
                 Pile pile = actor.game.level.ItemsAt(p);
                 // Splitting needs the aguri still lying on that tile and no actor standing on it.
-                if (pile != null && pile.Contains((int)ItemIndex.PILE_OF_BONES) && actor.game.level.ActorAt(p) == null)
+                if (pile != null && pile.Contains(ItemIndex.PILE_OF_BONES) && actor.game.level.ActorAt(p) == null)
                 {
                     mitosisAction.Init(TargetingPart.NOT_NEEDED);
                     return mitosisAction;

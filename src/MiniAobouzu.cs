@@ -26,7 +26,7 @@ public class MiniAobouzu : Effect {
             if (enemy != null && enemy != creator) {
                 // Maximum to-hit makes each attack land unless the target's defence overrides it
                 // inside Attack.
-                Attack attack = new Attack((int) damage.Roll(), Attack.MAX_TO_HIT);
+                Attack attack = new Attack(damage.Roll(), Attack.MAX_TO_HIT);
                 attack.Perform(null, creator, enemy);
             }
         }

@@ -12,7 +12,7 @@ public class MiniHealthBarComponent : MonoBehaviour {
     /// </summary>
     void Awake()
     {
-        this.healthBar = ((GameObject)Instantiate(this.healthBarPrefab, this.healthBarPosition, Quaternion.identity)).GetComponent<MiniHealthBar>();
+        this.healthBar = Instantiate(this.healthBarPrefab, this.healthBarPosition, Quaternion.identity).GetComponent<MiniHealthBar>();
         // worldPositionStays is false, so healthBarPosition acts as an offset from the actor.
         this.healthBar.transform.SetParent(this.transform, false);
     }

@@ -18,7 +18,7 @@ public class NekomataBrain : MonsterBrain
             bool foundPlaything = false;
             foreach (Pile pile in actor.ItemsInFov())
             {
-                if (pile.Contains((int)ItemIndex.PILE_OF_BONES))
+                if (pile.Contains(ItemIndex.PILE_OF_BONES))
                 {
                     foundPlaything = true;
                     break;
@@ -72,7 +72,7 @@ public class NekomataBrain : MonsterBrain
             bool foundPlaything = false;
             foreach (Pile pile in actor.ItemsInFov())
             {
-                if (pile.Contains((int)ItemIndex.PILE_OF_BONES))
+                if (pile.Contains(ItemIndex.PILE_OF_BONES))
                 {
                     foundPlaything = true;
                     break;

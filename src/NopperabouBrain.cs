@@ -14,7 +14,7 @@ public class NopperabouBrain : MonsterBrain
         if (smileAction.CanPerform(actor))
         {
             Pile pile = actor.game.level.ItemsAt(actor.transform.position);
-            if (pile != null && pile.Contains((int)ItemIndex.CORPSE))
+            if (pile != null && pile.Contains(ItemIndex.CORPSE))
             {
                 smileAction.Init();
                 return smileAction;
@@ -31,7 +31,7 @@ public class NopperabouBrain : MonsterBrain
         if (smileAction.CanPerform(actor))
         {
             Pile pile = actor.game.level.ItemsAt(actor.transform.position);
-            if (pile != null && pile.Contains((int)ItemIndex.CORPSE))
+            if (pile != null && pile.Contains(ItemIndex.CORPSE))
             {
                 smileAction.Init();
                 return smileAction;

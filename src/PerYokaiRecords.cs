@@ -246,7 +246,7 @@ public class PerYokaiRecords : MonoBehaviour
 
                 string[] tokens = e.Split(',');
 
-                GameObject newRecord = Instantiate(recordPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject newRecord = Instantiate(recordPrefab, Vector3.zero, Quaternion.identity);
                 Record recordEntry = newRecord.GetComponent<Record>();
                 recordEntry.transform.SetParent(recordsRoot, false);
                 recordEntry.number.text = "" + recordIndex++;

@@ -28,7 +28,7 @@ public class PlayfabHelper {
         if (CheckForSupportedMobilePlatform ()) {
 			// This call goes through the Android Java bridge and only works on an Android device.
 			AndroidJavaClass actUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject objActivity = (AndroidJavaObject)actUnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject objActivity = actUnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 			AndroidJavaObject objResolver = objActivity.Call<AndroidJavaObject> ("getContentResolver");
 
 			AndroidJavaClass clsSecure = new AndroidJavaClass("android.provider.Settings$Secure");

@@ -44,7 +44,7 @@ public class SelfDestructionAnimated : AbilityAction, TargetingAction
         return new Dictionary<string, object> {
             { "shooter", new Vector2(actorPosition.x, actorPosition.y) },
             { "los", action.actor.fov },
-            { "range", (int)damageRadius[ability.level] },
+            { "range", damageRadius[ability.level] },
             { "mode", TargetingEvent.Mode.VECTOR },
             { "level", level },
             { "reflective", false }

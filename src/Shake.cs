@@ -75,8 +75,8 @@ public class Shake : GarravexAction {
 		if (Random.value < 0.5f) {
 			amplitude = -amplitude;
 		}
-		CellShake cellShake = ((GameObject) MonoBehaviour.Instantiate(
-			this.cellShakePrefab, pos, Quaternion.identity)
+		CellShake cellShake = MonoBehaviour.Instantiate(
+			this.cellShakePrefab, pos, Quaternion.identity
 		).GetComponent<CellShake>();
 		cellShake.Init(level, amplitude, () => {
 			// Target is looked up when the shake ends, so whoever stands there then is hit.

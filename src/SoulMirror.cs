@@ -33,11 +33,11 @@ public class SoulMirror : MonoBehaviour
                 {
                     return;
                 }
-                this.currentImage = (GameObject)Instantiate(this.attackingImage, Vector3.zero, Quaternion.identity);
+                this.currentImage = Instantiate(this.attackingImage, Vector3.zero, Quaternion.identity);
                 this.SendMessage("OnSoundEvent", SoundGenerator.Sounds.Alert);
                 break;
             case "wandering":
-                this.currentImage = (GameObject)Instantiate(this.wanderingImage, Vector3.zero, Quaternion.identity);
+                this.currentImage = Instantiate(this.wanderingImage, Vector3.zero, Quaternion.identity);
                 break;
         }
                 

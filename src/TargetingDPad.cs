@@ -22,7 +22,7 @@ public class TargetingDpad : MonoBehaviour {
     public void DpadSizeChanged(){
 		// Each size step adds 5%: a setting of 0 gives 0.7, and 6 gives 1.0.
 		float scale = 0.7f + Persistence.dpad_size * 0.05f;
-		((Transform)GetComponent<RectTransform>()).localScale = new Vector3(scale, scale, 1);
+		GetComponent<RectTransform>().localScale = new Vector3(scale, scale, 1);
 	}
 
 	public void DpadSpacingChanged(){

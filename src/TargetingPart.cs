@@ -102,7 +102,6 @@ public class TargetingPart {
         actor.VisibleHostiles(visibleHostiles);
         if (visibleHostiles.Count > 0) {
             // AI heuristic: choose the first visible hostile as default target for convenience reasons.    
-            Vector3 actorPos = actor.transform.position;
             return visibleHostiles[0].transform.position - actor.transform.position;
         }
 

@@ -53,7 +53,7 @@ public class ThrowIcicle : GarravexAction {
 		// resolved at once.
 		if (game.SeenByThePlayer (trajectory)) {
 			
-			GameObject icicleInstance = (GameObject)GameObject.Instantiate (icicle, Vector3.zero, Quaternion.identity);
+			GameObject icicleInstance = GameObject.Instantiate (icicle, Vector3.zero, Quaternion.identity);
 			FollowContinousTrajectory flyingIcicle = icicleInstance.GetComponent<FollowContinousTrajectory> ();
 
 			// For example, a 10-tile path flies for 10 * 0.05 = 0.5 seconds.

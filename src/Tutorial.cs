@@ -284,7 +284,7 @@ public class Tutorial : MonoBehaviour {
 		Persistence.SaveStats(game.stats);
 		// Turns the keyboard map category back on to match the saved dpad side before the next
 		// scene loads.
-		ReInput.players.GetPlayer(0).controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? (int)RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : (int)RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
+		ReInput.players.GetPlayer(0).controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
 		ControllerMapSwitch.Reset();
 
 		LoadingScreen.LoadLevel("CharacterCreation", false);
@@ -332,8 +332,8 @@ public class Tutorial : MonoBehaviour {
 		// decides which key is shown.
 		foreach (var map in player.controllers.maps.ButtonMapsWithAction(ControllerType.Keyboard, actionId, true)) {
 			// only this dpad // sanity check
-			if (Persistence.dpad == (int)Directional.RIGHT && map.controllerMap.categoryId == (int)RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT ||
-				Persistence.dpad == (int)Directional.LEFT && map.controllerMap.categoryId == (int)RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT) {
+			if (Persistence.dpad == (int)Directional.RIGHT && map.controllerMap.categoryId == RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT ||
+				Persistence.dpad == (int)Directional.LEFT && map.controllerMap.categoryId == RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT) {
 					continue;
 				}
 

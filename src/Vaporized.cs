@@ -94,7 +94,7 @@ public class Vaporized : StatusEffect
 			if(Vector3.Distance(actor.transform.position, other.transform.position) < 2)
 			{	
 				// Create an attack with the correct damage to apply, attribute it to no one
-				Attack attack = new Attack((int)damage.Roll(), Attack.MAX_TO_HIT, Attack.DamageType.Other);
+				Attack attack = new Attack(damage.Roll(), Attack.MAX_TO_HIT, Attack.DamageType.Other);
 			
 				attack.Perform(null, actor, other);
 			

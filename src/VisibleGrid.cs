@@ -102,8 +102,7 @@ public class VisibleGrid {
             var next = new Vec2d(id.x + dir.x, id.y + dir.y);
             if (InBounds(next)) {
                 if (ignoreWalls || Passable(next)) {
-                    var result = next;
-                    neighbours.Add(result);
+                    neighbours.Add(next);
                 }
             }
         }

@@ -29,7 +29,7 @@ public class YukiOnnaAttackAction : GarravexAction {
 
 		if (defender.visibility.playerVisible) {
 
-			GameObject go = (GameObject)GameObject.Instantiate (freezingBreath, defenderPos, Quaternion.identity);
+			GameObject go = GameObject.Instantiate (freezingBreath, defenderPos, Quaternion.identity);
 
 			if (!actor.facingRight) {
 				// Mirrors the effect horizontally when the attacker faces left.
