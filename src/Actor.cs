@@ -365,7 +365,7 @@ public class Actor : MonoBehaviour
         foreach (int enemy in enemiesInMemory.Keys)
         {
             a = game.level.GetActorByIndex(enemy);
-            if (!actorsInFov.Contains(a) || Constants.FACTIONS_RELATIONS[Team, a.Team] == 2)
+            if (!actorsInFov.Contains(a) || Constants.FACTIONS_RELATIONS[Team, a.Team] == Constants.ALLIANCE)
             {
                 toRemove.Add(enemy);
             }

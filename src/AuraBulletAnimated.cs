@@ -46,7 +46,7 @@ public class AuraBulletAnimated : AbilityAction, TargetingAction {
         // The shot's reach is bounded by the caster's field of view.
         argss.Add("los", action.actor.fov);
         argss.Add("range", action.actor.fov.size);
-        argss.Add("mode", 0);
+        argss.Add("mode", Targeting.LINE_AIM);
         argss.Add("cursor", cursorPos);
         argss.Add("targets", visibleTargets);
         argss.Add("level", action.actor.game.level);

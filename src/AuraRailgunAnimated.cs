@@ -45,7 +45,7 @@ public class AuraRailgunAnimated : AbilityAction, TargetingAction {
         argss.Add("dir", targetingPart.DirectionToClosestTarget(a));
         argss.Add("range", range[ability.level]);
         // Mode 1 asks for a directional line; AuraBulletAnimated uses mode 0 for free aim.
-        argss.Add("mode", 1);
+        argss.Add("mode", Targeting.DIRECTION_AIM);
         argss.Add("level", a.game.level);
         argss.Add("shooting", true);
 

@@ -40,7 +40,7 @@ public class BakunyanAnimated : AbilityAction, TargetingAction {
 		eventArgs.Add("shooter", actorPos2D);
 		eventArgs.Add("los", action.actor.fov);
 		eventArgs.Add("range", action.actor.fov.size);
-		eventArgs.Add("mode", 0);
+		eventArgs.Add("mode", Targeting.LINE_AIM);
 		eventArgs.Add("cursor", firstTarget);
 		eventArgs.Add("targets", targets);
 		eventArgs.Add("level", action.actor.game.level);

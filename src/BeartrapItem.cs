@@ -47,7 +47,7 @@ public class BeartrapItem : MonoBehaviour
         {
             // Only the first effect with index 18 on this tile is removed; a tile holding several
             // such effects keeps the rest.
-            if (e.index == 18)
+            if (e.index == EffectIndex.BEARTRAP)
             {
                 beartrap = e;
                 break;

@@ -37,7 +37,7 @@ public class BreathFireAnimated : AbilityAction, TargetingAction {
 		eventArgs.Add("dir", targetingPart.DirectionToClosestTarget(actor));
 		// Line length comes from the per-level table.
 		eventArgs.Add("range", fireLineLength[ability.level]);
-		eventArgs.Add("mode", 1);
+		eventArgs.Add("mode", Targeting.DIRECTION_AIM);
 		eventArgs.Add("level", actor.game.level);
 		eventArgs.Add("border", 1);
 		eventArgs.Add("shooting", true);

@@ -40,7 +40,7 @@ public class Cancelling : MonoBehaviour {
 
 		OnEnter.Invoke();
 		// Sets state 4 after OnEnter so handlers run before input is switched.
-		InputRuler.instance.state = 4;
+		InputRuler.instance.state = InputRuler.STATE_CANCELLING;
 	}
 
 	/// <summary>
@@ -53,7 +53,7 @@ public class Cancelling : MonoBehaviour {
 		SendMessage("PutOn", true);
 		invCapacityText.SetActive(true);
 		groundCapacityText.SetActive(true);
-		InputRuler.instance.state = 0;
+		InputRuler.instance.state = InputRuler.STATE_DEFAULT;
 	}
 
 	public void Cancel() {
@@ -65,7 +65,7 @@ public class Cancelling : MonoBehaviour {
 		SendMessage("PutOn", true);
 		invCapacityText.SetActive(true);
 		groundCapacityText.SetActive(true);
-		InputRuler.instance.state = 0;
+		InputRuler.instance.state = InputRuler.STATE_DEFAULT;
 	}
 
 	void Start () {
@@ -79,17 +79,17 @@ public class Cancelling : MonoBehaviour {
 
 		// Needs a fresh press inside the mode, so a button already held when the mode starts does
 		// not cancel it on release.
-		if(player.GetButtonDown(25)) {
+		if(player.GetButtonDown(RewiredConsts.Action.ExitAiming)) {
 			buttonBeenDown = true;
 		}
-		if(buttonBeenDown && player.GetButtonUp(25)) {
+		if(buttonBeenDown && player.GetButtonUp(RewiredConsts.Action.ExitAiming)) {
 			Cancel();
 		}
 	}
 
 	void MouseInputListener(object eventDataObject) {
 		// A right click cancels only while active and while InputRuler state is 0.
-		if(!isActive || InputRuler.instance.state != 0) {
+		if(!isActive || InputRuler.instance.state != InputRuler.STATE_DEFAULT) {
 			return;
 		}
 		if(((UnityEngine.EventSystems.PointerEventData)eventDataObject).button == UnityEngine.EventSystems.PointerEventData.InputButton.Right) {

@@ -205,7 +205,7 @@ public class CharacterCreation : MonoBehaviour
 		var isRandomSelection = false;
 		// Index 27 is the random slot; a real yokai is drawn before the name and played flag are
 		// saved, so the saved data never points at 27.
-		if (gameManager.playerIndex == 27) {
+		if (gameManager.playerIndex == YokaiIndex.RANDOM_YOKAI_ID) {
 			// Random
 			gameManager.playerIndex = YokaiIndex.RandomYokaiIndex();
 			isRandomSelection = true;

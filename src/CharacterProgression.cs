@@ -156,7 +156,7 @@ public class CharacterProgression : MonoBehaviour, IPersistent
             }
 
             int abilityIdx = UnityEngine.Random.Range(0, abilities.Length);
-            if (abilities[abilityIdx].upgradable && abilities[abilityIdx].level < 3 && 
+            if (abilities[abilityIdx].upgradable && abilities[abilityIdx].level < Ability.MAX_LEVEL && 
                 level >= abilities[abilityIdx].actorMinLevel[abilities[abilityIdx].level + 1])
             {
                 abilities[abilityIdx].level += 1;

@@ -48,7 +48,7 @@ public class ConjureFireAnimated : AbilityAction, TargetingAction
             {"shooter", position},
             {"los", action.actor.fov},
             {"range", action.actor.fov.size},
-            {"mode", 0},
+            {"mode", Targeting.LINE_AIM},
             {"cursor", cursor},
             {"targets", targets},
             {"level", action.actor.game.level},

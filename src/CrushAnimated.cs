@@ -34,7 +34,7 @@ public class CrushAnimated : AbilityAction, TargetingAction {
 		eventArgs.Add("dir", targetingPart.DirectionToClosestTarget(actor));
 		// Mode 1 with range 1 picks one adjacent cell in a direction.
 		eventArgs.Add("range", 1);
-		eventArgs.Add("mode", 1);
+		eventArgs.Add("mode", Targeting.DIRECTION_AIM);
 		eventArgs.Add("level", actor.game.level);
 		return eventArgs;
 	}

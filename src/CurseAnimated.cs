@@ -49,7 +49,7 @@ public class CurseAnimated : AbilityAction, TargetingAction
             {"cursor", firstTarget},
             {"los", actor.fov},
             {"level", actor.game.level},
-            {"mode", 3}
+            {"mode", Targeting.SPOTLIGHT_AIM}
         };
     }
 

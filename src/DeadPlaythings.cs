@@ -36,7 +36,7 @@ public class DeadPlaythings : GarravexAction
         {
             foreach(Item item in pile.GetItems())
             {
-                if(item.itemIndex == 401 || item.itemIndex == 400)
+                if(item.itemIndex == ItemIndex.PILE_OF_BONES || item.itemIndex == ItemIndex.CORPSE)
                 {
                     playThings.Add(item);
                 }

@@ -23,7 +23,7 @@ public class DeadPlaythingsAnimated : AbilityAction
         bool hasPlayThings = false;
         foreach(Pile pile in actor.ItemsInFov())
         {
-            if(pile.Contains(401) || pile.Contains(400))
+            if(pile.Contains(ItemIndex.PILE_OF_BONES) || pile.Contains(ItemIndex.CORPSE))
             {
                 hasPlayThings = true;
                 break;

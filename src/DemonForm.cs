@@ -23,7 +23,7 @@ public class DemonForm : GarravexAction
         shapeshifted.Init(actor, turns);
         // The old slot index is kept so the demon can take over the same place in the turn order.
         int index = game.level.RemoveActor(actor);
-        Actor demonForm = YokaiIndex.MakeYokai(16, actor.transform.position);
+        Actor demonForm = YokaiIndex.MakeYokai(YokaiIndex.NEKOMATA_DEMON, actor.transform.position);
         // The demon keeps the caster's character level and facing direction.
         demonForm.characterProgression.SetLevel(actor.characterProgression.level);
         if(!actor.facingRight)

@@ -126,14 +126,14 @@ public class DirectionalPad : MonoBehaviour
 
         float dT = Time.deltaTime;
 
-        // Action 7 is rest. Releasing it re-arms a single rest step and stops the continuous rest.
-        if (player.GetButtonUp(7))
+        // Releasing Rest re-arms a single rest step and stops the continuous rest.
+        if (player.GetButtonUp(RewiredConsts.Action.Rest))
         {
             resting = false;
             restReleased = true;
             restButtonTimer = 0;
         }
-        if (player.GetButton(7))
+        if (player.GetButton(RewiredConsts.Action.Rest))
         {
             restButtonTimer += dT;
             // Holding rest for walkModeDelay (0.5 s by default) switches to resting every frame.
@@ -147,7 +147,7 @@ public class DirectionalPad : MonoBehaviour
             isButtonRestInterrupted = false;
         }
 
-        Vector2 rawDirection = inputNormalizer.GetAxis2d(player, 4, 5);
+        Vector2 rawDirection = inputNormalizer.GetAxis2d(player, RewiredConsts.Action.MoveHorizontal, RewiredConsts.Action.MoveVertical);
 
         // A neutral stick resets the walk state. The next direction press then counts as a fresh
         // first press.
@@ -213,7 +213,7 @@ public class DirectionalPad : MonoBehaviour
         {
             // Rest is only checked when there is no key or gamepad direction. A direction
             // therefore wins over rest in the same frame.
-            if ((restReleased || resting) && player.GetButton(7))
+            if ((restReleased || resting) && player.GetButton(RewiredConsts.Action.Rest))
             {
                 if (isButtonRestInterrupted)
                 {

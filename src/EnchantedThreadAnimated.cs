@@ -53,7 +53,7 @@ public class EnchantedThreadAnimated : AbilityAction, TargetingAction
         targetingEvent.Add("dir", shootingDirection);
         // Range 1 limits the target to a neighbouring square.
         targetingEvent.Add("range", 1);
-        targetingEvent.Add("mode", 1);
+        targetingEvent.Add("mode", Targeting.DIRECTION_AIM);
         targetingEvent.Add("level", actor.game.level);
 
         return targetingEvent;

@@ -316,8 +316,8 @@ public class Game : MonoBehaviour {
 
     reInputPlayer = ReInput.players.GetPlayer(0);
     ControllerMapSwitch.Reset();
-    reInputPlayer.controllers.maps.SetMapsEnabled(true, (Persistence.dpad == 1) ? 0 : 7);
-    reInputPlayer.controllers.maps.SetMapsEnabled(true, 2);
+    reInputPlayer.controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
+    reInputPlayer.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
     InputRuler.instance.state = InputRuler.STATE_DEFAULT;
   }
 
@@ -638,13 +638,13 @@ public class Game : MonoBehaviour {
     }
     isGameOverContinueListenerHandled = true;
     if (gameMode.mode == GameMode.TUTORIAL) {
-      reInputPlayer.controllers.maps.SetMapsEnabled(true, (Persistence.dpad == 1) ? 0 : 7);
-      reInputPlayer.controllers.maps.SetMapsEnabled(true, 2);
+      reInputPlayer.controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
+      reInputPlayer.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
       ControllerMapSwitch.Reset();
       LoadingScreen.LoadLevel("CharacterCreation", true);
     } else {
-      reInputPlayer.controllers.maps.SetMapsEnabled(true, (Persistence.dpad == 1) ? 0 : 7);
-      reInputPlayer.controllers.maps.SetMapsEnabled(true, 2);
+      reInputPlayer.controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
+      reInputPlayer.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
       ControllerMapSwitch.Reset();
       LoadingScreen.LoadLevel("Mortuary", false);
     }
@@ -800,7 +800,7 @@ public class Game : MonoBehaviour {
     isGameFinished = true;
     HandlePersistence();
     InputRuler.instance.state = InputRuler.STATE_BLOCKED;
-    reInputPlayer.controllers.maps.SetMapsEnabled(false, 2);
+    reInputPlayer.controllers.maps.SetMapsEnabled(false, RewiredConsts.Category.System);
     StartCoroutine(ShowGameOverScreen(0.75f));
   }
   
@@ -894,8 +894,8 @@ public class Game : MonoBehaviour {
       Persistence.SaveSettings();
     }
 
-    reInputPlayer.controllers.maps.SetMapsEnabled(true, (Persistence.dpad == 1) ? 0 : 7);
-    reInputPlayer.controllers.maps.SetMapsEnabled(true, 2);
+    reInputPlayer.controllers.maps.SetMapsEnabled(true, Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
+    reInputPlayer.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
     ControllerMapSwitch.Reset();
     LoadingScreen.LoadLevel("Mortuary", false);
   }
@@ -966,7 +966,7 @@ public class Game : MonoBehaviour {
           mon = world.PlaceMonsterDebug(this, level, monTemplate, spawnLocation);
           // Template 23 is treated as a TanukiBrain and always gets a sub-brain, 1 if none is
           // given. Its level is then args[5] instead of args[4].
-          if (monTemplate == 23) {
+          if (monTemplate == YokaiIndex.TANUKI_ID) {
             if (args.Length >= 5) {
               TanukiBrain tanukiBrain = (TanukiBrain) mon.brain;
               tanukiBrain.SetSubBrain(Int32.Parse(args[4]), restored: false);

@@ -63,7 +63,7 @@ public class BindingOfPeaceAnimated : AbilityAction, TargetingAction {
 			{ "shooter", new Vector2(x, y) },
 			{ "dir", targetingPart.DirectionToClosestTarget(actor) },
 			{ "range", 1 },
-			{ "mode", 1 },
+			{ "mode", Targeting.DIRECTION_AIM },
 			{ "level", actor.game.level }
 		};
 	}
@@ -169,7 +169,7 @@ public class BindingOfSilenceAnimated : AbilityAction, TargetingAction {
 			{ "cursor", target },
 			{ "los", actor.fov },
 			{ "level", actor.game.level },
-			{ "mode", 3 }
+			{ "mode", Targeting.SPOTLIGHT_AIM }
 		};
 	}
 	public bool OnTargetSelected(Dictionary<string, object> args)
@@ -279,7 +279,7 @@ public class BindingOfStasisAnimated : AbilityAction, TargetingAction, ActionExp
 			{ "shooter", new Vector2(x, y) },
 			{ "dir", targetingPart.DirectionToClosestTarget(actor) },
 			{ "range", 1 },
-			{ "mode", 1 },
+			{ "mode", Targeting.DIRECTION_AIM },
 			{ "level", actor.game.level }
 		};
 		return dict;
@@ -334,7 +334,7 @@ public class UltimateBinding : GarravexAction {
 			target = level.ActorAt(trajectory[index]);
 			// A faction relation of 2 is skipped; every other actor on the area tiles, the
 			// caster's own tile included, gets both effects.
-			if (target != null && Constants.FACTIONS_RELATIONS[actor.brain.GetTeam(), target.brain.GetTeam()] != 2) {
+			if (target != null && Constants.FACTIONS_RELATIONS[actor.brain.GetTeam(), target.brain.GetTeam()] != Constants.ALLIANCE) {
 				ActiveEffects effects = target.GetComponent<ActiveEffects>();
 
 				// Pacify and silence share one count, so both last the same number of turns.
@@ -382,7 +382,7 @@ public class UltimateBindingAnimated : AbilityAction, TargetingAction {
 			{ "shooter", new Vector2(pos.x, pos.y) },
 			{ "los", action.actor.fov },
 			{ "range", effectRadius[ability.level] },
-			{ "mode", 2 },
+			{ "mode", Targeting.RADIUS_AIM },
 			{ "level", actor.game.level },
 			{ "reflective", false }
 		};

@@ -71,7 +71,7 @@ public class CharmAnimated : AbilityAction, TargetingAction {
 			{ "shooter", pos },
 			{ "dir", targetingPart.DirectionToClosestTarget(actor) },
 			{ "range", 1 },
-			{ "mode", 1 },
+			{ "mode", Targeting.DIRECTION_AIM },
 			{ "level", actor.game.level }
 		};
 	}

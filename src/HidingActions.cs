@@ -78,7 +78,7 @@ public class BlindSpotAnimated : AbilityAction, TargetingAction {
             {"range", range[ability.level]},
             {"los", actor.fov},
             {"level", actor.game.level},
-            {"mode", 4},
+            {"mode", Targeting.IN_AREA_AIM},
             {"targets", targets}
         };
     }

@@ -25,7 +25,7 @@ public class HooDeath : MonoBehaviour {
             Item corpse = null;
             foreach (var item in pile.GetItems())
             {
-                if (item.itemIndex == 400)
+                if (item.itemIndex == ItemIndex.CORPSE)
                 {
                     corpse = item;
                     break;

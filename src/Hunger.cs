@@ -35,8 +35,8 @@ public class Hunger : MonoBehaviour, IPersistent, TurnExecutor.ITurnListener
     /// These read the CALORIES table, which the static constructor fills before any instance
     /// initializer runs.
     /// </summary>
-    public int startingCalories = CALORIES[1];
-    public int maxCalories = CALORIES[0];
+    public int startingCalories = CALORIES[SATIATED];
+    public int maxCalories = CALORIES[STUFFED];
     public int baseHungerRate = 3;
     public float hungerFactor;
     public float stuffedModifier = 0.025f;

@@ -151,7 +151,7 @@ public class InfoPanel : MonoBehaviour
         showedInfo.Invoke();
         InputRuler.instance.state = InputRuler.STATE_MENUS;
         // Reenabled in OnHidListener once the hide transition has finished.
-        player.controllers.maps.SetMapsEnabled(false, 2);
+        player.controllers.maps.SetMapsEnabled(false, RewiredConsts.Category.System);
     }
 
     public void HideInfoListener(object shouldReturnFocusObject) {
@@ -192,7 +192,7 @@ public class InfoPanel : MonoBehaviour
                 refocusAction = null;
             }
         }
-        player.controllers.maps.SetMapsEnabled(true, 2);
+        player.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
     }
 
     private void RefocusListener(object refocusActionObject) {

@@ -41,7 +41,7 @@ public class KeyButton : MonoBehaviour
     {
         // Action 10 also fires a key bound to action 2. The ruler is then asked about action 2,
         // not about 10.
-        if (player.GetButtonDown(action) || action == 2 && player.GetButtonDown(10))
+        if (player.GetButtonDown(action) || action == RewiredConsts.Action.UISubmit && player.GetButtonDown(RewiredConsts.Action.Use))
         {
             if (!ignoreInputRuler && InputRuler.instance != null)
             {

@@ -49,7 +49,7 @@ public class LingchiAnimated : AbilityAction, TargetingAction
         targetingEvent.Add("shooter", new Vector2(x, y));
         targetingEvent.Add("dir", targetingPart.DirectionToClosestTarget(actor));
         targetingEvent.Add("range", 1);
-        targetingEvent.Add("mode", 1);
+        targetingEvent.Add("mode", Targeting.DIRECTION_AIM);
         targetingEvent.Add("level", actor.game.level);
 
         return targetingEvent;

@@ -57,7 +57,7 @@ public class Lore : MonoBehaviour
 		var index = (int)dict["index"];
 		var yokaiEntry = YokaiIndex.yokai[index];
 		// Lore is available only for unlocked yokai and never for the random slot 27.
-		loreButton.interactable = yokaiEntry.state == YokaiEntry.State.Unlocked && !(index == 27);
+		loreButton.interactable = yokaiEntry.state == YokaiEntry.State.Unlocked && index != YokaiIndex.RANDOM_YOKAI_ID;
 		art.sprite = yokaiEntry.art;
 		artThumbnail.GetComponent<Image>().sprite = yokaiEntry.icon;
 		transcript.text = yokaiEntry.lore1 + "\n\n" + yokaiEntry.lore2 + "\n\n" + yokaiEntry.lore3;

@@ -164,8 +164,8 @@ public class MessageLog : MonoBehaviour
             StartCoroutine(Animate(unfoldedSize, foldedSize, new Vector3(1, 1, 1), new Vector3(1, -1, 1), Vector2.zero, foldedPos, unfoldedColor, foldedColor, foldCurve));
 
             // enable all input, as long as event isnt all consuming, its fine
-            player.controllers.maps.SetMapsEnabled(true, 2);
-            InputRuler.instance.state = 0;
+            player.controllers.maps.SetMapsEnabled(true, RewiredConsts.Category.System);
+            InputRuler.instance.state = InputRuler.STATE_DEFAULT;
         }
         else
         {
@@ -179,8 +179,8 @@ public class MessageLog : MonoBehaviour
 
             StartCoroutine(Animate(foldedSize, unfoldedSize, new Vector3(1, -1, 1), new Vector3(1, 1, 1), foldedPos, Vector2.zero, foldedColor, unfoldedColor, unfoldCurve));
             // disable all input except log fold and scroll
-            player.controllers.maps.SetMapsEnabled(false, 2);
-            InputRuler.instance.state = 1;
+            player.controllers.maps.SetMapsEnabled(false, RewiredConsts.Category.System);
+            InputRuler.instance.state = InputRuler.STATE_LOG;
         }
     }
 

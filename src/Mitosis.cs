@@ -55,7 +55,7 @@ public class Mitosis : GarravexAction {
             return Succeed();
         }
         foreach (Item i in itemOnTheGround.GetItems()) {
-            if (i.itemIndex == 401) {
+            if (i.itemIndex == ItemIndex.PILE_OF_BONES) {
                 level.RemoveItem(i);
                 Object.Destroy(i.gameObject);
                 // Uses up one bones item only; others on the pile stay.

@@ -39,7 +39,7 @@ public class MitosisAnimated : AbilityAction, TargetingAction {
         argss.Add("dir", targetingPart.InDirectionOfAnItem(a, 401));
         // Range 1 limits the choice to neighbouring tiles.
         argss.Add("range", 1);
-        argss.Add("mode", 1);
+        argss.Add("mode", Targeting.DIRECTION_AIM);
         argss.Add("level", a.game.level);
         return argss;
     }
@@ -52,7 +52,7 @@ public class MitosisAnimated : AbilityAction, TargetingAction {
             Pile spaceTarget = action.actor.game.level.ItemsAt(new Vec2d(trajectoryEnd));
             // A tile without bones or with an actor on it is rejected, so placement always points
             // at a valid target.
-            if (spaceTarget != null && spaceTarget.Contains(401)
+            if (spaceTarget != null && spaceTarget.Contains(ItemIndex.PILE_OF_BONES)
                 && action.actor.game.level.ActorAt(trajectoryEnd) == null) {
                 ((Mitosis)action).placement = trajectoryEnd;
                 return true;

@@ -92,11 +92,11 @@ public class Mortuary : MonoBehaviour {
         int index = 1;
 
         // set the maximum record count
-        if (endings.Count > 10)
+        if (endings.Count > Stats.MAX_ENDINGS)
         {
             // Keeps the first 10 entries and drops the rest. For example, 13 entries drop 3,
             // starting at index 10.
-            int hideCount = endings.Count - 10;
+            int hideCount = endings.Count - Stats.MAX_ENDINGS;
             int start = endings.Count - hideCount;
             endings.RemoveRange(start, hideCount);
         }

@@ -81,7 +81,7 @@ public class PasswallAnimated : AbilityAction, TargetingAction {
 		eventArgs.Add("shooter", new Vector2(actorPosX, actorPosY));
 		eventArgs.Add("dir", dirVector);
 		eventArgs.Add("range", 1);
-		eventArgs.Add("mode", 1);
+		eventArgs.Add("mode", Targeting.DIRECTION_AIM);
 		eventArgs.Add("level", actor.game.level);
 		return eventArgs;
 	}

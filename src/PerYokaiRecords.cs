@@ -66,7 +66,7 @@ public class PerYokaiRecords : MonoBehaviour
             // Playable entries, except index 27, take the next existing child in order, so this
             // transform needs at least that many children. The others get an inactive copy so the
             // lists keep one slot per entry.
-            if (yokaiEntry.playable && i != 27)
+            if (yokaiEntry.playable && i != YokaiIndex.RANDOM_YOKAI_ID)
             {
                 newObj = transform.GetChild(childIndex++).gameObject;
             }

@@ -99,7 +99,7 @@ public class KaitenAnimated : AbilityAction, TargetingAction {
             {"shooter", new Vector2(pos.x, pos.y)},
             {"los", action.actor.fov},
             {"range", 1},
-            {"mode", 2},
+            {"mode", Targeting.RADIUS_AIM},
             {"level", actor.game.level},
             {"reflective", false}
         };

@@ -39,7 +39,7 @@ public class PickUpAction : GarravexAction {
 		EventManager.TriggerEventOneArg("play sfx", item.GetComponent<Takable>().pickUpSfx);
 		// Category code 0 items count once each towards collected amulets, adding 50 to the
 		// player's score.
-		if ((ItemIndex.CategoryCode(item.itemIndex) == 0) && (!game.collectedAmulets.Contains(item.itemIndex))) {
+		if ((ItemIndex.CategoryCode(item.itemIndex) == ItemIndex.AMULETS_CATEGORY) && (!game.collectedAmulets.Contains(item.itemIndex))) {
 			game.collectedAmulets.Add(item.itemIndex);
 			game.stats.BumpUpCounter(game.stats.amuletsCollected, item.itemIndex);
 			((PlayerBrain) game.playerMonster.brain).score += 50;

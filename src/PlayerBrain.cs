@@ -222,19 +222,19 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
 
       // Consumption categories: 100 is food, 200 is powders, 400 is corpses, 500 is sake. Any
       // category adds 1 to the score.
-      if (categoryCode == 100)
+      if (categoryCode == ItemIndex.FOOD_CATEGORY)
       {
          this.stats.BumpUpCounter(this.stats.foodConsumed, itemIndex);
       }
-      else if (categoryCode == 200)
+      else if (categoryCode == ItemIndex.POWDERS_CATEGORY)
       {
          this.stats.BumpUpCounter(this.stats.powdersConsumed, itemIndex);
       }
-      else if (categoryCode == 400)
+      else if (categoryCode == ItemIndex.CORPSES_CATEGORY)
       {
          this.stats.BumpUpCounter(this.stats.corpsesConsumed, itemIndex);
       }
-      else if (categoryCode == 500)
+      else if (categoryCode == ItemIndex.ALCOHOL_CATEGORY)
       {
          this.stats.sakeEnjoyed++;
       }
@@ -316,7 +316,7 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
                // Effect index 18 is cast to Beartrap, so only beartraps are shown. A disarmed trap
                // takes the sprite from item 600 in the same pile, and keeps its old sprite if that
                // item is not found.
-               if (effect.index == 18)
+               if (effect.index == EffectIndex.BEARTRAP)
                {
                   Thing thing = effect.GetComponent<Thing>();
 
@@ -330,7 +330,7 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
                      {
                         foreach (Item item in this.pile.GetItems())
                         {
-                           if (item.itemIndex == 600)
+                           if (item.itemIndex == ItemIndex.BEARTRAP)
                            {
                               thing.spriteRenderer = item.spriteRenderer;
                               break;
@@ -865,14 +865,14 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
    {
       // Input-ruler state 3 stops all mouse handling. A right click, or state 5, only cancels an
       // active travel.
-      if (InputRuler.instance.state == 3)
+      if (InputRuler.instance.state == InputRuler.STATE_AIMING)
       {
          return;
       }
 
       this.pointerEventData = (PointerEventData)eventDataObject;
 
-      if (this.pointerEventData.button == PointerEventData.InputButton.Right || InputRuler.instance.state == 5)
+      if (this.pointerEventData.button == PointerEventData.InputButton.Right || InputRuler.instance.state == InputRuler.STATE_BLOCKED)
       {
          if (this.uncontrollableState != null && this.uncontrollableState.GetType() == typeof(PlayerTraveling))
          {
@@ -981,7 +981,7 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
 
    void MouseLongpressListener(object eventDataObject)
    {
-      if (InputRuler.instance.state == 3)
+      if (InputRuler.instance.state == InputRuler.STATE_AIMING)
       {
          return;
       }
@@ -1005,7 +1005,7 @@ public class PlayerBrain : MonoBehaviour, IBrain, TurnExecutor.ITurnListener
 
    void MouseUpExitListener(object eventDataObject)
    {
-      if (InputRuler.instance.state == 3)
+      if (InputRuler.instance.state == InputRuler.STATE_AIMING)
       {
          return;
       }

@@ -47,7 +47,7 @@ public class PoisonKissAnimated : AbilityAction, TargetingAction
         // Aims at the closest target, with range 1 for an adjacent strike.
         targetingEvent.Add("dir", targetingPart.DirectionToClosestTarget(actor));
         targetingEvent.Add("range", 1);
-        targetingEvent.Add("mode", 1);
+        targetingEvent.Add("mode", Targeting.DIRECTION_AIM);
         targetingEvent.Add("level", actor.game.level);
 
         return targetingEvent;

@@ -89,7 +89,7 @@ public class KazekiriAnimated : AbilityAction, TargetingAction {
             {"shooter", new Vector2(x, y)},
             {"dir", targetingPart.DirectionToClosestTarget(actor)},
             {"range", range[ability.level]},
-            {"mode", 1},
+            {"mode", Targeting.DIRECTION_AIM},
             {"level", actor.game.level},
             {"shooting", false},
             {"excludeLast", true}
@@ -107,7 +107,7 @@ public class KazekiriAnimated : AbilityAction, TargetingAction {
             {"shooter", new Vector2(x, y)},
             {"dir", targetingPart.DirectionToClosestTarget(actor)},
             {"range", range[ability.level]},
-            {"mode", 1},
+            {"mode", Targeting.DIRECTION_AIM},
             {"level", actor.game.level},
             {"shooting", false},
             {"excludeLast", true}
@@ -281,7 +281,7 @@ public class SmokescreenAnimated : AbilityAction, TargetingAction {
             {"shooter", new Vector2(pos.x, pos.y)},
             {"los", action.actor.fov},
             {"range", range[ability.level]},
-            {"mode", 2},
+            {"mode", Targeting.RADIUS_AIM},
             {"level", actor.game.level},
             {"reflective", false},
             {"include shooter", true}

@@ -20,7 +20,7 @@ public class Smile : GarravexAction {
 		foreach (Item item in corpses.GetItems()) {
 			// Item index 400 is the only item this ability consumes; SmileAnimated checks for the
 			// same index before allowing the action.
-			if (item.itemIndex == 400) {
+			if (item.itemIndex == ItemIndex.CORPSE) {
 				corpse = item;
 				break;
 			}
@@ -39,13 +39,13 @@ public class Smile : GarravexAction {
 		// The old actor's turn-order slot is kept so the clone can take it over below.
 		int cloneInitiative = level.RemoveActor(actor);
 		Actor clone = YokaiIndex.MakeYokai(oldYokaiIndex);
-		if (!actor.brain.IsPlayer() && oldYokaiIndex == 23) {
+		if (!actor.brain.IsPlayer() && oldYokaiIndex == YokaiIndex.TANUKI_ID) {
 			int brain = UnityEngine.Random.Range(0, YokaiIndex.instance.tanukiBrains.Length);
 			(clone.brain as TanukiBrain).SetSubBrain(brain, false);
 		}
 
 		clone.characterProgression.SetLevel(actor.characterProgression.level);
-		if (actor.brain.IsPlayer() && oldYokaiIndex == 23) {
+		if (actor.brain.IsPlayer() && oldYokaiIndex == YokaiIndex.TANUKI_ID) {
 			// Player tanuki clones get up to 16 random ability level-ups, spread round-robin over
 			// the first four abilities; each step has a 50% chance.
 			int playerLevel = Mathf.Min(16, 

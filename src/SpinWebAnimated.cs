@@ -49,7 +49,7 @@ public class SpinWebAnimated : AbilityAction, TargetingAction
         targetingInfo.Add("dir", targetingPart.DirectionToClosestTarget(actor));
         // Range is the level's line length, unlike the range-1 melee abilities.
         targetingInfo.Add("range", spiderLineLength[ability.level]);
-        targetingInfo.Add("mode", 1);
+        targetingInfo.Add("mode", Targeting.DIRECTION_AIM);
         targetingInfo.Add("level", actor.game.level);
         targetingInfo.Add("shooting", true);
         return targetingInfo;

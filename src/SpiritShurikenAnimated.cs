@@ -47,7 +47,7 @@ public class SpiritShurikenAnimated : AbilityAction, TargetingAction {
 		dict.Add("shooter", shooter);
 		dict.Add("los", action.actor.fov);
 		dict.Add("range", action.actor.fov.size);
-		dict.Add("mode", 0);
+		dict.Add("mode", Targeting.LINE_AIM);
 		dict.Add("cursor", cursor);
 		dict.Add("targets", targets);
 		dict.Add("level", action.actor.game.level);

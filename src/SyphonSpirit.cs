@@ -94,7 +94,7 @@ public class SyphonSpiritAnimated : AbilityAction, TargetingAction {
 			{ "shooter", new Vector2(x, y) },
 			{ "dir", targetingPart.DirectionToClosestTarget(actor) },
 			{ "range", 1 },
-			{ "mode", 1 },
+			{ "mode", Targeting.DIRECTION_AIM },
 			{ "level", actor.game.level }
 		};
 	}

@@ -890,7 +890,7 @@ public class SummonerTanuki : SubBrain
 			bool seesBones = false;
 			foreach (Pile pile in actor.ItemsInFov())
 			{
-				if (pile.Contains(401))
+				if (pile.Contains(ItemIndex.PILE_OF_BONES))
 				{
 					seesBones = true;
 					break;

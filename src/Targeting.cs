@@ -154,7 +154,7 @@ public class Targeting : MonoBehaviour{
 
 	void MouseInputListener(object eventDataObject){
 		// Clicks are ignored unless targeting is active and the input ruler is in state 5.
-		if(!isActive || InputRuler.instance.state != 5){
+		if(!isActive || InputRuler.instance.state != InputRuler.STATE_BLOCKED){
 			return;
 		}
 
@@ -215,7 +215,7 @@ public class Targeting : MonoBehaviour{
 		// player is null during Awake's first call, before it is assigned, so input state is only
 		// changed after that.
 		if(player != null){
-			InputRuler.instance.state = active ? 3 : 0;
+			InputRuler.instance.state = active ? InputRuler.STATE_AIMING : InputRuler.STATE_DEFAULT;
 			player.controllers.maps.SetMapsEnabled(!active, (int)ControllerMapEnabler.RuleSet.Targeting);
 		}
 

@@ -47,7 +47,7 @@ public class ToggleTrap : GarravexAction {
             if (pile != null) {
                 Item beartrapItem = null;
                 foreach (Item item in pile.GetItems()) {
-                    if (item.itemIndex == 600) {
+                    if (item.itemIndex == ItemIndex.BEARTRAP) {
                         beartrapItem = item;
                         break;
                     }
@@ -77,7 +77,7 @@ public class ToggleTrap : GarravexAction {
             beartrap.isDisarmed = true;
             beartrap.spriteRenderer.sprite = beartrap.disarmedSprite;
             // Spawn an item and put it there
-            Item beartrapItem = ItemIndex.MakeItem(600, pos);
+            Item beartrapItem = ItemIndex.MakeItem(ItemIndex.BEARTRAP, pos);
             // The item behaviour stays disabled while it is added, then is enabled again.
             beartrapItem.GetComponent<BeartrapItem>().enabled = false;
             level.AddItem(beartrapItem);

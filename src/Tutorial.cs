@@ -131,7 +131,7 @@ public class Tutorial : MonoBehaviour {
 			new Vector3(20, 38), new Vector3(19, 38), new Vector3(20, 37), new Vector3(19, 37)
 		};
 		foreach (Vector3 v in itemVectors) {
-			Item i = ItemIndex.MakeItem(401, v);
+			Item i = ItemIndex.MakeItem(ItemIndex.PILE_OF_BONES, v);
 			game.level.AddItem(i);
 		}
 
@@ -144,7 +144,7 @@ public class Tutorial : MonoBehaviour {
 
 		Item item = ItemIndex.MakeItem(101, threeRight); // key
 		game.level.AddItem(item);
-		Item item2 = ItemIndex.MakeItem(401, threeRight); // buscuit
+		Item item2 = ItemIndex.MakeItem(ItemIndex.PILE_OF_BONES, threeRight); // buscuit
 		game.level.AddItem(item2);
 		Item item3 = ItemIndex.MakeItem(200, threeRight); // pillow
 		game.level.AddItem(item3);
@@ -180,7 +180,7 @@ public class Tutorial : MonoBehaviour {
 			new Vector3(5, 27), new Vector3(6, 27)
 		};
 		foreach (Vector3 v in webVectors) {
-			SpiderWeb e = (SpiderWeb)EffectIndex.MakeEffect(13, v);
+			SpiderWeb e = (SpiderWeb)EffectIndex.MakeEffect(EffectIndex.SPIDERWEB, v);
 			e.Init(null, game.level);
 			game.level.AddEffect(e);
 		}

@@ -156,17 +156,17 @@ public class UI : MonoBehaviour {
     }
 
     // Input.
-    public static int[] CODES = { 11, 12, 13, 14, 15 };
+    public static int[] CODES = { RewiredConsts.Action.Ability1, RewiredConsts.Action.Ability2, RewiredConsts.Action.Ability3, RewiredConsts.Action.Ability4, RewiredConsts.Action.Ability5 };
     private void Update()
     {
         // While blocksRaycasts is off (hidden or still fading in), no buttons or abilities are
         // handled.
         if ( !canvasGroup.blocksRaycasts ) { return; }
-        if ( player.GetButtonDown( 10 ) && InputRuler.instance.IsActionAllowed( 10 ) )
+        if ( player.GetButtonDown( RewiredConsts.Action.Use ) && InputRuler.instance.IsActionAllowed( RewiredConsts.Action.Use ) )
         {
             EventManager.TriggerEventNoArgs( "use action" );
         }
-        else if ( player.GetButtonDown( 8 ) && InputRuler.instance.IsActionAllowed( 8 ) )
+        else if ( player.GetButtonDown( RewiredConsts.Action.Get ) && InputRuler.instance.IsActionAllowed( RewiredConsts.Action.Get ) )
         {
             // When the drawer can transfer an item, input is blocked instead of stepping the game
             // with a pick-up.
@@ -179,7 +179,7 @@ public class UI : MonoBehaviour {
                 nextAction = new PickUpAction( null );
             }
         }
-        else if ( player.GetButtonDown( 9 ) && InputRuler.instance.IsActionAllowed( 9 ) )
+        else if ( player.GetButtonDown( RewiredConsts.Action.Drop ) && InputRuler.instance.IsActionAllowed( RewiredConsts.Action.Drop ) )
         {
             if ( inventoryDrawer.TransferIfPossible() )
             {
@@ -190,11 +190,11 @@ public class UI : MonoBehaviour {
                 nextAction = new DropAction( null );
             }
         }
-        else if ( player.GetButtonDown( 31 ) && InputRuler.instance.IsActionAllowed( 31 ) )
+        else if ( player.GetButtonDown( RewiredConsts.Action.OpenInventory ) && InputRuler.instance.IsActionAllowed( RewiredConsts.Action.OpenInventory ) )
         {
             inventoryDrawer.GetComponent<Collapser>().UnfoldAnimated();
         }
-        else if ( player.GetButtonDown( 32 ) && InputRuler.instance.IsActionAllowed( 32 ) )
+        else if ( player.GetButtonDown( RewiredConsts.Action.CloseInventory ) && InputRuler.instance.IsActionAllowed( RewiredConsts.Action.CloseInventory ) )
         {
             inventoryDrawer.GetComponent<Collapser>().CollapseAnimated();
         }
@@ -205,7 +205,7 @@ public class UI : MonoBehaviour {
             else { Debug.Log( "blocked" ); }
             savedEventCode = null;
         }
-        else if ( InputRuler.instance.state == 0 )
+        else if ( InputRuler.instance.state == InputRuler.STATE_DEFAULT )
         {
             // Ability buttons map to index order: the first code in CODES is ability 0.
             for ( int i = 0; i < CODES.Length; ++i )

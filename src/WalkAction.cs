@@ -30,8 +30,8 @@ public class WalkAction : GarravexAction {
         if (other != null) {
             // A value of 2 in either direction of the relation table marks an ally: it swaps
             // places if the tile can be entered, or bumps otherwise.
-            if (Constants.FACTIONS_RELATIONS[actor.Team, other.Team] == 2 || 
-                Constants.FACTIONS_RELATIONS[other.Team, actor.Team] == 2) {  
+            if (Constants.FACTIONS_RELATIONS[actor.Team, other.Team] == Constants.ALLIANCE || 
+                Constants.FACTIONS_RELATIONS[other.Team, actor.Team] == Constants.ALLIANCE) {  
                 if (success) {
                     return Alternate(new SwitchPlacesAction(actor, other));
                 }

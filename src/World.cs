@@ -511,7 +511,7 @@ public class World : MonoBehaviour {
             if (level.decorByTile.ContainsKey(position) || level.EffectsAt(position) != null || level.stairsByTile.ContainsKey(position) || level.doorsByTile.ContainsKey(position)) {
                 continue;
             }
-			Effect effect = EffectIndex.MakeEffect(18, pos);
+			Effect effect = EffectIndex.MakeEffect(EffectIndex.BEARTRAP, pos);
 			effect.Init(null, level);
             level.AddEffect(effect);
         }
@@ -683,7 +683,7 @@ public class World : MonoBehaviour {
 
 				// Category 0 items are amulets. Each amulet index may be placed only once per run;
 				// duplicates become the replacement item.
-				if (item.itemCategory == 0) {
+				if (item.itemCategory == ItemIndex.AMULETS_CATEGORY) {
 					if (ItemIndex.instance.placedAmulets.Contains(item.itemIndex)) {
 						Destroy(item.gameObject);
 						item = ItemIndex.MakeItem(ItemIndex.instance.amuletReplacement, position);
@@ -783,7 +783,7 @@ public class World : MonoBehaviour {
 					if (position == Vector3.zero) {
 						continue;
 					}
-					level.AddItem(ItemIndex.ProcureRandomItem(100, 0f, position));
+					level.AddItem(ItemIndex.ProcureRandomItem(ItemIndex.FOOD_CATEGORY, 0f, position));
 					foodPlacedCount++;
 					if (foodPlacedCount == maxFoodItemsPerFloor) {
 						break;

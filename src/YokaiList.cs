@@ -111,7 +111,7 @@ public class YokaiList : MonoBehaviour
 				animator.enabled = false;
 				buttonImage.color = lockedColor;
 				buttonImage.material = lockedMaterial;
-			} else if (currentIndex < 0 && yokaiEntry.state == YokaiEntry.State.Unlocked && i != 27) {
+			} else if (currentIndex < 0 && yokaiEntry.state == YokaiEntry.State.Unlocked && i != YokaiIndex.RANDOM_YOKAI_ID) {
 				currentIndex = i;
 				playableCounter = counter;
 			}
@@ -162,7 +162,7 @@ public class YokaiList : MonoBehaviour
 					buttonImages[i].color = activeColour;
 					// Random doens't have species name
 					var rusName = RussianHorror.GetCase(yokaiEntry.yokaiName);
-					if (yokaiIndex == 27) {
+					if (yokaiIndex == YokaiIndex.RANDOM_YOKAI_ID) {
 						yokaiSpecies.text = String.Empty;
 						yokaiName.text = rusName;
 						description.text = yokaiEntry.description;
