@@ -283,17 +283,17 @@ public class UI : MonoBehaviour {
 
     private void UiChangeListener()
     {
-        bool resetRight = false;
-        bool resetLeft = false;
+        bool resetStationary = false;
+        bool resetMovingAround = false;
         bool rightInputEnabled = false;
         // Only the first map in each category is read; an empty category counts as disabled.
-        foreach ( ControllerMap map in player.controllers.maps.GetAllMapsInCategory( 0 ) )
+        foreach ( ControllerMap map in player.controllers.maps.GetAllMapsInCategory( RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT ) )
         {
             rightInputEnabled = map.enabled;
             break;
         }
         bool leftInputEnabled = false;
-        foreach ( ControllerMap map in player.controllers.maps.GetAllMapsInCategory( 7 ) )
+        foreach ( ControllerMap map in player.controllers.maps.GetAllMapsInCategory( RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT ) )
         {
             leftInputEnabled = map.enabled;
             break;
@@ -307,12 +307,12 @@ public class UI : MonoBehaviour {
             targetingDrawer = targetingDrawerLeft;
             if ( targetingDrawerRight.isActive ) { targetingDrawerRight.ConfirmTarget( false ); }
             targetingDrawerRight.gameObject.SetActive( false );
-            resetRight = stationaryDrawerRight.isActive;
-            if ( resetRight ) { stationaryDrawerRight.ResetUi(); }
+            resetStationary = stationaryDrawerRight.isActive;
+            if ( resetStationary ) { stationaryDrawerRight.ResetUi(); }
             stationaryDrawerRight.gameObject.SetActive( false );
             stationaryDrawer = stationaryDrawerLeft;
-            resetLeft = movingAroundDrawerRight.isActive;
-            if ( resetLeft ) { movingAroundDrawerRight.ResetUi(); }
+            resetMovingAround = movingAroundDrawerRight.isActive;
+            if ( resetMovingAround ) { movingAroundDrawerRight.ResetUi(); }
             movingAroundDrawerRight.gameObject.SetActive( false );
             movingAroundDrawer = movingAroundDrawerLeft;
             infoPanelRight.PutOn( true );
@@ -320,8 +320,8 @@ public class UI : MonoBehaviour {
             actionsPanelRight.SetActive( false );
             // Input stays enabled overall if either side had it on, but only the map for the
             // active side is switched on.
-            player.controllers.maps.SetMapsEnabled( rightInputEnabled || leftInputEnabled, 0 );
-            player.controllers.maps.SetMapsEnabled( false, 7 );
+            player.controllers.maps.SetMapsEnabled( rightInputEnabled || leftInputEnabled, RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT );
+            player.controllers.maps.SetMapsEnabled( false, RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT );
             inputHintLeft.SetActive( false );
             inputHintRight.SetActive( true );
         }
@@ -332,19 +332,19 @@ public class UI : MonoBehaviour {
             targetingDrawer = targetingDrawerRight;
             if ( targetingDrawerLeft.isActive ) { targetingDrawerLeft.ConfirmTarget( false ); }
             targetingDrawerLeft.gameObject.SetActive( false );
-            resetRight = stationaryDrawerLeft.isActive;
-            if ( resetRight ) { stationaryDrawerLeft.ResetUi(); }
+            resetStationary = stationaryDrawerLeft.isActive;
+            if ( resetStationary ) { stationaryDrawerLeft.ResetUi(); }
             stationaryDrawerLeft.gameObject.SetActive( false );
             stationaryDrawer = stationaryDrawerRight;
-            resetLeft = movingAroundDrawerLeft.isActive;
-            if ( resetLeft ) { movingAroundDrawerLeft.ResetUi(); }
+            resetMovingAround = movingAroundDrawerLeft.isActive;
+            if ( resetMovingAround ) { movingAroundDrawerLeft.ResetUi(); }
             movingAroundDrawerLeft.gameObject.SetActive( false );
             movingAroundDrawer = movingAroundDrawerRight;
             infoPanelLeft.PutOn( true );
             actionsPanelLeft.SetActive( false );
             actionsPanelRight.SetActive( true );
-            player.controllers.maps.SetMapsEnabled( false, 0 );
-            player.controllers.maps.SetMapsEnabled( rightInputEnabled || leftInputEnabled, 7 );
+            player.controllers.maps.SetMapsEnabled( false, RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT );
+            player.controllers.maps.SetMapsEnabled( rightInputEnabled || leftInputEnabled, RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT );
             inputHintLeft.SetActive( true );
             inputHintRight.SetActive( false );
         }
@@ -358,7 +358,7 @@ public class UI : MonoBehaviour {
         EventManager.TriggerEventNoArgs( "dpad spacing change" );
         // Drawers that were open on the old side reopen on the new one, which has to happen after
         // the update events above.
-        if ( resetRight ) { stationaryDrawer.Listener(); }
-        if ( resetLeft ) { movingAroundDrawer.Listener(); }
+        if ( resetStationary ) { stationaryDrawer.Listener(); }
+        if ( resetMovingAround ) { movingAroundDrawer.Listener(); }
     }
 }
