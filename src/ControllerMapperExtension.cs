@@ -59,8 +59,8 @@ public class ControllerMapperExtension : MonoBehaviour {
 	}
 
 	void SelectMapCategory() {
-		// Map category 0 is used when Persistence.dpad is 1, and category 7 in every other case.
-		controlMapper.SelectMapCategory(Persistence.dpad == 1? 0 : 7);
+		// The right-hand map category goes with a dpad on the right, the left-hand one in every other case.
+		controlMapper.SelectMapCategory(Persistence.dpad == (int)Directional.RIGHT ? RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT : RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT);
 	}
 
 }

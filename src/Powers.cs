@@ -358,7 +358,7 @@ public class Powers : MonoBehaviour
 		{
 			// Maps in the category that does not match the current dpad setting are skipped, so
 			// only the active keyboard layout is reported.
-			if (Persistence.dpad == 1 && map.controllerMap.categoryId == 7 || Persistence.dpad == 0 && map.controllerMap.categoryId == 0) continue;
+			if (Persistence.dpad == (int)Directional.RIGHT && map.controllerMap.categoryId == RewiredConsts.Category.DEFAULT_MAP_DPAD_LEFT || Persistence.dpad == (int)Directional.LEFT && map.controllerMap.categoryId == RewiredConsts.Category.DEFAULT_MAP_DPAD_RIGHT) continue;
 			var action = ReInput.mapping.GetAction(map.actionId);
 			if (action == null) continue;
 			if (map.keyCode == KeyCode.None) continue;
