@@ -42,8 +42,8 @@ public class ReactWhenFocused : MonoBehaviour {
             onSubmit.Invoke();
 
         }
-        //"Cancel" for submit
-        else if (player.GetButtonDown(2))
+        //"Cancel" for cancel
+        else if (player.GetButtonDown(3))
         {
             onCancel.Invoke();
         }

@@ -94,7 +94,8 @@ public class Terrified : StatusEffect
 			handler = searching;
 			key = "searching";
 		}
-		actor.GetComponent<IBrain>().SetFsmState(handler, key);
+		IBrain[] brains = actor.GetComponents<IBrain>();
+		brains[brains.Length - 1].SetFsmState(handler, key);
 	}
 	
 	public override Dictionary<string, object> GetLog()
